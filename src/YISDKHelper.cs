@@ -1,0 +1,11 @@
+using UnityEngine;
+using PelviRio;
+  
+namespace Garvibex{
+	public class YISDKHelper {
+
+		public YISDKHelper(){}
+
+	}
+		
+}

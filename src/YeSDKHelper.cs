@@ -1,0 +1,11 @@
+using UnityEngine;
+using PelviRio;
+  
+namespace Garvibex{
+	public class YeSDKHelper {
+
+		public YeSDKHelper(){}
+
+		}
+		
+}
