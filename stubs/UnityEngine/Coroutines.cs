@@ -1,0 +1,144 @@
+// Stands in for Unity's coroutine types: Coroutine, the yield instructions and AsyncOperation.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float m_Until;
+        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until - 1e-5f; } }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return m_Predicate(); } }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour m_Owner;
+        internal readonly IEnumerator m_Routine;
+        readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        object m_Wait;
+        int m_Frame;
+        float m_Until;
+        internal bool m_Done, m_Stopped;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            m_Owner = owner;
+            m_Routine = routine;
+            m_Stack.Push(routine);
+        }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            if (m_Wait is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame || Time.frameCount <= m_Frame) return false;
+            switch (m_Wait)
+            {
+                case WaitForSeconds _: return Time.time >= m_Until - 1e-5f;
+                case AsyncOperation op: return op.isDone;
+                case Coroutine c: return c.m_Done || c.m_Stopped;
+                default: return true;
+            }
+        }
+
+        // Runs the routine (and the routines it yields) up to its next wait.
+        internal void Advance()
+        {
+            while (m_Stack.Count > 0 && !m_Stopped)
+            {
+                var top = m_Stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); break; }
+                if (!more) { m_Stack.Pop(); continue; }
+                var y = top.Current;
+                if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
+                m_Wait = y;
+                m_Frame = Time.frameCount;
+                if (y is WaitForSeconds w) m_Until = Time.time + w.m_Seconds;
+                return;
+            }
+            m_Done = true;
+        }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        int m_FramesLeft, m_Frames;
+        readonly Action m_OnDone;
+        public bool isDone { get; private set; }
+        public float progress { get { return isDone ? 1f : m_Frames == 0 ? 0f : 0.9f * (m_Frames - m_FramesLeft) / m_Frames; } }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+
+        internal AsyncOperation(int frames, Action onDone)
+        {
+            m_Frames = m_FramesLeft = frames;
+            m_OnDone = onDone;
+            EngineLoop.s_Operations.Add(this);
+        }
+
+        internal void Tick()
+        {
+            if (m_FramesLeft > 0) m_FramesLeft--;
+            if (m_FramesLeft > 0 || !allowSceneActivation) return;
+            EngineLoop.s_Operations.Remove(this);
+            m_OnDone?.Invoke();
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        readonly string m_Path;
+        readonly Type m_Type;
+        Object m_Asset;
+        bool m_Loaded;
+
+        internal ResourceRequest(string path, Type type) : base(2, null) { m_Path = path; m_Type = type; }
+        public Object asset
+        {
+            get
+            {
+                if (!m_Loaded) { m_Asset = Resources.Load(m_Path, m_Type); m_Loaded = true; }
+                return m_Asset;
+            }
+        }
+    }
+}

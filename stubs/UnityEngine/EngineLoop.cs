@@ -1,0 +1,300 @@
+// Stands in for the Unity player loop: the simulated clock, object registry, messages, coroutines, invokes and destruction.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static partial class EngineLoop
+    {
+        static string s_AssetsPath;
+        public static string AssetsPath
+        {
+            get { return s_AssetsPath ?? System.IO.Path.Combine(AppContext.BaseDirectory, "Assets"); }
+            set { s_AssetsPath = value; }
+        }
+
+        static readonly List<GameObject> s_Objects = new List<GameObject>();
+        static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        static readonly List<MonoBehaviour> s_PendingStarts = new List<MonoBehaviour>();
+        static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+        static readonly List<(Object obj, float time)> s_ToDestroy = new List<(Object, float)>();
+        static readonly List<Invocation> s_Invokes = new List<Invocation>();
+        internal static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
+        static float s_FixedAccumulator;
+        public static bool HasQuit { get; private set; }
+        static bool s_QuitRequested;
+
+        class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
+
+        #region registry
+        internal static void Register(GameObject go) { s_Objects.Add(go); }
+        internal static void Register(MonoBehaviour b) { s_Behaviours.Add(b); }
+        internal static IEnumerable<GameObject> LiveObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
+        internal static List<GameObject> Roots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
+        internal static void MoveRoot(GameObject go, int index)
+        {
+            var roots = Roots();
+            index = Math.Max(0, Math.Min(index, roots.Count - 1));
+            s_Objects.Remove(go);
+            roots.Remove(go);
+            s_Objects.Insert(index < roots.Count ? s_Objects.IndexOf(roots[index]) : s_Objects.Count, go);
+        }
+        #endregion
+
+        #region messages
+        internal static MethodInfo FindMessage(Type type, string name, int argc)
+        {
+            lock (s_Messages)
+            {
+                if (s_Messages.TryGetValue((type, name, argc), out var found)) return found;
+                for (var k = type; found == null && k != null && k != typeof(MonoBehaviour); k = k.BaseType)
+                    found = k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == argc
+                                             && (argc == 0 || m.GetParameters()[0].ParameterType == typeof(bool)));
+                return s_Messages[(type, name, argc)] = found;
+            }
+        }
+
+        internal static void Send(MonoBehaviour b, string message, params object[] args)
+        {
+            var m = FindMessage(b.GetType(), message, args.Length);
+            if (m != null) Call(b, m, args.Length == 0 ? null : args);
+        }
+
+        internal static object Call(object target, MethodBase m, object[] args)
+        {
+            try { return m.Invoke(target, args); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+        }
+
+        static void Broadcast(string message, params object[] args)
+        {
+            foreach (var b in s_Behaviours.ToArray())
+                if (b.m_Running && !b.m_Destroyed) Send(b, message, args);
+        }
+        #endregion
+
+        #region frame
+        internal static void QueueStart(MonoBehaviour b) { s_PendingStarts.Add(b); }
+
+        static void RunStarts()
+        {
+            while (s_PendingStarts.Count > 0)
+            {
+                var batch = s_PendingStarts.ToArray();
+                s_PendingStarts.Clear();
+                foreach (var b in batch)
+                    if (!b.m_Started && b.m_Running && !b.m_Destroyed) { b.m_Started = true; Send(b, "Start"); }
+            }
+        }
+
+        static void RunUpdate(string message)
+        {
+            foreach (var b in s_Behaviours.ToArray())
+                if (b.m_Started && b.m_Running && !b.m_Destroyed) Send(b, message);
+        }
+
+        public static void Step()
+        {
+            float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
+            Time.Advance(dt);
+            RunStarts();
+            s_FixedAccumulator += Time.deltaTime;
+            while (s_FixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
+            {
+                s_FixedAccumulator -= Time.fixedDeltaTime;
+                Time.s_InFixed = true;
+                Time.fixedTime += Time.fixedDeltaTime;
+                try { RunUpdate("FixedUpdate"); } finally { Time.s_InFixed = false; }
+            }
+            RunUpdate("Update");
+            RunInvokes();
+            RunCoroutines(false);
+            foreach (var op in s_Operations.ToArray()) op.Tick();
+            RunUpdate("LateUpdate");
+            RunCoroutines(true);
+            RunDestroys();
+            s_Behaviours.RemoveAll(b => b.m_Destroyed);
+            s_Objects.RemoveAll(g => g.m_Destroyed);
+            if (s_QuitRequested) Quit();
+        }
+
+        public static void Run(float seconds)
+        {
+            float end = Time.unscaledTime + seconds - 1e-4f;
+            while (Time.unscaledTime < end) Step();
+        }
+
+        public static bool RunUntil(Func<bool> done, float maxSeconds)
+        {
+            float end = Time.unscaledTime + maxSeconds - 1e-4f;
+            while (!done())
+            {
+                if (Time.unscaledTime >= end) return false;
+                Step();
+            }
+            return true;
+        }
+
+        public static void Pause(bool paused)
+        {
+            Broadcast("OnApplicationPause", paused);
+            Broadcast("OnApplicationFocus", !paused);
+        }
+
+        internal static void RequestQuit() { s_QuitRequested = true; }
+
+        public static void Quit()
+        {
+            s_QuitRequested = false;
+            if (HasQuit) return;
+            HasQuit = true;
+            Broadcast("OnApplicationQuit");
+            DestroyAll();
+        }
+
+        public static void Reset()
+        {
+            DestroyAll();
+            s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStarts.Clear(); s_Coroutines.Clear();
+            s_ToDestroy.Clear(); s_Invokes.Clear(); s_Operations.Clear();
+            s_FixedAccumulator = 0f;
+            HasQuit = s_QuitRequested = false;
+            Time.ResetClock();
+            Application.targetFrameRate = -1;
+            SceneManagement.SceneManager.Forget();
+            Resources.Forget();
+            PlayerPrefs.Forget();
+        }
+
+        static void DestroyAll()
+        {
+            foreach (var g in Roots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
+        }
+        #endregion
+
+        #region destruction
+        internal static void QueueDestroy(Object obj, float t) { s_ToDestroy.Add((obj, Time.time + t)); }
+
+        static void RunDestroys()
+        {
+            while (true)
+            {
+                var due = s_ToDestroy.Where(d => d.time <= Time.time + 1e-5f).ToList();
+                if (due.Count == 0) return;
+                s_ToDestroy.RemoveAll(d => due.Contains(d));
+                foreach (var d in due) DestroyNow(d.obj);
+            }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (!obj) return;
+            if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
+            var go = obj as GameObject;
+            var comps = go != null ? go.Descendants(true).SelectMany(g => g.m_Components).ToList() : new List<Component> { obj as Component };
+            if (comps[0] == null) { obj.m_Destroyed = true; return; }
+            foreach (var b in comps.OfType<MonoBehaviour>())
+                if (b.m_Running && !b.m_Destroyed) { b.m_Running = false; Send(b, "OnDisable"); }
+            foreach (var b in comps.OfType<MonoBehaviour>())
+                if (b.m_Awoken && !b.m_Destroyed) Send(b, "OnDestroy");
+            foreach (var c in comps)
+            {
+                c.m_Destroyed = true;
+                if (go == null) c.gameObject.m_Components.Remove(c);
+                if (c is MonoBehaviour b) { StopCoroutines(r => r.m_Owner == b); CancelInvokes(b, null); }
+            }
+            if (go == null) return;
+            foreach (var g in go.Descendants(true).ToList()) g.m_Destroyed = true;
+            go.transform.m_Parent?.m_Children.Remove(go.transform);
+        }
+        #endregion
+
+        #region coroutines and invokes
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var c = new Coroutine(owner, routine);
+            lock (s_Coroutines) s_Coroutines.Add(c);
+            c.Advance();
+            return c;
+        }
+
+        internal static void StopCoroutines(Predicate<Coroutine> match)
+        {
+            lock (s_Coroutines)
+            {
+                foreach (var c in s_Coroutines.Where(c => match(c))) c.m_Stopped = true;
+                s_Coroutines.RemoveAll(match);
+            }
+        }
+
+        static void RunCoroutines(bool endOfFrame)
+        {
+            Coroutine[] list;
+            lock (s_Coroutines) list = s_Coroutines.ToArray();
+            foreach (var c in list)
+                if (!c.m_Stopped && !c.m_Done && c.Ready(endOfFrame)) c.Advance();
+            lock (s_Coroutines) s_Coroutines.RemoveAll(c => c.m_Done || c.m_Stopped);
+        }
+
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        {
+            s_Invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+        }
+        internal static void CancelInvokes(MonoBehaviour owner, string method) { s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method)); }
+        internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_Invokes.Any(i => i.owner == owner && (method == null || i.method == method)); }
+
+        static void RunInvokes()
+        {
+            foreach (var i in s_Invokes.Where(i => i.time <= Time.time + 1e-5f).ToList())
+            {
+                if (i.repeat > 0) i.time += i.repeat; else s_Invokes.Remove(i);
+                if (i.owner.m_Destroyed) { s_Invokes.Remove(i); continue; }
+                var m = i.owner.GetType().GetMethod(i.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                if (m != null) Call(i.owner, m, null);
+                else Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+            }
+        }
+        #endregion
+    }
+
+    public static class Time
+    {
+        static float s_DeltaTime, s_UnscaledDeltaTime;
+        internal static bool s_InFixed;
+
+        public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
+        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
+        public static float smoothDeltaTime { get { return s_DeltaTime; } }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
+        public static int frameCount { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        static float s_LevelLoadTime;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            s_UnscaledDeltaTime = dt;
+            s_DeltaTime = dt * timeScale;
+            time += s_DeltaTime;
+            unscaledTime += dt;
+        }
+        internal static void LevelLoaded() { s_LevelLoadTime = time; }
+        internal static void ResetClock()
+        {
+            s_DeltaTime = s_UnscaledDeltaTime = time = unscaledTime = fixedTime = s_LevelLoadTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+}

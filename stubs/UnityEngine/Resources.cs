@@ -1,0 +1,121 @@
+// Stands in for UnityEngine.Resources and SceneManagement: assets read from Assets/Resources, scenes built from registered files.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly string[] TextExtensions = { ".txt", ".csv", ".json", ".bytes", ".xml", ".html", ".htm", ".yaml", "" };
+        static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
+
+        internal static void Forget() { s_Cache.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var type = systemTypeInstance;
+            if (s_Cache.TryGetValue((path, type), out var cached) && cached) return cached;
+            var asset = Read(path, type);
+            if (asset != null) s_Cache[(path, type)] = asset;
+            return asset;
+        }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(path, type); }
+        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(1, null); }
+
+        static Object Read(string path, Type type)
+        {
+            var file = Path.Combine(EngineLoop.AssetsPath, "Resources", path);
+            string name = Path.GetFileName(path);
+            bool component = typeof(Component).IsAssignableFrom(type);
+            if (type == typeof(Object) || type == typeof(GameObject) || component)
+            {
+                GameObject prefab = null;
+                if (File.Exists(file + ".prefab"))
+                {
+                    prefab = Serialization.Load(File.ReadAllText(file + ".prefab"), path + ".prefab").FirstOrDefault();
+                    if (prefab != null) prefab.m_Name = name;
+                }
+                else if (type != typeof(Object) && !component) prefab = new GameObject(name, typeof(RectTransform), true);
+                if (prefab != null) return component ? prefab.GetComponent(type) : prefab;
+            }
+            if (type == typeof(Object) || type == typeof(TextAsset))
+            {
+                var text = TextExtensions.Select(e => file + e).FirstOrDefault(File.Exists);
+                if (text != null) return new TextAsset(File.ReadAllBytes(text)) { m_Name = name };
+                return null;
+            }
+            if (type.IsAbstract || component) return null;
+            var blank = (Object)Activator.CreateInstance(type, true);
+            blank.m_Name = name;
+            return blank;
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public string path { get; internal set; }
+        public bool isLoaded { get { return name != null; } }
+        public bool IsValid() { return name != null; }
+        public int buildIndex { get { return SceneManager.s_Registered.Keys.ToList().IndexOf(name); } }
+    }
+
+    public static class SceneManager
+    {
+        internal static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>();
+        static Scene s_Active;
+
+        internal static void Register(string name, string file) { s_Registered[name] = file; }
+        internal static void Forget() { s_Registered.Clear(); s_Active = default; }
+
+        public static Scene GetActiveScene() { return s_Active; }
+        public static int sceneCountInBuildSettings { get { return s_Registered.Count; } }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Begin(sceneName, mode, 0); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Begin(sceneName, mode, 3); }
+
+        static AsyncOperation Begin(string sceneName, LoadSceneMode mode, int frames)
+        {
+            if (!s_Registered.TryGetValue(sceneName, out var file))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                return null;
+            }
+            return new AsyncOperation(frames, () => Build(sceneName, file, mode));
+        }
+
+        static void Build(string sceneName, string file, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (var root in EngineLoop.Roots().Where(r => !r.m_Kept)) EngineLoop.DestroyNow(root);
+            var roots = Serialization.Load(File.ReadAllText(file), file);
+            s_Active = new Scene { name = sceneName, path = file };
+            Time.LevelLoaded();
+            foreach (var root in roots) root.m_Template = false;
+            foreach (var root in roots) root.RefreshHierarchy();
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public static partial class EngineLoop
+    {
+        public static void RegisterScene(string name, string sceneFile) { SceneManagement.SceneManager.Register(name, sceneFile); }
+    }
+}
