@@ -178,6 +178,12 @@ namespace UnityEngine
         public float length { get { return 0f; } }
     }
 
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+    }
+
     public class Font : Object { }
     public class Mesh : Object { }
     public class Terrain : Behaviour { }

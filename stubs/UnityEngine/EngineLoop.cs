@@ -34,10 +34,10 @@ namespace UnityEngine
         internal static void Register(GameObject go) { s_Objects.Add(go); }
         internal static void Register(MonoBehaviour b) { s_Behaviours.Add(b); }
         internal static IEnumerable<GameObject> LiveObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
-        internal static List<GameObject> Roots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
+        internal static List<GameObject> SceneRoots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
         internal static void MoveRoot(GameObject go, int index)
         {
-            var roots = Roots();
+            var roots = SceneRoots();
             index = Math.Max(0, Math.Min(index, roots.Count - 1));
             s_Objects.Remove(go);
             roots.Remove(go);
@@ -108,7 +108,7 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 Time.s_InFixed = true;
-                Time.fixedTime += Time.fixedDeltaTime;
+                Time.AdvanceFixed();
                 try { RunUpdate("FixedUpdate"); } finally { Time.s_InFixed = false; }
             }
             RunUpdate("Update");
@@ -173,7 +173,7 @@ namespace UnityEngine
 
         static void DestroyAll()
         {
-            foreach (var g in Roots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
+            foreach (var g in SceneRoots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
         }
         #endregion
 
@@ -264,34 +264,36 @@ namespace UnityEngine
 
     public static class Time
     {
+        static double s_Time, s_UnscaledTime, s_FixedTime, s_LevelLoadTime;
         static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static bool s_InFixed;
 
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float smoothDeltaTime { get { return s_DeltaTime; } }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
+        public static float time { get { return (float)s_Time; } }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
+        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
+        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        static float s_LevelLoadTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
             s_UnscaledDeltaTime = dt;
             s_DeltaTime = dt * timeScale;
-            time += s_DeltaTime;
-            unscaledTime += dt;
+            s_Time += s_DeltaTime;
+            s_UnscaledTime += dt;
         }
-        internal static void LevelLoaded() { s_LevelLoadTime = time; }
+        internal static void AdvanceFixed() { s_FixedTime += fixedDeltaTime; }
+        internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
         internal static void ResetClock()
         {
-            s_DeltaTime = s_UnscaledDeltaTime = time = unscaledTime = fixedTime = s_LevelLoadTime = 0f;
+            s_Time = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0;
+            s_DeltaTime = s_UnscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

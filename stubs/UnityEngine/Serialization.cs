@@ -75,28 +75,20 @@ namespace UnityEngine
             var t = v.GetType();
             if (t.IsValueType) return v;
             if (depth > 6) return Skip;
-            if (v is Array a)
+            if (v is Array || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
             {
-                var r = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) r.SetValue(Element(a.GetValue(i), map, depth), i);
-                return r;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var r = (IList)Activator.CreateInstance(t);
-                foreach (var x in (IList)v) r.Add(Element(x, map, depth));
-                return r;
+                var items = ((IList)v).Cast<object>().Select(x => CopyValue(x, map, depth + 1)).ToList();
+                if (items.Contains(Skip)) return Skip;
+                if (!(v is Array)) { var l = (IList)Activator.CreateInstance(t); items.ForEach(x => l.Add(x)); return l; }
+                var a = Array.CreateInstance(t.GetElementType(), items.Count);
+                for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+                return a;
             }
             if (!t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? "").StartsWith("System")) return Skip;
-            var copy = Activator.CreateInstance(t, true);
+            var copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             CopyFields(v, copy, map, depth + 1);
             return copy;
-        }
-
-        static object Element(object x, Dictionary<Object, Object> map, int depth)
-        {
-            var v = CopyValue(x, map, depth + 1);
-            return v == Skip ? null : v;
         }
         #endregion
 
@@ -247,7 +239,7 @@ namespace UnityEngine
             lock (s_Types)
             {
                 if (s_Types.TryGetValue(name, out var found)) return found;
-                var candidates = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
+                var candidates = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.FullName.StartsWith("System") && !a.FullName.StartsWith("Microsoft")).SelectMany(a =>
                 {
                     try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); }
                 }).Where(t => t.FullName.Replace('+', '.') == name || t.Name == name || t.FullName.Replace('+', '.').EndsWith("." + name)).ToList();
