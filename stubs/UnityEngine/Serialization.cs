@@ -18,8 +18,9 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> s_Copied = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
+        static bool NotSerialized(FieldInfo f) { return (f.Attributes & FieldAttributes.NotSerialized) != 0; }
         static bool IsEngine(Type t) { return t.Assembly == typeof(Object).Assembly; }
-        static bool Serialized(FieldInfo f) { return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized; }
+        static bool Serialized(FieldInfo f) { return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !NotSerialized(f); }
 
         // Fields Instantiate copies: all of an engine type's own state, the serialized fields of a game type.
         static FieldInfo[] CopiedFields(Type t)
@@ -29,7 +30,7 @@ namespace UnityEngine
                 if (s_Copied.TryGetValue(t, out var fields)) return fields;
                 var list = new List<FieldInfo>();
                 for (var k = t; k != null && k != typeof(Object) && k != typeof(object); k = k.BaseType)
-                    list.AddRange(k.GetFields(Members).Where(f => IsEngine(k) ? !f.IsNotSerialized : Serialized(f)));
+                    list.AddRange(k.GetFields(Members).Where(f => IsEngine(k) ? !NotSerialized(f) : Serialized(f)));
                 return s_Copied[t] = list.ToArray();
             }
         }
