@@ -34,10 +34,10 @@ namespace UnityEngine
         internal static void Register(GameObject go) { s_Objects.Add(go); }
         internal static void Register(MonoBehaviour b) { s_Behaviours.Add(b); }
         internal static IEnumerable<GameObject> LiveObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
-        internal static List<GameObject> SceneRoots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
+        internal static List<GameObject> Roots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
         internal static void MoveRoot(GameObject go, int index)
         {
-            var roots = SceneRoots();
+            var roots = Roots();
             index = Math.Max(0, Math.Min(index, roots.Count - 1));
             s_Objects.Remove(go);
             roots.Remove(go);
@@ -173,7 +173,7 @@ namespace UnityEngine
 
         static void DestroyAll()
         {
-            foreach (var g in SceneRoots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
+            foreach (var g in Roots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
         }
         #endregion
 

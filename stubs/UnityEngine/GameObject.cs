@@ -140,7 +140,7 @@ namespace UnityEngine
             {
                 var path = name.TrimStart('/');
                 int cut = path.IndexOf('/');
-                foreach (var root in EngineLoop.SceneRoots())
+                foreach (var root in EngineLoop.Roots())
                     if (root.m_Name == path.Substring(0, cut) && root.activeInHierarchy)
                     {
                         var t = root.transform.Find(path.Substring(cut + 1));

@@ -102,7 +102,7 @@ namespace UnityEngine.SceneManagement
         static void Build(string sceneName, string file, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
-                foreach (var root in EngineLoop.SceneRoots().Where(r => !r.m_Kept)) EngineLoop.DestroyNow(root);
+                foreach (var root in EngineLoop.Roots().Where(r => !r.m_Kept)) EngineLoop.DestroyNow(root);
             var roots = Serialization.Load(File.ReadAllText(file), file);
             s_Active = new Scene { name = sceneName, path = file };
             Time.LevelLoaded();

@@ -47,7 +47,7 @@ namespace UnityEngine
         }
         public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null); }
 
-        public int GetSiblingIndex() { return m_Parent == null ? EngineLoop.SceneRoots().IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this); }
+        public int GetSiblingIndex() { return m_Parent == null ? EngineLoop.Roots().IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) { EngineLoop.MoveRoot(m_GameObject, index); return; }
