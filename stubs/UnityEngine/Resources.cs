@@ -30,29 +30,25 @@ namespace UnityEngine
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(1, null); }
 
+        // A prefab or text file when there is one; else null for data and scripted prefabs, a blank asset for art.
         static Object Read(string path, Type type)
         {
             var file = Path.Combine(EngineLoop.AssetsPath, "Resources", path);
             string name = Path.GetFileName(path);
-            bool component = typeof(Component).IsAssignableFrom(type);
-            if (type == typeof(Object) || type == typeof(GameObject) || component)
+            bool component = typeof(Component).IsAssignableFrom(type), any = type == typeof(Object);
+            if ((any || component || type == typeof(GameObject)) && File.Exists(file + ".prefab"))
             {
-                GameObject prefab = null;
-                if (File.Exists(file + ".prefab"))
-                {
-                    prefab = Serialization.Load(File.ReadAllText(file + ".prefab"), path + ".prefab").FirstOrDefault();
-                    if (prefab != null) prefab.m_Name = name;
-                }
-                else if (type != typeof(Object) && !component) prefab = new GameObject(name, typeof(RectTransform), true);
-                if (prefab != null) return component ? prefab.GetComponent(type) : prefab;
+                var prefab = Serialization.Load(File.ReadAllText(file + ".prefab"), path + ".prefab").FirstOrDefault();
+                if (prefab != null) prefab.m_Name = name;
+                return component ? prefab?.GetComponent(type) : prefab;
             }
-            if (type == typeof(Object) || type == typeof(TextAsset))
+            if (any || type == typeof(TextAsset))
             {
                 var text = TextExtensions.Select(e => file + e).FirstOrDefault(File.Exists);
                 if (text != null) return new TextAsset(File.ReadAllBytes(text)) { m_Name = name };
-                return null;
             }
-            if (type.IsAbstract || component) return null;
+            if (type == typeof(TextAsset) || type.IsAbstract || component) return null;
+            if (any || type == typeof(GameObject)) return new GameObject(name, typeof(RectTransform), true);
             var blank = (Object)Activator.CreateInstance(type, true);
             blank.m_Name = name;
             return blank;
