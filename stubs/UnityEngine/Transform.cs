@@ -35,7 +35,7 @@ namespace UnityEngine
             bool wasActive = m_GameObject.activeInHierarchy;
             m_Parent?.m_Children.Remove(this);
             m_Parent = p;
-            p?.m_Children.Add(this);
+            if (p is null) EngineLoop.MoveRoot(m_GameObject, int.MaxValue); else p.m_Children.Add(this);
             if (worldPositionStays)
             {
                 position = pos;
