@@ -33,7 +33,7 @@ namespace UnityEngine
         public static string dataPath { get { return EngineLoop.AssetsPath; } }
         public static string streamingAssetsPath { get { return Path.Combine(EngineLoop.AssetsPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isPlaying { get { return true; } }
+        public static bool isPlaying { get { return !EngineLoop.HasQuit; } }
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
         public static string version { get { return "1.0"; } }

@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
         static float s_FixedAccumulator;
+        // True once Quit ran (and while Reset tears everything down): Application.isPlaying is then false.
         public static bool HasQuit { get; private set; }
         static bool s_QuitRequested;
 
@@ -159,6 +160,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            HasQuit = true;
             DestroyAll();
             s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStarts.Clear(); s_Coroutines.Clear();
             s_ToDestroy.Clear(); s_Invokes.Clear(); s_Operations.Clear();
