@@ -20,25 +20,20 @@ namespace UnityEngine
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
     {
         Color[] m_Pixels;
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
         internal Texture2D() : this(100, 100) { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         Color[] Pixels { get { return m_Pixels ?? (m_Pixels = new Color[width * height]); } }
         internal override Object CloneAsset()
@@ -72,8 +67,6 @@ namespace UnityEngine
                 for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, new Color(0, 0, 0, 1));
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public bool Resize(int width, int height) { this.width = width; this.height = height; m_Pixels = null; return true; }
 
         public byte[] EncodeToPNG()
         {
@@ -128,8 +121,6 @@ namespace UnityEngine
         public bool isPowerOfTwo { get; set; }
         internal RenderTexture() { }
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Sprite : Object
@@ -137,12 +128,10 @@ namespace UnityEngine
         Texture2D m_Texture;
         public Texture2D texture { get { return m_Texture ?? (m_Texture = new Texture2D { m_Name = name }); } }
         public Rect rect { get; private set; } = new Rect(0, 0, 100, 100);
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { m_Texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, m_Name = texture.name };
+            return new Sprite { m_Texture = texture, rect = rect, m_Name = texture.name };
         }
     }
 
@@ -157,32 +146,20 @@ namespace UnityEngine
         public Color color { get; set; } = new Color(1, 1, 1, 1);
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = new Vector2(1, 1);
         internal Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             m_Name = source.name;
             shader = source.shader; color = source.color; mainTexture = source.mainTexture;
-            mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
+            mainTextureOffset = source.mainTextureOffset;
         }
     }
 
-    public class AudioClip : Object
-    {
-        public float length { get { return 0f; } }
-    }
+    public class AudioClip : Object { }
+    public class AnimationClip : Object { }
 
-    public class AnimationClip : Object
-    {
-        public float length { get { return 0f; } }
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-    }
+    public class ScriptableObject : Object { }
 
     public class Font : Object { }
     public class Mesh : Object { }
@@ -194,9 +171,6 @@ namespace UnityEngine
         public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle { m_Data = binary, m_Name = "bundle" }; }
         public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? new AssetBundle { m_Data = File.ReadAllBytes(path), m_Name = Path.GetFileName(path) } : null; }
         public Object LoadAsset(string name) { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
-        public T LoadAsset<T>(string name) where T : Object { return null; }
-        public string[] GetAllAssetNames() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
     }
 
@@ -249,12 +223,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -269,12 +237,8 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public T Get<T>(string fieldName) { return default; }
         public T GetStatic<T>(string fieldName) { return default; }
-        public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return default; }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default; }
         public IntPtr GetRawObject() { return IntPtr.Zero; }
         public void Dispose() { }
     }

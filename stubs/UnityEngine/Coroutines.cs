@@ -14,7 +14,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -22,27 +21,6 @@ namespace UnityEngine
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until - 1e-5f; } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -102,9 +80,6 @@ namespace UnityEngine
         readonly Action m_OnDone;
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : m_Frames == 0 ? 0f : 0.9f * (m_Frames - m_FramesLeft) / m_Frames; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal AsyncOperation(int frames, Action onDone)
         {
@@ -116,11 +91,10 @@ namespace UnityEngine
         internal void Tick()
         {
             if (m_FramesLeft > 0) m_FramesLeft--;
-            if (m_FramesLeft > 0 || !allowSceneActivation) return;
+            if (m_FramesLeft > 0) return;
             EngineLoop.s_Operations.Remove(this);
             m_OnDone?.Invoke();
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 

@@ -109,7 +109,6 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 Time.s_InFixed = true;
-                Time.AdvanceFixed();
                 try { RunUpdate("FixedUpdate"); } finally { Time.s_InFixed = false; }
             }
             RunUpdate("Update");
@@ -266,18 +265,15 @@ namespace UnityEngine
 
     public static class Time
     {
-        static double s_Time, s_UnscaledTime, s_FixedTime, s_LevelLoadTime;
+        static double s_Time, s_UnscaledTime;
         static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static bool s_InFixed;
 
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
         public static float time { get { return (float)s_Time; } }
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -290,11 +286,9 @@ namespace UnityEngine
             s_Time += s_DeltaTime;
             s_UnscaledTime += dt;
         }
-        internal static void AdvanceFixed() { s_FixedTime += fixedDeltaTime; }
-        internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
         internal static void ResetClock()
         {
-            s_Time = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0;
+            s_Time = s_UnscaledTime = 0;
             s_DeltaTime = s_UnscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;

@@ -22,8 +22,6 @@ namespace UnityEngine.Events
         protected void Add(Delegate call) { m_Calls.Add(call); }
         protected void Remove(Delegate call) { m_Calls.Remove(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return m_Persistent.Count; }
-        public string GetPersistentMethodName(int index) { return m_Persistent[index].method.Name; }
 
         protected void InvokeAll(object[] args)
         {

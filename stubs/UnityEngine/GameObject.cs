@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -16,10 +15,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform)) { }
-        public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, Type transformType, bool template = false)
         {
             m_Name = name;
@@ -41,7 +36,6 @@ namespace UnityEngine
                 return m_ActiveSelf && !m_Template && !m_Destroyed && (p is null || p.gameObject.activeInHierarchy);
             }
         }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -87,10 +81,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return m_Components.FirstOrDefault(type.IsInstanceOfType); }
-        public Component GetComponent(string type) { return m_Components.FirstOrDefault(c => c.GetType().Name == type); }
         public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return m_Components.Where(type.IsInstanceOfType).ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(m_Components.OfType<T>()); }
 
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
         {
@@ -99,10 +91,10 @@ namespace UnityEngine
             foreach (var child in transform.m_Children.ToArray())
                 foreach (var g in child.gameObject.Descendants(includeInactive)) yield return g;
         }
-        internal IEnumerable<GameObject> Ancestors(bool includeInactive)
+        internal IEnumerable<GameObject> Ancestors()
         {
             for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject;
+                if (t.gameObject.activeInHierarchy) yield return t.gameObject;
         }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -120,18 +112,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
         public Component GetComponentInParent(Type type)
         {
-            return Ancestors(false).SelectMany(g => g.m_Components).FirstOrDefault(type.IsInstanceOfType);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Ancestors(includeInactive).SelectMany(g => g.m_Components).OfType<T>().ToArray(); }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (var c in m_Components.OfType<MonoBehaviour>().ToArray())
-            {
-                var m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (m != null) EngineLoop.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
+            return Ancestors().SelectMany(g => g.m_Components).FirstOrDefault(type.IsInstanceOfType);
         }
 
         public static GameObject Find(string name)
@@ -149,12 +130,6 @@ namespace UnityEngine
                 return null;
             }
             return EngineLoop.LiveObjects().FirstOrDefault(g => g.m_Name == name && g.activeInHierarchy);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineLoop.LiveObjects().Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray();
         }
     }
 }

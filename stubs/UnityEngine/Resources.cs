@@ -23,11 +23,7 @@ namespace UnityEngine
             if (asset != null) s_Cache[(path, type)] = asset;
             return asset;
         }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(path, type); }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-        public static void UnloadAsset(Object assetToUnload) { }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(path, typeof(T)); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(1, null); }
 
         // A prefab or text file when there is one; else null for data and scripted prefabs, a blank asset for art.
@@ -58,52 +54,39 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
-        public string path { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
-        public int buildIndex { get { return SceneManager.s_Registered.Keys.ToList().IndexOf(name); } }
     }
 
     public static class SceneManager
     {
-        internal static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>();
+        static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>();
         static Scene s_Active;
 
         internal static void Register(string name, string file) { s_Registered[name] = file; }
         internal static void Forget() { s_Registered.Clear(); s_Active = default; }
 
         public static Scene GetActiveScene() { return s_Active; }
-        public static int sceneCountInBuildSettings { get { return s_Registered.Count; } }
+        public static void LoadScene(string sceneName) { Begin(sceneName, 0); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return Begin(sceneName, 3); }
 
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Begin(sceneName, mode, 0); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Begin(sceneName, mode, 3); }
-
-        static AsyncOperation Begin(string sceneName, LoadSceneMode mode, int frames)
+        // Every root not kept is destroyed, then the registered file's roots are built and woken.
+        static AsyncOperation Begin(string sceneName, int frames)
         {
             if (!s_Registered.TryGetValue(sceneName, out var file))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
-            return new AsyncOperation(frames, () => Build(sceneName, file, mode));
-        }
-
-        static void Build(string sceneName, string file, LoadSceneMode mode)
-        {
-            if (mode == LoadSceneMode.Single)
+            return new AsyncOperation(frames, () =>
+            {
                 foreach (var root in EngineLoop.Roots().Where(r => !r.m_Kept)) EngineLoop.DestroyNow(root);
-            var roots = Serialization.Load(File.ReadAllText(file), file);
-            s_Active = new Scene { name = sceneName, path = file };
-            Time.LevelLoaded();
-            foreach (var root in roots) root.m_Template = false;
-            foreach (var root in roots) root.RefreshHierarchy();
+                var roots = Serialization.Load(File.ReadAllText(file), file);
+                s_Active = new Scene { name = sceneName };
+                foreach (var root in roots) root.m_Template = false;
+                foreach (var root in roots) root.RefreshHierarchy();
+            });
         }
     }
 }
