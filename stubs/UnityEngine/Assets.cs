@@ -156,7 +156,11 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        public float length { get { return 0f; } }
+    }
+
     public class AnimationClip : Object { }
 
     public class ScriptableObject : Object { }
