@@ -117,6 +117,8 @@ namespace UnityEngine
             for (int i = 0; i < lines.Length; i++)
             {
                 var line = lines[i].Trim();
+                int hash = line.IndexOf(" #");
+                if (hash >= 0 && line.IndexOf('"') < 0) line = line.Substring(0, hash).TrimEnd();
                 if (line.Length == 0 || line[0] == '#') continue;
                 var m = Binding.Match(line);
                 if (m.Success) { bindings.Add((i + 1, m)); continue; }
