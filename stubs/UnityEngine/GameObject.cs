@@ -75,7 +75,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             var c = AddDormant(componentType);
-            c.Refresh();
+            foreach (var added in m_Components.ToArray()) added.Refresh();
             return c;
         }
 
