@@ -1,0 +1,159 @@
+// Stands in for the engine's input module: taps, presses and drags delivered to the object at a hierarchy path, and a text view of the active hierarchy.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static partial class EngineLoop
+    {
+        static PointerEventData s_Pointer;
+
+        public static void Click(string path)
+        {
+            GameObject go = Target(path);
+            PointerEventData e = Press(go);
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
+            Send<IPointerClickHandler>(go, h => h.OnPointerClick(e));
+            s_Pointer = null;
+        }
+
+        public static void PointerDown(string path)
+        {
+            Press(Target(path));
+        }
+
+        public static void PointerUp(string path)
+        {
+            GameObject go = Target(path);
+            PointerEventData e = Pointer(go);
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
+            s_Pointer = null;
+        }
+
+        // One drag step of that many pixels from the press point (or the object's place when nothing is pressed), then the drag's end.
+        public static void Drag(string path, Vector2 delta)
+        {
+            GameObject go = Target(path);
+            PointerEventData e = Pointer(go);
+            e.delta = delta;
+            e.position = e.position + delta;
+            Send<IDragHandler>(go, h => h.OnDrag(e));
+            Send<IEndDragHandler>(go, h => h.OnEndDrag(e));
+        }
+
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (Transform root in Roots())
+                if (root.gameObject.activeInHierarchy) Write(sb, root, 0);
+            return sb.ToString();
+        }
+
+        static void Write(StringBuilder sb, Transform t, int depth)
+        {
+            sb.Append(' ', depth * 2).Append(t.name);
+            Button button = t.GetComponent<Button>();
+            if (button != null && button.enabled) sb.Append(button.IsInteractable() ? " [Button]" : " [Button, not interactable]");
+            Toggle toggle = t.GetComponent<Toggle>();
+            if (toggle != null && toggle.enabled) sb.Append(toggle.isOn ? " [Toggle on]" : " [Toggle off]");
+            InputField input = t.GetComponent<InputField>();
+            if (input != null && input.enabled) sb.Append(" [InputField]");
+            Text text = t.GetComponent<Text>();
+            if (text != null && text.enabled) sb.Append(" \"").Append((text.text ?? "").Replace("\n", "\\n")).Append('"');
+            sb.Append('\n');
+            for (int i = 0; i < t.childCount; i++)
+                if (t.GetChild(i).gameObject.activeSelf) Write(sb, t.GetChild(i), depth + 1);
+        }
+
+        static PointerEventData Press(GameObject go)
+        {
+            Vector2 at = ScreenPosition(go);
+            PointerEventData e = s_Pointer = new PointerEventData { position = at, pressPosition = at };
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
+            return e;
+        }
+
+        static PointerEventData Pointer(GameObject go)
+        {
+            if (s_Pointer == null)
+            {
+                Vector2 at = ScreenPosition(go);
+                s_Pointer = new PointerEventData { position = at, pressPosition = at };
+            }
+            return s_Pointer;
+        }
+
+        // Where the object shows on screen: through its canvas's camera, else the main camera, else its x and y.
+        static Vector2 ScreenPosition(GameObject go)
+        {
+            Canvas canvas = go.transform.GetComponentInParent<Canvas>();
+            Camera cam = canvas != null ? canvas.worldCamera : Camera.main;
+            Vector3 p = go.transform.position;
+            return cam != null ? (Vector2)cam.WorldToScreenPoint(p) : new Vector2(p.x, p.y);
+        }
+
+        // As the engine's event system does: the nearest object from the target upwards that has an enabled handler of that kind gets it, on each such component.
+        static void Send<T>(GameObject go, Action<T> call) where T : class, IEventSystemHandler
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                List<T> handlers = new List<T>();
+                foreach (Component c in t.GetComponents<Component>())
+                {
+                    Behaviour b = c as Behaviour;
+                    if (c is T && (b == null || b.isActiveAndEnabled)) handlers.Add(c as T);
+                }
+                if (handlers.Count == 0) continue;
+                foreach (T h in handlers) call(h);
+                return;
+            }
+        }
+
+        static GameObject Target(string path)
+        {
+            string[] parts = (path ?? "").Split('/');
+            Transform found = Find(Roots(), parts, 0);
+            if (found == null)
+            {
+                int depth = 0;
+                while (depth < parts.Length - 1 && Find(Roots(), parts[..(depth + 1)], 0) != null) depth++;
+                throw new InvalidOperationException(depth == 0
+                    ? "No active root object named \"" + parts[0] + "\" (path \"" + path + "\")"
+                    : "No active object \"" + parts[depth] + "\" under \"" + string.Join("/", parts, 0, depth) + "\" (path \"" + path + "\")");
+            }
+            for (Transform t = found; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.enabled && !g.blocksRaycasts)
+                    throw new InvalidOperationException("\"" + path + "\" cannot be tapped: the CanvasGroup on \"" + t.name + "\" blocks no raycasts");
+            }
+            return found.gameObject;
+        }
+
+        static Transform Find(IEnumerable<Transform> level, string[] parts, int i)
+        {
+            foreach (Transform t in level)
+            {
+                if (t.name != parts[i] || !t.gameObject.activeInHierarchy) continue;
+                if (i == parts.Length - 1) return t;
+                Transform deeper = Find(Children(t), parts, i + 1);
+                if (deeper != null) return deeper;
+            }
+            return null;
+        }
+
+        static IEnumerable<Transform> Children(Transform t)
+        {
+            for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
+        }
+
+        static IEnumerable<Transform> Roots()
+        {
+            foreach (Transform t in Object.FindObjectsOfType<Transform>())
+                if (t.parent == null) yield return t;
+        }
+    }
+}
