@@ -32,7 +32,7 @@ namespace UnityEngine
         // Half the view's height at that distance in front of the camera.
         float HalfHeight(float distance)
         {
-            return orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return orthographic ? orthographicSize : distance * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)

@@ -50,13 +50,13 @@ namespace UnityEngine
             for (int i = 0; i < 8; i++)
             {
                 Vector3 corner = c.transform.TransformPoint(new Vector3(center.x + ((i & 1) - 0.5f) * size.x, center.y + (((i >> 1) & 1) - 0.5f) * size.y, center.z + (((i >> 2) & 1) - 0.5f) * size.z));
-                for (int k = 0; k < 3; k++) { min[k] = System.Math.Min(min[k], corner[k]); max[k] = System.Math.Max(max[k], corner[k]); }
+                for (int k = 0; k < 3; k++) { min[k] = System.Math.Min(min[k], Axis(corner, k)); max[k] = System.Math.Max(max[k], Axis(corner, k)); }
             }
             float near = 0f, far = float.PositiveInfinity;
             distance = 0f;
             for (int k = 0; k < 3; k++)
             {
-                float o = ray.origin[k], dir = ray.direction[k];
+                float o = Axis(ray.origin, k), dir = Axis(ray.direction, k);
                 if (System.Math.Abs(dir) < 1e-8f)
                 {
                     if (o < min[k] || o > max[k]) return false;
@@ -70,6 +70,8 @@ namespace UnityEngine
             distance = near;
             return true;
         }
+
+        static float Axis(Vector3 v, int k) { return k == 0 ? v.x : (k == 1 ? v.y : v.z); }
     }
 
     public struct RaycastHit

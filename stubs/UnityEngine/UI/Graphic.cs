@@ -30,7 +30,7 @@ namespace UnityEngine.UI
         public override void SetNativeSize()
         {
             if (sprite != null && rectTransform != null)
-                rectTransform.sizeDelta = sprite.rect.size;
+                rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
 
