@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : MonoBehaviour
     {
         static Material s_DefaultMaterial;

@@ -125,6 +125,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : MonoBehaviour
     {
         public RectTransform content;
