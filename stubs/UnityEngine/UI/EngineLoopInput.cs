@@ -47,8 +47,8 @@ namespace UnityEngine
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (Transform root in Roots())
-                if (root.gameObject.activeInHierarchy) Write(sb, root, 0);
+            foreach (GameObject root in Roots())
+                if (root.activeInHierarchy) Write(sb, root.transform, 0);
             return sb.ToString();
         }
 
@@ -115,11 +115,11 @@ namespace UnityEngine
         static GameObject Target(string path)
         {
             string[] parts = (path ?? "").Split('/');
-            Transform found = Find(Roots(), parts, 0);
+            Transform found = Find(RootTransforms(), parts, 0);
             if (found == null)
             {
                 int depth = 0;
-                while (depth < parts.Length - 1 && Find(Roots(), parts[..(depth + 1)], 0) != null) depth++;
+                while (depth < parts.Length - 1 && Find(RootTransforms(), parts[..(depth + 1)], 0) != null) depth++;
                 throw new InvalidOperationException(depth == 0
                     ? "No active root object named \"" + parts[0] + "\" (path \"" + path + "\")"
                     : "No active object \"" + parts[depth] + "\" under \"" + string.Join("/", parts, 0, depth) + "\" (path \"" + path + "\")");
@@ -145,15 +145,14 @@ namespace UnityEngine
             return null;
         }
 
+        static IEnumerable<Transform> RootTransforms()
+        {
+            foreach (GameObject root in Roots()) yield return root.transform;
+        }
+
         static IEnumerable<Transform> Children(Transform t)
         {
             for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
-        }
-
-        static IEnumerable<Transform> Roots()
-        {
-            foreach (Transform t in Object.FindObjectsOfType<Transform>())
-                if (t.parent == null) yield return t;
         }
     }
 }
