@@ -10,6 +10,7 @@ namespace UnityEngine
     public static partial class EngineLoop
     {
         static PointerEventData s_Pointer;
+        static GameObject s_Pressed;
 
         public static void Click(string path)
         {
@@ -33,7 +34,7 @@ namespace UnityEngine
             s_Pointer = null;
         }
 
-        // One drag step of that many pixels from the press point (or the object's place when nothing is pressed), then the drag's end.
+        // One drag step of that many pixels from where the pointer is on that object (its place when it was not pressed), then the drag's end.
         public static void Drag(string path, Vector2 delta)
         {
             GameObject go = Target(path);
@@ -72,16 +73,18 @@ namespace UnityEngine
         {
             Vector2 at = ScreenPosition(go);
             PointerEventData e = s_Pointer = new PointerEventData { position = at, pressPosition = at };
+            s_Pressed = go;
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
             return e;
         }
 
         static PointerEventData Pointer(GameObject go)
         {
-            if (s_Pointer == null)
+            if (s_Pointer == null || s_Pressed != go)
             {
                 Vector2 at = ScreenPosition(go);
                 s_Pointer = new PointerEventData { position = at, pressPosition = at };
+                s_Pressed = go;
             }
             return s_Pointer;
         }
