@@ -50,7 +50,7 @@ namespace UnityEngine
         }
     }
 
-    public abstract class StateMachineBehaviour : Object
+    public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }

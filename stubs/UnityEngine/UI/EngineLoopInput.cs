@@ -48,7 +48,7 @@ namespace UnityEngine
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (GameObject root in Roots())
+            foreach (GameObject root in SceneRoots())
                 if (root.activeInHierarchy) Write(sb, root.transform, 0);
             return sb.ToString();
         }
@@ -150,7 +150,7 @@ namespace UnityEngine
 
         static IEnumerable<Transform> RootTransforms()
         {
-            foreach (GameObject root in Roots()) yield return root.transform;
+            foreach (GameObject root in SceneRoots()) yield return root.transform;
         }
 
         static IEnumerable<Transform> Children(Transform t)
