@@ -48,8 +48,7 @@ namespace UnityEngine
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (GameObject root in SceneRoots())
-                if (root.activeInHierarchy) Write(sb, root.transform, 0);
+            foreach (Transform root in RootTransforms()) Write(sb, root, 0);
             return sb.ToString();
         }
 
@@ -148,9 +147,11 @@ namespace UnityEngine
             return null;
         }
 
+        // The active scene roots, in their order.
         static IEnumerable<Transform> RootTransforms()
         {
-            foreach (GameObject root in SceneRoots()) yield return root.transform;
+            foreach (Transform t in Object.FindObjectsOfType<Transform>())
+                if (t.parent == null) yield return t;
         }
 
         static IEnumerable<Transform> Children(Transform t)
