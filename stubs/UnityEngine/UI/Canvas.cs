@@ -9,9 +9,20 @@ namespace UnityEngine
         public RenderMode renderMode;
         public int sortingOrder;
         public bool overrideSorting;
-        public float scaleFactor = 1f;
+        float m_ScaleFactor = 1f;
 
         public Camera worldCamera { get; set; }
+
+        public float scaleFactor
+        {
+            get
+            {
+                UI.CanvasScaler scaler = GetComponent<UI.CanvasScaler>();
+                return scaler != null && scaler.enabled ? scaler.ScaleFor(Screen.width, Screen.height) : m_ScaleFactor;
+            }
+            set { m_ScaleFactor = value; }
+        }
+
         public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
     }
 
@@ -25,7 +36,17 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class CanvasScaler : MonoBehaviour { }
+    // Scales its canvas with the screen: the width and height ratios to the reference resolution, blended by matchWidthOrHeight.
+    public class CanvasScaler : MonoBehaviour
+    {
+        public Vector2 referenceResolution = new Vector2(800f, 600f);
+        public float matchWidthOrHeight;
+
+        internal float ScaleFor(float width, float height)
+        {
+            return (float)(System.Math.Pow(width / referenceResolution.x, 1f - matchWidthOrHeight) * System.Math.Pow(height / referenceResolution.y, matchWidthOrHeight));
+        }
+    }
     public class GraphicRaycaster : MonoBehaviour { }
     public class Mask : MonoBehaviour { }
     public class RectMask2D : MonoBehaviour { }
