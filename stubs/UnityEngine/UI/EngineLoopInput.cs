@@ -88,13 +88,14 @@ namespace UnityEngine
             return s_Pointer;
         }
 
-        // Where the object shows on screen: through its canvas's camera, else the main camera, else its x and y.
+        // Where the object shows on screen: through its canvas's camera, else the main camera, else (or when that camera cannot see it) its x and y.
         static Vector2 ScreenPosition(GameObject go)
         {
             Canvas canvas = go.transform.GetComponentInParent<Canvas>();
             Camera cam = canvas != null ? canvas.worldCamera : Camera.main;
             Vector3 p = go.transform.position;
-            return cam != null ? (Vector2)cam.WorldToScreenPoint(p) : new Vector2(p.x, p.y);
+            Vector3 s = cam != null ? cam.WorldToScreenPoint(p) : p;
+            return float.IsFinite(s.x) && float.IsFinite(s.y) ? new Vector2(s.x, s.y) : new Vector2(p.x, p.y);
         }
 
         // As the engine's event system does: the nearest object from the target upwards that has an enabled handler of that kind gets it, on each such component.
