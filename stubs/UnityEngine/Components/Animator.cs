@@ -1,4 +1,5 @@
 // Stands in for the engine's animation components: Animator (parameters and the last state played), AnimatorStateInfo, StateMachineBehaviour and legacy Animation.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,8 +7,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-        string m_State;
-        float m_StateTime;
+        [NonSerialized] string m_State;
+        [NonSerialized] float m_StateTime;
         public float speed = 1f;
 
         public void Play(string stateName)
@@ -57,7 +58,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        string m_Playing;
+        [NonSerialized] string m_Playing;
 
         public bool isPlaying { get { return m_Playing != null; } }
         public bool IsPlaying(string name) { return m_Playing == name; }

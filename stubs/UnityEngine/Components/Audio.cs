@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        bool m_Playing;
-        float m_Started;
+        [System.NonSerialized] bool m_Playing;
+        [System.NonSerialized] float m_Started;
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        Material m_Material;
+        [System.NonSerialized] Material m_Material;
         public bool enabled = true;
         public Material sharedMaterial;
         public int sortingOrder;
@@ -30,8 +30,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        bool m_Playing;
-        float m_Started;
+        [System.NonSerialized] bool m_Playing;
+        [System.NonSerialized] float m_Started;
         public float duration = 5f;
         public bool loop = true;
 
