@@ -9,7 +9,7 @@ namespace UnityEngine
         public bool mute;
 
         // Playing from Play until Stop or Pause: the stand-in's clips have no length.
-        public bool isPlaying { get; private set; }
+        [field: System.NonSerialized] public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
