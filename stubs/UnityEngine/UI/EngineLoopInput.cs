@@ -60,7 +60,9 @@ namespace UnityEngine
             Toggle toggle = t.GetComponent<Toggle>();
             if (toggle != null && toggle.enabled) sb.Append(toggle.isOn ? " [Toggle on]" : " [Toggle off]");
             InputField input = t.GetComponent<InputField>();
-            if (input != null && input.enabled) sb.Append(" [InputField]");
+            if (input != null && input.enabled) sb.Append(" [InputField \"").Append(input.text).Append("\"]");
+            Slider slider = t.GetComponent<Slider>();
+            if (slider != null && slider.enabled) sb.Append(" [Slider ").Append(slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
             Text text = t.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append(" \"").Append((text.text ?? "").Replace("\n", "\\n")).Append('"');
             sb.Append('\n');
