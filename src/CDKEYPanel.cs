@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using PelviRio;
+using Garvibex;
+using Garvibex.UI;
 
 
 public class CDKEYPanel : UIPanelBase {

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Garvibex.UI;
+using Garvibex;
+using PelviRio;
 using UnityEngine.UI;
 using System;
 

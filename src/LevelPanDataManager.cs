@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PelviRio;
-using Garvibex.CoreEngine;
 
 namespace Garvibex
 {

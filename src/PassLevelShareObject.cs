@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Garvibex.UI;
 
 public class PassLevelShareObject : ShareObject {
     public Text m_UDID;

@@ -1,5 +1,7 @@
 using UnityEngine;
 using Garvibex.UI;
+using Garvibex;
+using PelviRio;
 using UnityEngine.UI;
 using DG.Tweening;
 using System;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Garvibex.UI;
 using DG.Tweening;
 using PelviRio;
+using Garvibex;
 
 public class UILevelPanel : UIPanelBase,IDragPanel
 {

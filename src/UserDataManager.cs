@@ -4,7 +4,6 @@ using System.Text;
 using System.IO;
 using PelviRio;
 using UnityEngine;
-using CitrusAsset;
 using System.Security.Cryptography;
 using CodeStage.AntiCheat.ObscuredTypes;
 

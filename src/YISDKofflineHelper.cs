@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using YISDK;
 using PelviRio;
 using System.Runtime.InteropServices;
 

@@ -4,7 +4,6 @@ using DG.Tweening;
 using PelviRio;
 using Garvibex.UI;
 using Garvibex.Core;
-using Garvibex.SceneManagement;
 
 namespace Garvibex.Battle
 {

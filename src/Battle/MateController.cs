@@ -2,7 +2,6 @@ using UnityEngine;
 using PelviRio;
 using Garvibex.UI;
 using Garvibex.Core;
-using Garvibex.SceneManagement;
 
 namespace Garvibex.Battle
 {

@@ -6,7 +6,6 @@ using DG.Tweening;
 using Garvibex.Battle;
 using PelviRio;
 using Garvibex.UI;
-using Garvibex.Hotfix;
 
 namespace Garvibex.Core
 {

@@ -8,11 +8,9 @@ using System.IO;
 using System.Text;
 using System.Net;
 using System.Threading;
-using ProtocolBuffer;
 using PomeloProtobuf;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
-using CodeStage.AntiCheat.Storage;
 
 namespace PelviRio
 {

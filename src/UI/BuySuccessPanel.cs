@@ -1,6 +1,5 @@
 using PelviRio;
 using UnityEngine.UI;
-using RealWorldTerrain;
 using UnityEngine;
 using DG.Tweening;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using PelviRio;
-using CitrusGame;
 using UnityEngine.UI;
 namespace Garvibex.UI
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using LitJson;
 using PelviRio.UI;
-using JsonFx.Json;
 using DG.Tweening;
 using System.Linq;
 

@@ -2,9 +2,7 @@ using PelviRio;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using LitJson;
 using PelviRio.UI;
-using JsonFx.Json;
 using DG.Tweening;
 
 namespace Garvibex.UI

@@ -2,7 +2,6 @@ using PelviRio;
 using PelviRio.UI;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using RealWorldTerrain;
 using UnityEngine;
 namespace Garvibex.UI
 {

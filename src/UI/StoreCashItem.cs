@@ -1,6 +1,5 @@
 using PelviRio.UI;
 using UnityEngine.UI;
-using RealWorldTerrain;
 
 namespace Garvibex.UI
 {

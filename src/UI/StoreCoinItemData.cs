@@ -1,9 +1,7 @@
 using PelviRio;
 using UnityEngine;
 using UnityEngine.UI;
-using LitJson;
 using PelviRio.UI;
-using JsonFx.Json;
 using DG.Tweening;
 
 namespace Garvibex.UI

@@ -1,11 +1,8 @@
 using PelviRio;
 using UnityEngine;
 using UnityEngine.UI;
-using LitJson;
 using PelviRio.UI;
-using JsonFx.Json;
 using DG.Tweening;
-using UnityEngine.Analytics;
 
 namespace Garvibex.UI
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using LitJson;
 using PelviRio.UI;
-using JsonFx.Json;
 using DG.Tweening;
 using System.Linq;
-using UnityEngine.Analytics;
-using CommunityLib;
 
 namespace Garvibex.UI
 {

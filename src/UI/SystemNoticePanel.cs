@@ -6,7 +6,6 @@ using DG.Tweening;
 using PelviRio;
 using PelviRio.UI;
 using UnityEngine.EventSystems;
-using JsonFx.Json;
 
 namespace Garvibex.UI
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using PelviRio;
-using GeEngine;
 using Garvibex.UI;
 using UnityEngine.UI;
 
