@@ -5,9 +5,9 @@ namespace com.adjust.sdk
 {
     public static class Util
     {
-        public enum Environment { Sandbox, Production }
+        public enum Environment { Production }
 
-        public enum LogLevel { Verbose, Debug, Info, Warn, Error, Assert }
+        public enum LogLevel { Info }
     }
 
     public interface IAdjust

@@ -13,8 +13,6 @@ namespace SimpleJson
 {
     public class JsonObject : Dictionary<string, object>
     {
-        public JsonObject() { }
-
         public override string ToString()
         {
             return SimpleJson.SerializeObject(this);
@@ -23,8 +21,6 @@ namespace SimpleJson
 
     public class JsonArray : List<object>
     {
-        public JsonArray() { }
-
         public override string ToString()
         {
             return SimpleJson.SerializeObject(this);
@@ -42,7 +38,7 @@ namespace SimpleJson
             }
         }
 
-        public static string SerializeObject(object json)
+        internal static string SerializeObject(object json)
         {
             using (MemoryStream ms = new MemoryStream())
             {
