@@ -64,7 +64,7 @@ namespace DG.Tweening
             if (!m_StartupDone)
             {
                 m_StartupDone = true;
-                Startup();
+                if (!TargetDestroyed) Startup();
             }
             time = Math.Max(0f, Math.Min(time, FullDuration));
             if (FullDuration - time < 1e-5f) time = FullDuration;
