@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class BattleAddScoreArg : EventArgs
+    {
+        public int Score;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class BattleScoreChangeArg : EventArgs
+    {
+        public int Score;
+    }
+}

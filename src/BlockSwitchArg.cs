@@ -1,0 +1,10 @@
+using System;
+
+namespace Garvibex
+{
+    public class BlockSwitchArg : EventArgs
+    {
+        public Coordinate fromCoord;
+        public Coordinate toCoord;
+    }
+}

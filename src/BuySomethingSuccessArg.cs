@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class BuySomethingSuccessArg : EventArgs
+    {
+        public string ProductId;
+    }
+}

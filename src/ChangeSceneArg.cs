@@ -1,0 +1,10 @@
+using System;
+
+namespace Garvibex
+{
+    public class ChangeSceneArg : EventArgs
+    {
+        public Level From;
+        public Level To;
+    }
+}

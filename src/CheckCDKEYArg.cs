@@ -1,0 +1,12 @@
+using System;
+
+namespace Garvibex
+{
+    public class CheckCDKEYArg : EventArgs
+    {
+        /// <summary>
+        /// A CheckCDKEYCode value.
+        /// </summary>
+        public int code;
+    }
+}

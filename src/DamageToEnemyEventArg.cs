@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class DamageToEnemyEventArg : EventArgs
+    {
+        public int Damage;
+    }
+}

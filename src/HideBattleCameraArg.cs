@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class HideBattleCameraArg : EventArgs
+    {
+        public bool isshow;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class HideWorldCameraArg : EventArgs
+    {
+        public bool isHide;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using PelviRio;
+
+namespace Garvibex
+{
+    public class HttpCallBackArg : EventArgs
+    {
+        public ProtocolMessage message;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class PlayerSkillStateArg : EventArgs
+    {
+        public bool IsEnd;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class RefreshCurrentLevelArg : EventArgs
+    {
+        public int Levelid;
+    }
+}

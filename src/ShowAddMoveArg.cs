@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class ShowAddMoveArg : EventArgs
+    {
+        public LimitType type;
+    }
+}

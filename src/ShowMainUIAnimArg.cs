@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class ShowMainUIAnimArg : EventArgs
+    {
+        public bool IsShow;
+    }
+}

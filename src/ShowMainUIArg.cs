@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class ShowMainUIArg : EventArgs
+    {
+        public bool isShow;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex
+{
+    public class TutorialEndArg : EventArgs
+    {
+        public int ID;
+    }
+}
