@@ -10,6 +10,7 @@ namespace UnityEngine
     public static partial class EngineLoop
     {
         static PointerEventData s_Pointer;
+        static GameObject s_Pressed;
 
         public static void Click(string path)
         {
@@ -33,7 +34,7 @@ namespace UnityEngine
             s_Pointer = null;
         }
 
-        // One drag step of that many pixels from the press point (or the object's place when nothing is pressed), then the drag's end.
+        // One drag step of that many pixels from where the pointer is on that object (its place when it was not pressed), then the drag's end.
         public static void Drag(string path, Vector2 delta)
         {
             GameObject go = Target(path);
@@ -47,8 +48,7 @@ namespace UnityEngine
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (Transform root in Roots())
-                if (root.gameObject.activeInHierarchy) Write(sb, root, 0);
+            foreach (Transform root in RootTransforms()) Write(sb, root, 0);
             return sb.ToString();
         }
 
@@ -72,27 +72,30 @@ namespace UnityEngine
         {
             Vector2 at = ScreenPosition(go);
             PointerEventData e = s_Pointer = new PointerEventData { position = at, pressPosition = at };
+            s_Pressed = go;
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
             return e;
         }
 
         static PointerEventData Pointer(GameObject go)
         {
-            if (s_Pointer == null)
+            if (s_Pointer == null || s_Pressed != go)
             {
                 Vector2 at = ScreenPosition(go);
                 s_Pointer = new PointerEventData { position = at, pressPosition = at };
+                s_Pressed = go;
             }
             return s_Pointer;
         }
 
-        // Where the object shows on screen: through its canvas's camera, else the main camera, else its x and y.
+        // Where the object shows on screen: through its canvas's camera, else the main camera, else (or when that camera cannot see it) its x and y.
         static Vector2 ScreenPosition(GameObject go)
         {
             Canvas canvas = go.transform.GetComponentInParent<Canvas>();
             Camera cam = canvas != null ? canvas.worldCamera : Camera.main;
             Vector3 p = go.transform.position;
-            return cam != null ? (Vector2)cam.WorldToScreenPoint(p) : new Vector2(p.x, p.y);
+            Vector3 s = cam != null ? cam.WorldToScreenPoint(p) : p;
+            return float.IsFinite(s.x) && float.IsFinite(s.y) ? new Vector2(s.x, s.y) : new Vector2(p.x, p.y);
         }
 
         // As the engine's event system does: the nearest object from the target upwards that has an enabled handler of that kind gets it, on each such component.
@@ -115,11 +118,11 @@ namespace UnityEngine
         static GameObject Target(string path)
         {
             string[] parts = (path ?? "").Split('/');
-            Transform found = Find(Roots(), parts, 0);
+            Transform found = Find(RootTransforms(), parts, 0);
             if (found == null)
             {
                 int depth = 0;
-                while (depth < parts.Length - 1 && Find(Roots(), parts[..(depth + 1)], 0) != null) depth++;
+                while (depth < parts.Length - 1 && Find(RootTransforms(), parts[..(depth + 1)], 0) != null) depth++;
                 throw new InvalidOperationException(depth == 0
                     ? "No active root object named \"" + parts[0] + "\" (path \"" + path + "\")"
                     : "No active object \"" + parts[depth] + "\" under \"" + string.Join("/", parts, 0, depth) + "\" (path \"" + path + "\")");
@@ -145,15 +148,16 @@ namespace UnityEngine
             return null;
         }
 
-        static IEnumerable<Transform> Children(Transform t)
-        {
-            for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
-        }
-
-        static IEnumerable<Transform> Roots()
+        // The active scene roots, in their order.
+        static IEnumerable<Transform> RootTransforms()
         {
             foreach (Transform t in Object.FindObjectsOfType<Transform>())
                 if (t.parent == null) yield return t;
+        }
+
+        static IEnumerable<Transform> Children(Transform t)
+        {
+            for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
         }
     }
 }
