@@ -127,6 +127,7 @@ namespace Garvibex
         /// </summary>
         None = -1,                      //无法消除
         Self = 0,                       //自身消除
+        Normal = Self,
         Nearby = 1,                     //相邻消除
         Collect = 2,                    //收集消除
     }
@@ -237,6 +238,7 @@ namespace Garvibex
         /// </summary>
         None = -1,                //无
         Self = 0,                 //自身
+        Default = Self,
         SquareSmall = 1,          //九宫格
         Column = 2,               //列
         Row = 3,                  //行
@@ -404,6 +406,9 @@ namespace Garvibex
         Wall = 160010,
         Roll = 160011,
         Juice = 160012,
+        Panblock_160001 = Normal,
+        Panblock_160004 = Empty,
+        Panblock_160010 = Wall,
 
         /// <summary>
         /// PanBlockEnd is one past Juice, so Normal to PanBlockEnd works as a half-open id range.

@@ -1,0 +1,4 @@
+namespace Garvibex.Core
+{
+    public delegate bool CheckDelegate();
+}

@@ -1,0 +1,10 @@
+namespace Garvibex.Core
+{
+    public enum CoreCommandType
+    {
+        Attack,
+        BlockCollect,
+        Collect,
+        EliminateInfo,
+    }
+}

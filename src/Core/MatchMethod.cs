@@ -1,0 +1,13 @@
+namespace Garvibex.Core
+{
+    public enum MatchMethod
+    {
+        None,
+        MatchThree,
+        MatchFourH,
+        MatchFourV,
+        MatchL,
+        MatchT,
+        MatchFive,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Garvibex.Core
+{
+    public enum PanRollState
+    {
+        PanRollState_None,
+        Pan,
+        Block,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Garvibex.Core
+{
+    public enum PanStateID
+    {
+        Lock = 1,
+        Relocate,
+    }
+}

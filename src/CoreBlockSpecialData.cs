@@ -1,0 +1,28 @@
+using PelviRio;
+
+namespace Garvibex
+{
+    /// <summary>
+    /// A multi-cell special block and the score it gives when collected.
+    /// Columns: Id, Description, Score.
+    /// </summary>
+    public class CoreBlockSpecialData : CSVData
+    {
+        string m_description;
+        int m_score;
+
+        public int Score
+        {
+            get { return m_score; }
+        }
+
+        public override bool ParseCSV(string[] ItemData)
+        {
+            CSVUtility csv = new CSVUtility(ItemData);
+            m_Id = csv.GetInt;
+            m_description = csv.GetString;
+            m_score = csv.GetInt;
+            return true;
+        }
+    }
+}
