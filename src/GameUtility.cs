@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Garvibex
+{
+    /// <summary>
+    /// Game-wide constants and small helpers.
+    /// </summary>
+    public static class GameUtility
+    {
+        /// <summary>
+        /// The level a first-time player starts on, before the world map.
+        /// </summary>
+        public const int DemoLevelID = 150000;
+
+        #region 路径
+        public static string PlatformPersistentDataPath(string fileName)
+        {
+            return Application.persistentDataPath + "/" + fileName;
+        }
+
+        /// <summary>
+        /// A local file path as a url that WWW can read.
+        /// </summary>
+        public static string PlatformPath(string filePath)
+        {
+            return "file://" + filePath;
+        }
+        #endregion
+
+        #region 资源信息
+        /// <summary>
+        /// Reads lines of FileName,FileVersion,SaveFolder,SavePath,dep1|dep2 (SaveFolder 1 =
+        /// resources, 2 = sandBox), the format AssetManager.ReWriteResInfoFile writes. Blank
+        /// lines and lines with fewer than four fields are skipped.
+        /// </summary>
+        public static Dictionary<string, GameAssetInfo> ReadGameAssetInfoText(string text)
+        {
+            Dictionary<string, GameAssetInfo> ret = new Dictionary<string, GameAssetInfo>();
+            foreach (string line in text.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] fields = line.Split(',');
+                if (fields.Length < 4)
+                {
+                    continue;
+                }
+                GameAssetInfo info = new GameAssetInfo();
+                info.FileName = fields[0].Trim();
+                info.FileVersion = fields[1].Trim();
+                info.SaveFolder = (AssetSaveFolder)int.Parse(fields[2]);
+                info.SavePath = fields[3].Trim();
+                if (fields.Length > 4)
+                {
+                    foreach (string dep in fields[4].Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        info.Dependencies.Add(dep.Trim());
+                    }
+                }
+                ret[info.FileName] = info;
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads lines of AssetbundleName,Version,Md5,lenght, the format
+        /// AssetManager.ReWriteAssetInfoFile writes.
+        /// </summary>
+        public static Dictionary<string, AssetbundleInfo> ReadAssetbundleInfoText(string text)
+        {
+            Dictionary<string, AssetbundleInfo> ret = new Dictionary<string, AssetbundleInfo>();
+            foreach (string line in text.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] fields = line.Split(',');
+                if (fields.Length < 4)
+                {
+                    continue;
+                }
+                AssetbundleInfo info = new AssetbundleInfo();
+                info.AssetbundleName = fields[0].Trim();
+                info.Version = fields[1].Trim();
+                info.Md5 = fields[2].Trim();
+                info.lenght = fields[3].Trim();
+                int size;
+                if (int.TryParse(info.lenght, out size))
+                {
+                    info.AssetSize = size;
+                }
+                ret[info.AssetbundleName] = info;
+            }
+            return ret;
+        }
+        #endregion
+
+        #region 时间
+        public static bool IsDateSameMonth(DateTime a, DateTime b)
+        {
+            return a.Year == b.Year && a.Month == b.Month;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelviRio
+{
+    public class CSVData : Garvibex.CSVData
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Garvibex
+{
+    /// <summary>
+    /// One skill range row. Nothing reads a column past the id yet.
+    /// </summary>
+    public class SkillRangeData : CSVData
+    {
+        public override bool ParseCSV(string[] ItemData)
+        {
+            bool ret = true;
+            CSVUtility csv = new CSVUtility(ItemData);
+            m_Id = csv.GetInt;
+            return ret;
+        }
+    }
+}
