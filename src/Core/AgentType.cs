@@ -1,4 +1,4 @@
-namespace DataTable
+namespace Garvibex.Core
 {
     /// <summary>
     /// Counts handed to a block's turn-range function by the agent that triggers it.
