@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
         static float s_FixedAccumulator;
+        // True once Quit ran (and while Reset tears everything down): Application.isPlaying is then false.
         public static bool HasQuit { get; private set; }
         static bool s_QuitRequested;
 
@@ -34,10 +35,10 @@ namespace UnityEngine
         internal static void Register(GameObject go) { s_Objects.Add(go); }
         internal static void Register(MonoBehaviour b) { s_Behaviours.Add(b); }
         internal static IEnumerable<GameObject> LiveObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
-        internal static List<GameObject> SceneRoots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
+        internal static List<GameObject> Roots() { return s_Objects.Where(g => !g.m_Destroyed && !g.m_Template && g.transform.parent is null).ToList(); }
         internal static void MoveRoot(GameObject go, int index)
         {
-            var roots = SceneRoots();
+            var roots = Roots();
             index = Math.Max(0, Math.Min(index, roots.Count - 1));
             s_Objects.Remove(go);
             roots.Remove(go);
@@ -159,6 +160,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            HasQuit = true;
             DestroyAll();
             s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStarts.Clear(); s_Coroutines.Clear();
             s_ToDestroy.Clear(); s_Invokes.Clear(); s_Operations.Clear();
@@ -173,7 +175,7 @@ namespace UnityEngine
 
         static void DestroyAll()
         {
-            foreach (var g in SceneRoots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
+            foreach (var g in Roots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
         }
         #endregion
 
