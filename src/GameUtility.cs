@@ -13,6 +13,12 @@ namespace Garvibex
         /// The level a first-time player starts on, before the world map.
         /// </summary>
         public const int DemoLevelID = 150000;
+        /// <summary>
+        /// Scores at or above this are not reported to the server.
+        /// </summary>
+        public const int MaxScore = 10000000;
+        public const int CashItemId = 90002;
+        public const int EnergyItemId = 90003;
 
         #region 路径
         public static string PlatformPersistentDataPath(string fileName)
@@ -87,6 +93,53 @@ namespace Garvibex
                     info.AssetSize = size;
                 }
                 ret[info.AssetbundleName] = info;
+            }
+            return ret;
+        }
+        #endregion
+
+        #region 数据
+        public static string GetString(StringType type)
+        {
+            return StringDataManager.Instance.GetSafeData((int)type).EngStr;
+        }
+
+        public static string GetString(StringType first, StringType second)
+        {
+            return GetString(first) + GetString(second);
+        }
+
+        /// <summary>
+        /// The level index of a level id (its board number); 0 for an unknown id.
+        /// </summary>
+        public static int GetLevelByLevelId(int levelId)
+        {
+            return LevelDataManager.Instance.GetLevelIndex(levelId);
+        }
+
+        /// <summary>
+        /// Draws one reward, each weighted by its Percent; null for an empty list or no weight.
+        /// </summary>
+        public static UserItemData GetRandomItemInList(List<RandomReward> list)
+        {
+            UserItemData ret = null;
+            int total = 0;
+            for (int i = 0; i < list.Count; i++)
+            {
+                total += list[i].Percent;
+            }
+            if (total > 0)
+            {
+                int rand = UnityEngine.Random.Range(0, total);
+                for (int i = 0; i < list.Count; i++)
+                {
+                    rand -= list[i].Percent;
+                    if (rand < 0)
+                    {
+                        ret = new UserItemData(list[i].ItemId, list[i].Count);
+                        break;
+                    }
+                }
             }
             return ret;
         }
