@@ -35,7 +35,7 @@ namespace UnityEngine
             bool wasActive = m_GameObject.activeInHierarchy;
             m_Parent?.m_Children.Remove(this);
             m_Parent = p;
-            p?.m_Children.Add(this);
+            if (p is null) EngineLoop.MoveRoot(m_GameObject, int.MaxValue); else p.m_Children.Add(this);
             if (worldPositionStays)
             {
                 position = pos;
@@ -47,7 +47,7 @@ namespace UnityEngine
         }
         public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null); }
 
-        public int GetSiblingIndex() { return m_Parent == null ? EngineLoop.SceneRoots().IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this); }
+        public int GetSiblingIndex() { return m_Parent == null ? EngineLoop.Roots().IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) { EngineLoop.MoveRoot(m_GameObject, index); return; }
