@@ -10,6 +10,7 @@ namespace UnityEngine
     public static partial class EngineLoop
     {
         static PointerEventData s_Pointer;
+        static GameObject s_Pressed;
 
         public static void Click(string path)
         {
@@ -33,7 +34,7 @@ namespace UnityEngine
             s_Pointer = null;
         }
 
-        // One drag step of that many pixels from the press point (or the object's place when nothing is pressed), then the drag's end.
+        // One drag step of that many pixels from where the pointer is on that object (its place when it was not pressed), then the drag's end.
         public static void Drag(string path, Vector2 delta)
         {
             GameObject go = Target(path);
@@ -47,8 +48,7 @@ namespace UnityEngine
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (GameObject root in Roots())
-                if (root.activeInHierarchy) Write(sb, root.transform, 0);
+            foreach (Transform root in RootTransforms()) Write(sb, root, 0);
             return sb.ToString();
         }
 
@@ -72,27 +72,30 @@ namespace UnityEngine
         {
             Vector2 at = ScreenPosition(go);
             PointerEventData e = s_Pointer = new PointerEventData { position = at, pressPosition = at };
+            s_Pressed = go;
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
             return e;
         }
 
         static PointerEventData Pointer(GameObject go)
         {
-            if (s_Pointer == null)
+            if (s_Pointer == null || s_Pressed != go)
             {
                 Vector2 at = ScreenPosition(go);
                 s_Pointer = new PointerEventData { position = at, pressPosition = at };
+                s_Pressed = go;
             }
             return s_Pointer;
         }
 
-        // Where the object shows on screen: through its canvas's camera, else the main camera, else its x and y.
+        // Where the object shows on screen: through its canvas's camera, else the main camera, else (or when that camera cannot see it) its x and y.
         static Vector2 ScreenPosition(GameObject go)
         {
             Canvas canvas = go.transform.GetComponentInParent<Canvas>();
             Camera cam = canvas != null ? canvas.worldCamera : Camera.main;
             Vector3 p = go.transform.position;
-            return cam != null ? (Vector2)cam.WorldToScreenPoint(p) : new Vector2(p.x, p.y);
+            Vector3 s = cam != null ? cam.WorldToScreenPoint(p) : p;
+            return float.IsFinite(s.x) && float.IsFinite(s.y) ? new Vector2(s.x, s.y) : new Vector2(p.x, p.y);
         }
 
         // As the engine's event system does: the nearest object from the target upwards that has an enabled handler of that kind gets it, on each such component.
@@ -145,9 +148,11 @@ namespace UnityEngine
             return null;
         }
 
+        // The active scene roots, in their order.
         static IEnumerable<Transform> RootTransforms()
         {
-            foreach (GameObject root in Roots()) yield return root.transform;
+            foreach (Transform t in Object.FindObjectsOfType<Transform>())
+                if (t.parent == null) yield return t;
         }
 
         static IEnumerable<Transform> Children(Transform t)
