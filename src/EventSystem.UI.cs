@@ -3,7 +3,7 @@ using System;
 namespace Garvibex
 {
     /// <summary>
-    /// The hub's part for the UI's events, whose arguments carry the Garvibex.UI enums.
+    /// The hub's part for the panels shown, whose argument carries the UIPanelType.
     /// </summary>
     public partial class EventSystem
     {
@@ -15,16 +15,5 @@ namespace Garvibex
                 PanelShowedHandler(sender, arg);
             }
         }
-
-        public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
-        public void FireRefreshNewMaskEvent(object sender, RefreshNewMaskArg arg)
-        {
-            if (RefreshNewMaskHandler != null)
-            {
-                RefreshNewMaskHandler(sender, arg);
-            }
-        }
-
-        public event EventHandler<RefreshRankArg> RefreshRankHandler;
     }
 }

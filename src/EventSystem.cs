@@ -260,6 +260,15 @@ namespace Garvibex
             }
         }
 
+        public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
+        public void FireRefreshNewMaskEvent(object sender, RefreshNewMaskArg arg)
+        {
+            if (RefreshNewMaskHandler != null)
+            {
+                RefreshNewMaskHandler(sender, arg);
+            }
+        }
+
         public event EventHandler RefreshNoticeBoxHandler;
 
         public event EventHandler RefreshPackageItemHandler;
@@ -272,6 +281,8 @@ namespace Garvibex
         }
 
         public event EventHandler RefreshPortraitHandler;
+
+        public event EventHandler<RefreshRankArg> RefreshRankHandler;
 
         public event EventHandler RefreshSeedPackageHandler;
         public void FireRefreshSeedPackageEvent(object sender, EventArgs arg)
