@@ -195,6 +195,15 @@ namespace Garvibex
             }
         }
 
+        public event EventHandler<PanelShowedArg> PanelShowedHandler;
+        public void FirePanelShowedEvent(object sender, PanelShowedArg arg)
+        {
+            if (PanelShowedHandler != null)
+            {
+                PanelShowedHandler(sender, arg);
+            }
+        }
+
         public event EventHandler<PlayerSkillStateArg> PlayerSkillStateHandler;
         public void FirePlayerSkillStateEvent(object sender, PlayerSkillStateArg arg)
         {
