@@ -110,14 +110,6 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// The level index of a level id (its board number); 0 for an unknown id.
-        /// </summary>
-        public static int GetLevelByLevelId(int levelId)
-        {
-            return LevelDataManager.Instance.GetLevelIndex(levelId);
-        }
-
-        /// <summary>
         /// Draws one reward, each weighted by its Percent; null for an empty list or no weight.
         /// </summary>
         public static UserItemData GetRandomItemInList(List<RandomReward> list)
