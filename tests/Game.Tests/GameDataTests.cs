@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Garvibex;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Tables read from Assets/Resources through the game's own loaders and row parsers.
+    /// </summary>
+    public class GameDataTests : IDisposable
+    {
+        readonly List<string> m_Errors = new List<string>();
+        readonly string m_Dir;
+
+        public GameDataTests()
+        {
+            EngineLoop.Reset();
+            m_Dir = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_Dir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            Application.logMessageReceived += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            EngineLoop.AssetsPath = null;
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) m_Errors.Add(condition);
+        }
+
+        static string Header(string table)
+        {
+            return File.ReadAllLines(Path.Combine(EngineLoop.AssetsPath, "Resources", "Data", table + ".csv"))[0];
+        }
+
+        [Fact]
+        public void BadRowIsReportedAndLeftOut()
+        {
+            // A copy of the assets folder whose SkillData table ends in a row with a word where the
+            // type column wants a number.
+            string header = Header("SkillData");
+            string assets = Path.Combine(m_Dir, "Assets");
+            Directory.CreateDirectory(Path.Combine(assets, "Resources", "Data"));
+            File.WriteAllText(Path.Combine(assets, "Resources", "Data", "SkillData.csv"),
+                header + "\r\n300001,1,100,0,0,3,0,0,0\r\n\r\n300002,6,3,200,0,0,0,0,0\r\n300003,Damage,1,0,0,0,0,0,0\r\n");
+            EngineLoop.AssetsPath = assets;
+
+            TextAsset asset = Resources.Load<TextAsset>("Data/SkillData");
+            SkillDataManager.Instance.ResetData();
+            bool ok = SkillDataManager.Instance.LoadDataFromAsset(asset);
+
+            Assert.False(ok);
+            Assert.Contains(m_Errors, e => e.Contains("load CSV error"));
+            Assert.Equal(2, SkillDataManager.Instance.GetAllData().Count);
+            Assert.Equal(SkillType.MultipleDamage, SkillDataManager.Instance.GetData(300002).Type);
+            Assert.Equal(200, SkillDataManager.Instance.GetData(300002).TypeArg2);
+            Assert.Null(SkillDataManager.Instance.GetData(300003));
+        }
+
+        [Fact]
+        public void ListColumnsAndDuplicateIds()
+        {
+            // Board 7 twice: the second row replaces the first, and every list kind of the board
+            // format is read from its one column.
+            string row = "160001" + string.Concat(System.Linq.Enumerable.Repeat("\"160001", 8));
+            string full = row + string.Concat(System.Linq.Enumerable.Repeat("|" + row, 8));
+            string text = Header("LevelPanData") + "\n"
+                + "7," + full + "," + full + ",,,5,,,,,,,0\n"
+                + "7,160001\"160004|160010\"160001,140001\"0|0\"140002,,140001\"30|140002\"70,4,200000\"1,,140001\"1\"2|140003,1\"2|3\"4,,7|8,15\n";
+            LevelPanDataManager.Instance.ResetData();
+            Assert.True(LevelPanDataManager.Instance.LoadDataFromAsset(new TextAsset(text)));
+
+            LevelPanData pan = LevelPanDataManager.Instance.GetData(7);
+            Assert.Single(LevelPanDataManager.Instance.GetAllData());
+            Assert.Equal(new[] { 160004, 160010 }, new[] { pan.PanConfig[0][1], pan.PanConfig[1][0] });
+            Assert.Equal(new List<int> { 0, 140002 }, pan.BlockConfig[1]);
+            Assert.Empty(pan.BuffConfig);
+            Assert.Equal(70, pan.Percentages[140002]);
+            Assert.Equal(4, pan.BombCD);
+            Assert.Equal(1, pan.SpecialBlocks[200000]);
+            Assert.Empty(pan.ExtraBlocks);
+            Assert.Equal(new List<int> { 1, 2 }, pan.CollectBlocks[140001]);
+            Assert.Empty(pan.CollectBlocks[140003]);
+            Assert.Equal(new Coordinate(3, 4), pan.CollectSpots[1]);
+            Assert.Equal(new List<int> { 7, 8 }, pan.PanSize);
+            Assert.Equal(15, pan.BerryPercentage);
+        }
+    }
+}
