@@ -137,6 +137,16 @@ namespace Garvibex
         }
         #endregion
 
+        #region 界面
+        /// <summary>
+        /// The Animator state a panel plays to open or close, e.g. "StorePanel_Open".
+        /// </summary>
+        public static string GetPanelAnimName(UI.UIPanelType type, bool open)
+        {
+            return type.ToString() + (open ? "_Open" : "_Close");
+        }
+        #endregion
+
         #region 时间
         public static bool IsDateSameMonth(DateTime a, DateTime b)
         {
