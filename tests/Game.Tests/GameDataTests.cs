@@ -12,7 +12,8 @@ namespace Game.Tests
     /// </summary>
     public class GameDataTests : IDisposable
     {
-        readonly List<string> m_Errors = new List<string>();
+        readonly StringWriter m_Log = new StringWriter();
+        readonly TextWriter m_StdErr = Console.Error;
         readonly string m_Dir;
 
         public GameDataTests()
@@ -21,18 +22,13 @@ namespace Game.Tests
             m_Dir = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_Dir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
-            Application.logMessageReceived += OnLog;
+            Console.SetError(m_Log);
         }
 
         public void Dispose()
         {
-            Application.logMessageReceived -= OnLog;
+            Console.SetError(m_StdErr);
             EngineLoop.AssetsPath = null;
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) m_Errors.Add(condition);
         }
 
         static string Header(string table)
@@ -57,7 +53,7 @@ namespace Game.Tests
             bool ok = SkillDataManager.Instance.LoadDataFromAsset(asset);
 
             Assert.False(ok);
-            Assert.Contains(m_Errors, e => e.Contains("load CSV error"));
+            Assert.Contains("Error: load CSV error", m_Log.ToString());
             Assert.Equal(2, SkillDataManager.Instance.GetAllData().Count);
             Assert.Equal(SkillType.MultipleDamage, SkillDataManager.Instance.GetData(300002).Type);
             Assert.Equal(200, SkillDataManager.Instance.GetData(300002).TypeArg2);
