@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Garvibex
+{
+    /// <summary>
+    /// Game-wide constants and small helpers.
+    /// </summary>
+    public static class GameUtility
+    {
+        /// <summary>
+        /// The level a first-time player starts on, before the world map.
+        /// </summary>
+        public const int DemoLevelID = 150000;
+        /// <summary>
+        /// Scores at or above this are not reported to the server.
+        /// </summary>
+        public const int MaxScore = 10000000;
+        public const int CashItemId = 90002;
+        public const int EnergyItemId = 90003;
+
+        #region 路径
+        public static string PlatformPersistentDataPath(string fileName)
+        {
+            return Application.persistentDataPath + "/" + fileName;
+        }
+
+        /// <summary>
+        /// A local file path as a url that WWW can read.
+        /// </summary>
+        public static string PlatformPath(string filePath)
+        {
+            return "file://" + filePath;
+        }
+        #endregion
+
+        #region 资源信息
+        /// <summary>
+        /// Reads lines of FileName,FileVersion,SaveFolder,SavePath,dep1|dep2 (SaveFolder 1 =
+        /// resources, 2 = sandBox), the format AssetManager.ReWriteResInfoFile writes. Blank
+        /// lines and lines with fewer than four fields are skipped.
+        /// </summary>
+        public static Dictionary<string, GameAssetInfo> ReadGameAssetInfoText(string text)
+        {
+            Dictionary<string, GameAssetInfo> ret = new Dictionary<string, GameAssetInfo>();
+            foreach (string line in text.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] fields = line.Split(',');
+                if (fields.Length < 4)
+                {
+                    continue;
+                }
+                GameAssetInfo info = new GameAssetInfo();
+                info.FileName = fields[0].Trim();
+                info.FileVersion = fields[1].Trim();
+                info.SaveFolder = (AssetSaveFolder)int.Parse(fields[2]);
+                info.SavePath = fields[3].Trim();
+                if (fields.Length > 4)
+                {
+                    foreach (string dep in fields[4].Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        info.Dependencies.Add(dep.Trim());
+                    }
+                }
+                ret[info.FileName] = info;
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads lines of AssetbundleName,Version,Md5,lenght, the format
+        /// AssetManager.ReWriteAssetInfoFile writes.
+        /// </summary>
+        public static Dictionary<string, AssetbundleInfo> ReadAssetbundleInfoText(string text)
+        {
+            Dictionary<string, AssetbundleInfo> ret = new Dictionary<string, AssetbundleInfo>();
+            foreach (string line in text.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] fields = line.Split(',');
+                if (fields.Length < 4)
+                {
+                    continue;
+                }
+                AssetbundleInfo info = new AssetbundleInfo();
+                info.AssetbundleName = fields[0].Trim();
+                info.Version = fields[1].Trim();
+                info.Md5 = fields[2].Trim();
+                info.lenght = fields[3].Trim();
+                int size;
+                if (int.TryParse(info.lenght, out size))
+                {
+                    info.AssetSize = size;
+                }
+                ret[info.AssetbundleName] = info;
+            }
+            return ret;
+        }
+        #endregion
+
+        #region 数据
+        public static string GetString(StringType type)
+        {
+            return StringDataManager.Instance.GetSafeData((int)type).EngStr;
+        }
+
+        public static string GetString(StringType first, StringType second)
+        {
+            return GetString(first) + GetString(second);
+        }
+
+        /// <summary>
+        /// The level index of a level id (its board number); 0 for an unknown id.
+        /// </summary>
+        public static int GetLevelByLevelId(int levelId)
+        {
+            return LevelDataManager.Instance.GetLevelIndex(levelId);
+        }
+
+        /// <summary>
+        /// Draws one reward, each weighted by its Percent; null for an empty list or no weight.
+        /// </summary>
+        public static UserItemData GetRandomItemInList(List<RandomReward> list)
+        {
+            UserItemData ret = null;
+            int total = 0;
+            for (int i = 0; i < list.Count; i++)
+            {
+                total += list[i].Percent;
+            }
+            if (total > 0)
+            {
+                int rand = UnityEngine.Random.Range(0, total);
+                for (int i = 0; i < list.Count; i++)
+                {
+                    rand -= list[i].Percent;
+                    if (rand < 0)
+                    {
+                        ret = new UserItemData(list[i].ItemId, list[i].Count);
+                        break;
+                    }
+                }
+            }
+            return ret;
+        }
+        #endregion
+
+        #region 时间
+        public static bool IsDateSameMonth(DateTime a, DateTime b)
+        {
+            return a.Year == b.Year && a.Month == b.Month;
+        }
+        #endregion
+    }
+}
