@@ -147,7 +147,7 @@ namespace Garvibex
             Singleton<PlatFormManager>.Instance.Init();
             LevelManager.Instance.Init();
             yield return 1;
-            NetworkManager.Instance.Init(SERVERURL, new HandlerFactory(new ProtocolFactoryBase()), this);
+            NetworkManager.Instance.Init(System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? SERVERURL, new HandlerFactory(new ProtocolFactoryBase()), this);
             yield return 1;
             Singleton<Garvibex.UI.GameUIManager>.Instance.Init();
             yield return 1;
