@@ -83,7 +83,7 @@ namespace Garvibex
             m_loadFromServer = false;
             m_types.Add(UserDataType.InfoData.ToString(), UserDataType.InfoData);
             m_types.Add(UserDataType.LevelData.ToString(), UserDataType.LevelData);
-            m_types.Add(UserDataType.CurrencyData.ToString(), UserDataType.LevelData);
+            m_types.Add(UserDataType.CurrencyData.ToString(), UserDataType.CurrencyData);
             m_types.Add(UserDataType.CharacterData.ToString(), UserDataType.CharacterData);
             m_types.Add(UserDataType.PackageData.ToString(), UserDataType.PackageData);
             m_types.Add(UserDataType.NoticeBoxData.ToString(), UserDataType.NoticeBoxData);

@@ -99,7 +99,7 @@ namespace Game.Tests
             // The file holds one line of ciphertext, not the JSON.
             string raw = File.ReadAllText(Application.persistentDataPath + "/LevelData");
             Assert.DoesNotContain("100001", raw);
-            Assert.Equal(1, raw.TrimEnd().Split('\n').Length);
+            Assert.Single(raw.TrimEnd().Split('\n'));
 
             // Reloaded into new objects, equal.
             var loaded = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(LoadFile("LevelData", false));
@@ -133,6 +133,9 @@ namespace Game.Tests
             File.WriteAllText(Application.persistentDataPath + "/LevelData", raw.Substring(0, raw.Length / 2) + "\n");
             Assert.Equal(string.Empty, LoadFile("LevelData", false));
             Assert.Equal(string.Empty, Encrypt.DecryptString(raw, "another key"));
+            char[] flipped = raw.TrimEnd().ToCharArray();
+            flipped[flipped.Length / 2] = flipped[flipped.Length / 2] == 'A' ? 'B' : 'A';
+            Assert.Equal(string.Empty, Encrypt.DecryptString(new string(flipped), SaveKey));
             File.WriteAllText(Application.persistentDataPath + "/LevelData", string.Empty);
             Assert.Equal(string.Empty, LoadFile("LevelData", false));
             Assert.Equal(json.ToString(), LoadFile("LevelData", true));

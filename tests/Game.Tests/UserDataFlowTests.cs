@@ -1,0 +1,103 @@
+// These tests drive UserDataManager end to end. It compiles only once the network commands it
+// calls exist (UploadAllUserDataCmd, FetchUserDataCmd, TrySyncUserDataCmd, UpdateSocialDataCmd,
+// FetchSocialProgressCmd, HttpCallBackArg) and GameUIManager builds; until then the file is left
+// out by the USERDATA_FULL symbol. Define it (-p:DefineConstants=USERDATA_FULL) to run them.
+// UserDataManager fixes its save folder once per process (a static path), so the tests share one
+// fresh folder and empty it before each run.
+#if USERDATA_FULL
+using System;
+using System.IO;
+using Garvibex;
+using PelviRio;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class UserDataFlowTests
+    {
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "udflow-" + Guid.NewGuid().ToString("N"));
+        static UserDataFlowTests() { Directory.CreateDirectory(Dir); Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir); }
+
+        // Tables a fresh install reads: energy levels, the game config row (one energy point every
+        // 300 seconds) and a few items (diamonds, coins, a battle item).
+        private static void Fresh()
+        {
+            EngineLoop.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
+            foreach (var f in Directory.GetFiles(Dir)) File.Delete(f);
+            EnergyLvDataManager.Instance.ResetData();
+            EnergyLvDataManager.Instance.LoadDataFromAsset(new TextAsset("h\n1,30,0,0,\n2,40,0,0,\n"));
+            GameConfigDataManager.Instance.ResetData();
+            GameConfigDataManager.Instance.LoadDataFromAsset(new TextAsset("h\n300,10,60001|60003,1,1,24,1,1,1,1,1,1,1,1,1,2,1,1,1,,,1,1,4,0.5,1,1,1,3,1,5|1\n"));
+            ItemDataManager.Instance.ResetData();
+            ItemDataManager.Instance.LoadDataFromAsset(new TextAsset("h\n90001,cash,5,1,0,i,,,0,0,,d,,0,0,0\n90002,coin,4,1,0,i,,,0,0,,d,,0,0,0\n80001,hammer,9,1,0,i,1|2,,0,0,,d,,0,0,0\n"));
+        }
+
+        [Fact]
+        public void FreshInstallChangeReloadDamagedFileAndEnergy()
+        {
+            Fresh();
+            var udm = Singleton<UserDataManager>.Instance;
+            udm.Init();
+            Assert.True(udm.InitOk);
+            foreach (var n in new[] { "InfoData", "LevelData", "CurrencyData", "CharacterData", "PackageData", "NoticeBoxData" })
+                Assert.True(File.Exists(Path.Combine(Dir, n)), n);
+            Assert.Equal(60001, (int)udm.UserCharacterData.HeroData.DataId);
+            Assert.Equal(30, (int)udm.UserCurrencyData.Energy);
+            Assert.Equal(1, (int)udm.UserCurrencyData.EnergyLv);
+            Assert.Equal(0, (int)udm.UserCurrencyData.Coin);
+            Assert.True(udm.IsPlayerFirstInGame);
+
+            udm.AddCoin(500);
+            udm.AddCoin(-120);
+            udm.AddItem(80001, 2);
+            udm.AddItem(90001, 15);
+            udm.UserLevelData.SetAndSaveLevelRecord(150001, 4200, 3);
+            Assert.False(udm.IsPlayerFirstInGame);
+            udm.AddEnergy(-6);
+            Assert.Equal(24, (int)udm.UserCurrencyData.Energy);
+            udm.SaveBackUp();
+
+            EngineLoop.Reset();
+            var udm2 = Singleton<UserDataManager>.Instance;
+            Assert.NotSame(udm, udm2);
+            udm2.Init();
+            Assert.Equal(380, (int)udm2.UserCurrencyData.Coin);
+            Assert.Equal(15, (int)udm2.UserCurrencyData.Cash);
+            Assert.Equal(2, udm2.UserPackageData.GetItemCount(80001));
+            Assert.Equal(3, udm2.UserLevelData.GetStarByLevelId(150001));
+            Assert.Equal(4200, udm2.UserLevelData.GetScoreByLevelid(150001));
+            Assert.Equal(24, (int)udm2.UserCurrencyData.Energy);
+
+            // A damaged main file and a missing one come back from the backup.
+            File.WriteAllText(Path.Combine(Dir, "CurrencyData"), "garbage!!\n");
+            File.Delete(Path.Combine(Dir, "PackageData"));
+            EngineLoop.Reset();
+            var udm3 = Singleton<UserDataManager>.Instance;
+            udm3.Init();
+            Assert.Equal(380, (int)udm3.UserCurrencyData.Coin);
+            Assert.Equal(2, udm3.UserPackageData.GetItemCount(80001));
+
+            // Energy comes back one point per 300 s of the engine's clock, up to the cap.
+            Singleton<EnergyManager>.Instance.Init();
+            Assert.True(Singleton<EnergyManager>.Instance.IsStartTimer);
+            EngineLoop.Run(301f);
+            Assert.Equal(25, (int)udm3.UserCurrencyData.Energy);
+            EngineLoop.Run(600f);
+            Assert.Equal(27, (int)udm3.UserCurrencyData.Energy);
+            EngineLoop.Run(3000f);
+            Assert.Equal(30, (int)udm3.UserCurrencyData.Energy);
+            Assert.False(Singleton<EnergyManager>.Instance.IsStartTimer);
+
+            // Spent energy is saved with its timer and read back by a new manager.
+            udm3.AddEnergy(-10);
+            EngineLoop.Reset();
+            Singleton<TimeManager>.Instance.DebugTime = 0;
+            var udm4 = Singleton<UserDataManager>.Instance;
+            udm4.Init();
+            Assert.Equal(20, (int)udm4.UserCurrencyData.Energy);
+        }
+    }
+}
+#endif
