@@ -42,15 +42,15 @@ namespace Garvibex
         #region PUBLIC Function
 
         /// <summary>
-        /// Starts the clock from the device's time; server time, once set, takes over.
+        /// Starts the clock from the device's time, once; server time, once set, takes over.
         /// </summary>
         public void InitLocalTime()
         {
-            if (!m_HadServerTime)
+            if (!m_HadInit)
             {
                 SetBase(DateTime.UtcNow);
+                m_HadInit = true;
             }
-            m_HadInit = true;
         }
 
         /// <summary>
@@ -123,14 +123,6 @@ namespace Garvibex
         public TimeSpan GetLeftTime(string stamp)
         {
             return GetLeftTime(GetTime(stamp));
-        }
-
-        /// <summary>
-        /// True when the two local times fall on the same calendar day.
-        /// </summary>
-        public bool IsSameDay(DateTime a, DateTime b)
-        {
-            return a.Date == b.Date;
         }
 
         /// <summary>
