@@ -2,11 +2,13 @@
 // calls exist (UploadAllUserDataCmd, FetchUserDataCmd, TrySyncUserDataCmd, UpdateSocialDataCmd,
 // FetchSocialProgressCmd, HttpCallBackArg) and GameUIManager builds; until then the file is left
 // out by the USERDATA_FULL symbol. Define it (-p:DefineConstants=USERDATA_FULL) to run them.
-// UserDataManager fixes its save folder once per process (a static path), so the tests share one
-// fresh folder and empty it before each run.
+// UserDataManager fixes its save folder the first time it is used in a process (a static path
+// from GAME_DATA_DIR), so each test sets a fresh folder, then empties whatever folder the manager
+// holds (always a temporary one here).
 #if USERDATA_FULL
 using System;
 using System.IO;
+using System.Reflection;
 using Garvibex;
 using PelviRio;
 using UnityEngine;
@@ -16,14 +18,19 @@ namespace Game.Tests
 {
     public class UserDataFlowTests
     {
-        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "udflow-" + Guid.NewGuid().ToString("N"));
-        static UserDataFlowTests() { Directory.CreateDirectory(Dir); Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir); }
+        private static string Dir;
 
         // Tables a fresh install reads: energy levels, the game config row (one energy point every
         // 300 seconds) and a few items (diamonds, coins, a battle item).
         private static void Fresh()
         {
             EngineLoop.Reset();
+            string fresh = Path.Combine(Path.GetTempPath(), "udflow-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(fresh);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", fresh);
+            string savePath = (string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Dir = Path.GetFullPath(savePath);
+            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), Dir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
             foreach (var f in Directory.GetFiles(Dir)) File.Delete(f);
             EnergyLvDataManager.Instance.ResetData();
