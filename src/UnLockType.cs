@@ -1,13 +1,12 @@
 namespace Garvibex
 {
     /// <summary>
-    /// How the next area opens once its levels are reached (UnLockLevelData column 2): no lock,
-    /// by itself, or by asking friends.
+    /// How the next level scene unlocks (UnLockLevelData column 2); None is 0.
     /// </summary>
     public enum UnLockType
     {
         None = 0,
-        Auto = 1,
-        NeedRequest = 2,
+        Auto,
+        NeedRequest,
     }
 }

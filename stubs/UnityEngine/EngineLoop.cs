@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
         static float s_FixedAccumulator;
+        // True once Quit ran (and while Reset tears everything down): Application.isPlaying is then false.
         public static bool HasQuit { get; private set; }
         static bool s_QuitRequested;
 
@@ -108,7 +109,6 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 Time.s_InFixed = true;
-                Time.fixedTime += Time.fixedDeltaTime;
                 try { RunUpdate("FixedUpdate"); } finally { Time.s_InFixed = false; }
             }
             RunUpdate("Update");
@@ -159,6 +159,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            HasQuit = true;
             DestroyAll();
             s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStarts.Clear(); s_Coroutines.Clear();
             s_ToDestroy.Clear(); s_Invokes.Clear(); s_Operations.Clear();
@@ -264,34 +265,31 @@ namespace UnityEngine
 
     public static class Time
     {
+        static double s_Time, s_UnscaledTime;
         static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static bool s_InFixed;
 
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
+        public static float time { get { return (float)s_Time; } }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        static float s_LevelLoadTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
             s_UnscaledDeltaTime = dt;
             s_DeltaTime = dt * timeScale;
-            time += s_DeltaTime;
-            unscaledTime += dt;
+            s_Time += s_DeltaTime;
+            s_UnscaledTime += dt;
         }
-        internal static void LevelLoaded() { s_LevelLoadTime = time; }
         internal static void ResetClock()
         {
-            s_DeltaTime = s_UnscaledDeltaTime = time = unscaledTime = fixedTime = s_LevelLoadTime = 0f;
+            s_Time = s_UnscaledTime = 0;
+            s_DeltaTime = s_UnscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
