@@ -95,6 +95,7 @@ namespace Garvibex
         /// (160003). It must not be reused there.
         /// </summary>
         Boss = 160002,
+        EnemyDark = 170001,
         /// <summary>
         /// Jam points only at the one-layer variant Jamx1 (160003), not at Jamx2 or Jamx3.
         /// </summary>

@@ -37,5 +37,12 @@ namespace Garvibex
         }
 
         public event EventHandler<SkillToPanEventArg> SkillToPanEventHandler;
+        public void FireSkillToPanEvent(object sender, SkillToPanEventArg arg)
+        {
+            if (SkillToPanEventHandler != null)
+            {
+                SkillToPanEventHandler(sender, arg);
+            }
+        }
     }
 }

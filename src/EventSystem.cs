@@ -64,6 +64,13 @@ namespace Garvibex
         }
 
         public event EventHandler BattleShowTargetEndHandler;
+        public void FireBattleShowTargetEndEvent(object sender, EventArgs arg)
+        {
+            if (BattleShowTargetEndHandler != null)
+            {
+                BattleShowTargetEndHandler(sender, arg);
+            }
+        }
 
         public event EventHandler<BuySomethingSuccessArg> BuySomethingSuccessHandler;
 
@@ -158,6 +165,13 @@ namespace Garvibex
         }
 
         public event EventHandler GiveUpBattleHandler;
+        public void FireGiveUpBattleEvent(object sender, EventArgs arg)
+        {
+            if (GiveUpBattleHandler != null)
+            {
+                GiveUpBattleHandler(sender, arg);
+            }
+        }
 
         public event EventHandler<HideBattleCameraArg> HideBattleCameraHandler;
         public void FireHideBattleCameraEvent(object sender, HideBattleCameraArg arg)

@@ -153,5 +153,55 @@ namespace Garvibex
             return a.Year == b.Year && a.Month == b.Month;
         }
         #endregion
+
+        #region 子物体
+        /// <summary>
+        /// The first object of that name among all descendants (inactive ones too), depth first;
+        /// null without one.
+        /// </summary>
+        public static GameObject FindAllChildByName(GameObject parent, string name)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            Transform root = parent.transform;
+            for (int i = 0; i < root.childCount; i++)
+            {
+                Transform child = root.GetChild(i);
+                if (child.name == name)
+                {
+                    return child.gameObject;
+                }
+                GameObject found = FindAllChildByName(child.gameObject, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The direct child of that name, or null.
+        /// </summary>
+        public static GameObject FindChildByName(GameObject parent, string name)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            Transform root = parent.transform;
+            for (int i = 0; i < root.childCount; i++)
+            {
+                Transform child = root.GetChild(i);
+                if (child.name == name)
+                {
+                    return child.gameObject;
+                }
+            }
+            return null;
+        }
+        #endregion
     }
 }

@@ -1,0 +1,13 @@
+namespace Garvibex.Battle
+{
+    /// <summary>
+    /// When a buff takes effect on its holder.
+    /// </summary>
+    public enum BuffCheckTime
+    {
+        None = 0,
+        BeforeTurnStart,
+        AfterTurnEnd,
+        BeHit,
+    }
+}

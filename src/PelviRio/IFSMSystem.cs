@@ -1,0 +1,9 @@
+namespace PelviRio
+{
+    public interface IFSMSystem
+    {
+        IFSMState CurrentState { get; }
+        void PerformTransition(IFSMTransition transition, IFSMHost host);
+        bool IsValidState(IFSMState state);
+    }
+}
