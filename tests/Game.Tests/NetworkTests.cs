@@ -271,5 +271,47 @@ namespace Game.Tests
             Assert.Equal(CmdCode.ResolveFailed, reply.code);
             Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
         }
+
+        [Fact]
+        public void MailBetweenPlayersAndTheServerClock()
+        {
+            StartAndInit();
+            FetchUserInfoCmd info = new FetchUserInfoCmd();
+            info.UDID = "player-2";
+            FetchUserInfoCmd answered = SendAndWait(info);
+            Assert.True(answered.ServerTime > 0);
+            Assert.True(Singleton<TimeManager>.Instance.HadServerTime());
+
+            SendFriendsMessageCmd ask = new SendFriendsMessageCmd();
+            ask.UDID = "player-1";
+            ask.Name = "Ana";
+            ask.IconIndex = 4;
+            ask.NoticeArg = 3;
+            ask.NoticeType = NoticeType.SendEnergyNotice.ToString();
+            ask.SendFriends = new List<string> { "player-2" };
+            Assert.Equal(CmdCode.RespondSuccess, SendAndWait(ask).code);
+
+            FetchNoticeCmd fetch = new FetchNoticeCmd();
+            fetch.UDID = "player-2";
+            fetch.LastNoticeID = "0";
+            FetchNoticeCmd mail = SendAndWait(fetch);
+            NoticeMessage notice = Assert.Single(mail.Notices);
+            Assert.Equal("SendEnergyNotice", notice.NoticeType);
+            Assert.Equal("player-1", notice.FromUDID);
+            Assert.Equal("Ana", notice.NoticeName);
+            Assert.Equal(4, notice.FromIconIndex);
+            Assert.Equal(3, notice.NoticeArg);
+            Assert.Equal(notice.NoticeId, mail.LastNoticeID);
+
+            // Nothing newer than the last notice seen; the sender's own box is empty.
+            FetchNoticeCmd again = new FetchNoticeCmd();
+            again.UDID = "player-2";
+            again.LastNoticeID = mail.LastNoticeID;
+            Assert.Empty(SendAndWait(again).Notices);
+            FetchNoticeCmd sender = new FetchNoticeCmd();
+            sender.UDID = "player-1";
+            sender.LastNoticeID = "0";
+            Assert.Empty(SendAndWait(sender).Notices);
+        }
     }
 }
