@@ -195,6 +195,15 @@ namespace Garvibex
             }
         }
 
+        public event EventHandler<PanelShowedArg> PanelShowedHandler;
+        public void FirePanelShowedEvent(object sender, PanelShowedArg arg)
+        {
+            if (PanelShowedHandler != null)
+            {
+                PanelShowedHandler(sender, arg);
+            }
+        }
+
         public event EventHandler<PlayerSkillStateArg> PlayerSkillStateHandler;
         public void FirePlayerSkillStateEvent(object sender, PlayerSkillStateArg arg)
         {
@@ -260,6 +269,15 @@ namespace Garvibex
             }
         }
 
+        public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
+        public void FireRefreshNewMaskEvent(object sender, RefreshNewMaskArg arg)
+        {
+            if (RefreshNewMaskHandler != null)
+            {
+                RefreshNewMaskHandler(sender, arg);
+            }
+        }
+
         public event EventHandler RefreshNoticeBoxHandler;
 
         public event EventHandler RefreshPackageItemHandler;
@@ -272,6 +290,8 @@ namespace Garvibex
         }
 
         public event EventHandler RefreshPortraitHandler;
+
+        public event EventHandler<RefreshRankArg> RefreshRankHandler;
 
         public event EventHandler RefreshSeedPackageHandler;
         public void FireRefreshSeedPackageEvent(object sender, EventArgs arg)

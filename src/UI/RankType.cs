@@ -1,7 +1,7 @@
 namespace Garvibex.UI
 {
     /// <summary>
-    /// The leaderboard tabs, in toggle order (RankPanel casts the toggle index).
+    /// The leaderboard tab; the numbers are the 1-based tab index.
     /// </summary>
     public enum RankType
     {
