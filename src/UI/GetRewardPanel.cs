@@ -30,6 +30,8 @@ namespace Garvibex.UI
             }
             m_DoubleDropObj.SetActive(item.isDoubleDrop);
             Singleton<AudioManager>.Instance.Play(AudioType.Audio_GetReward);
+            // Loading another reward deactivates a panel still showing; it shows afresh.
+            m_IsPanelShow = false;
             ShowPanel();
         }
 
