@@ -1,25 +1,26 @@
 namespace Garvibex.UI
 {
     /// <summary>
-    /// The "new" badges. GameUIManager.RefreshAllNewMask walks the values 0 to 16.
+    /// The "new" badges. GameUIManager.RefreshAllNewMask walks the values 0 to 16; 0 is no badge.
     /// </summary>
     public enum NewMaskType
     {
-        CharLvUp = 0,
-        CharStore = 1,
-        CharReward = 2,
-        CompoundItem = 3,
-        DailyTask = 4,
-        EnergyLvUp = 5,
-        FreeCall = 6,
-        NewEquip = 7,
-        SystemNotice = 8,
-        FriendNotice = 9,
-        SevenDayReward = 10,
-        Sign = 11,
-        StarQuest = 12,
-        WorldTree = 13,
-        WantedCanPlay = 14,
-        DivCanCallCard = 15,
+        None = 0,
+        CharLvUp = 1,
+        CharStore = 2,
+        CharReward = 3,
+        CompoundItem = 4,
+        DailyTask = 5,
+        EnergyLvUp = 6,
+        FreeCall = 7,
+        NewEquip = 8,
+        SystemNotice = 9,
+        FriendNotice = 10,
+        SevenDayReward = 11,
+        Sign = 12,
+        StarQuest = 13,
+        WorldTree = 14,
+        WantedCanPlay = 15,
+        DivCanCallCard = 16,
     }
 }

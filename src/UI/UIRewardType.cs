@@ -1,13 +1,13 @@
 namespace Garvibex.UI
 {
     /// <summary>
-    /// The state of a reward shown in the UI.
+    /// The state of a reward shown in the UI; lists sort claimable rows first.
     /// </summary>
     public enum UIRewardType
     {
         None = 0,
-        InProgress = 1,
-        CanReward = 2,
+        CanReward = 1,
+        InProgress = 2,
         Complete = 3,
     }
 }

@@ -1,0 +1,50 @@
+namespace Garvibex.UI
+{
+    /// <summary>
+    /// Panels loaded by name: each value's ToString() is the prefab's name under Resources.
+    /// </summary>
+    public enum CommonUIType
+    {
+        ActivePanel,
+        AddFriendPanel,
+        BattleSystemPanel,
+        BuyItemPanel,
+        BuyTimePanel,
+        CallHallPanel,
+        CallPreViewPanel,
+        CallStorePanel,
+        CharRewardPanel,
+        CharStorePanel,
+        CharacterInfo,
+        CharacterSystemPanel,
+        ConfBox,
+        DivinationPanel,
+        EnergyPanel,
+        EquipmentSystemPanel,
+        FriendPanel,
+        GameEndPanel,
+        GameNoticePanel,
+        GetReward,
+        HighLevelPanel,
+        ItemInfo,
+        LevelPanel,
+        LvUpSystemPanel,
+        NewCharPanel,
+        PackagePanel,
+        QuickGain,
+        RandomReward,
+        RequestEnergyPanel,
+        SeedLvUpPanel,
+        SettingPanel,
+        StarQuestPanel,
+        StorePanel,
+        SyncSocialPanel,
+        SystemMessagePanel,
+        SystemNoticePanel,
+        UnLockFuncPanel,
+        UnLockPanel,
+        WantedEndPanel,
+        WantedPanel,
+        WorldTreePanel,
+    }
+}
