@@ -5,9 +5,10 @@ using UnityEngine;
 namespace Garvibex
 {
     /// <summary>
-    /// Game-wide constants and small helpers.
+    /// Game-wide constants and small helpers. Helpers that need a large table live in the other
+    /// GameUtility files, so this part builds on its own.
     /// </summary>
-    public static class GameUtility
+    public static partial class GameUtility
     {
         /// <summary>
         /// The level a first-time player starts on, before the world map.
@@ -107,33 +108,6 @@ namespace Garvibex
         public static string GetString(StringType first, StringType second)
         {
             return GetString(first) + GetString(second);
-        }
-
-        /// <summary>
-        /// Draws one reward, each weighted by its Percent; null for an empty list or no weight.
-        /// </summary>
-        public static UserItemData GetRandomItemInList(List<RandomReward> list)
-        {
-            UserItemData ret = null;
-            int total = 0;
-            for (int i = 0; i < list.Count; i++)
-            {
-                total += list[i].Percent;
-            }
-            if (total > 0)
-            {
-                int rand = UnityEngine.Random.Range(0, total);
-                for (int i = 0; i < list.Count; i++)
-                {
-                    rand -= list[i].Percent;
-                    if (rand < 0)
-                    {
-                        ret = new UserItemData(list[i].ItemId, list[i].Count);
-                        break;
-                    }
-                }
-            }
-            return ret;
         }
         #endregion
 
