@@ -6,7 +6,7 @@ namespace Garvibex.UI
 {
     /// <summary>
     /// Hands out the "AvatarRender" stages that show a 3D character on a UI image, and takes them
-    /// back.
+    /// back. They live under this kept object, so dropping the assets of a scene drops them too.
     /// </summary>
     public class AvatarRenderManager : Singleton<AvatarRenderManager>
     {
@@ -14,7 +14,7 @@ namespace Garvibex.UI
 
         public void Init()
         {
-            m_InUse.Clear();
+            ClearData();
         }
 
         /// <summary>
