@@ -119,12 +119,67 @@ namespace Garvibex
         {
             return type.ToString() + (open ? "_Open" : "_Close");
         }
+
+        /// <summary>
+        /// Shows or hides the "new" badge: a child named NewMask, made on first show.
+        /// </summary>
+        public static void AddNewMask(GameObject obj, bool show)
+        {
+            if (obj == null)
+            {
+                return;
+            }
+            Transform mask = obj.transform.Find("NewMask");
+            if (mask == null && show)
+            {
+                GameObject newmask = new GameObject("NewMask", typeof(RectTransform), typeof(UnityEngine.UI.Image));
+                newmask.transform.SetParent(obj.transform, false);
+                mask = newmask.transform;
+            }
+            if (mask != null)
+            {
+                mask.gameObject.SetActive(show);
+            }
+        }
+
+        /// <summary>
+        /// Plays an effect object: shown from its start for time seconds, then hidden.
+        /// </summary>
+        public static void PlayGameObjectAnim(GameObject obj, float time)
+        {
+            obj.SetActive(false);
+            obj.SetActive(true);
+            PelviRio.Singleton<PelviRio.UnityTimer>.Instance.StartTimer(time, () =>
+            {
+                if (obj != null)
+                {
+                    obj.SetActive(false);
+                }
+            });
+        }
         #endregion
 
         #region 时间
         public static bool IsDateSameMonth(DateTime a, DateTime b)
         {
             return a.Year == b.Year && a.Month == b.Month;
+        }
+
+        /// <summary>
+        /// A countdown as "mm:ss", or "hh:mm:ss" from an hour up; a negative span shows as zero.
+        /// </summary>
+        public static string ShowTimeSpanString(TimeSpan time)
+        {
+            if (time < TimeSpan.Zero)
+            {
+                time = TimeSpan.Zero;
+            }
+            int hours = (int)time.TotalHours;
+            if (hours > 0)
+            {
+                return string.Format("{0:D2}:{1:D2}:{2:D2}", hours, time.Minutes, time.Seconds);
+            }
+            return string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
         }
         #endregion
     }
