@@ -132,7 +132,8 @@ namespace Garvibex
             Transform mask = obj.transform.Find("NewMask");
             if (mask == null && show)
             {
-                GameObject newmask = new GameObject("NewMask", typeof(RectTransform), typeof(UnityEngine.UI.Image));
+                GameObject newmask = new GameObject("NewMask");
+                newmask.AddComponent<UnityEngine.UI.Image>();
                 newmask.transform.SetParent(obj.transform, false);
                 mask = newmask.transform;
             }
