@@ -1956,7 +1956,7 @@ namespace Garvibex.UI
             ShowMessage(message);
         }
 
-        public void OnOpenEnergyPanel(Callback closecallback)
+        public void OnOpenEnergyPanel(Callback closecallback = null)
         {
             if (this.CheckScript(ref this.m_EnergyPanel, CommonUIType.EnergyPanel))
             {

@@ -16,7 +16,7 @@ namespace Garvibex.UI
         /// Row data for one bounty enemy; HadBeat and FirstBeat are always opposites as built by
         /// the panel, and the click callback may be null.
         /// </summary>
-        public WantedItemData(WantedData data, bool hadbeat, bool firstbeat, PelviRio.Callback<WantedData> callback)
+        public WantedItemData(WantedData data, bool hadbeat, bool firstbeat, PelviRio.Callback<WantedData> callback = null)
         {
             m_Data = data;
             m_HadBeat = hadbeat;
