@@ -5,9 +5,10 @@ using UnityEngine;
 namespace Garvibex
 {
     /// <summary>
-    /// Game-wide constants and small helpers.
+    /// Game-wide constants and small helpers. Helpers that need a large table live in the other
+    /// GameUtility files, so this part builds on its own.
     /// </summary>
-    public static class GameUtility
+    public static partial class GameUtility
     {
         /// <summary>
         /// The level a first-time player starts on, before the world map.
@@ -108,33 +109,6 @@ namespace Garvibex
         {
             return GetString(first) + GetString(second);
         }
-
-        /// <summary>
-        /// Draws one reward, each weighted by its Percent; null for an empty list or no weight.
-        /// </summary>
-        public static UserItemData GetRandomItemInList(List<RandomReward> list)
-        {
-            UserItemData ret = null;
-            int total = 0;
-            for (int i = 0; i < list.Count; i++)
-            {
-                total += list[i].Percent;
-            }
-            if (total > 0)
-            {
-                int rand = UnityEngine.Random.Range(0, total);
-                for (int i = 0; i < list.Count; i++)
-                {
-                    rand -= list[i].Percent;
-                    if (rand < 0)
-                    {
-                        ret = new UserItemData(list[i].ItemId, list[i].Count);
-                        break;
-                    }
-                }
-            }
-            return ret;
-        }
         #endregion
 
         #region 界面
@@ -145,12 +119,68 @@ namespace Garvibex
         {
             return type.ToString() + (open ? "_Open" : "_Close");
         }
+
+        /// <summary>
+        /// Shows or hides the "new" badge: a child named NewMask, made on first show.
+        /// </summary>
+        public static void AddNewMask(GameObject obj, bool show)
+        {
+            if (obj == null)
+            {
+                return;
+            }
+            Transform mask = obj.transform.Find("NewMask");
+            if (mask == null && show)
+            {
+                GameObject newmask = new GameObject("NewMask");
+                newmask.AddComponent<UnityEngine.UI.Image>();
+                newmask.transform.SetParent(obj.transform, false);
+                mask = newmask.transform;
+            }
+            if (mask != null)
+            {
+                mask.gameObject.SetActive(show);
+            }
+        }
+
+        /// <summary>
+        /// Plays an effect object: shown from its start for time seconds, then hidden.
+        /// </summary>
+        public static void PlayGameObjectAnim(GameObject obj, float time)
+        {
+            obj.SetActive(false);
+            obj.SetActive(true);
+            PelviRio.Singleton<PelviRio.UnityTimer>.Instance.StartTimer(time, () =>
+            {
+                if (obj != null)
+                {
+                    obj.SetActive(false);
+                }
+            });
+        }
         #endregion
 
         #region 时间
         public static bool IsDateSameMonth(DateTime a, DateTime b)
         {
             return a.Year == b.Year && a.Month == b.Month;
+        }
+
+        /// <summary>
+        /// A countdown as "mm:ss", or "hh:mm:ss" from an hour up; a negative span shows as zero.
+        /// </summary>
+        public static string ShowTimeSpanString(TimeSpan time)
+        {
+            if (time < TimeSpan.Zero)
+            {
+                time = TimeSpan.Zero;
+            }
+            int hours = (int)time.TotalHours;
+            if (hours > 0)
+            {
+                return string.Format("{0:D2}:{1:D2}:{2:D2}", hours, time.Minutes, time.Seconds);
+            }
+            return string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
         }
         #endregion
     }
