@@ -696,8 +696,7 @@ namespace Garvibex.Battle
         }
 
         /// <summary>
-        /// The turn-start buffs of one character act: damage over time hurts it (its value, or
-        /// for a percentage, of its full health).
+        /// The turn-start buffs of one character act: damage over time hurts it by the buff's value.
         /// </summary>
         public List<BattleAction> BuffAction(BattleMovePlayer player, List<BuffUseInfo> buffs)
         {
@@ -713,7 +712,7 @@ namespace Garvibex.Battle
                         continue;
                     }
                     DamageOperationArg arg = new DamageOperationArg();
-                    arg.Target = holder;
+                    arg.BaseValue = holder.MaxHp;
                     int value = acting[i].Data.GetBuffValue(arg);
                     if (value > 0)
                     {

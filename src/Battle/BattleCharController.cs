@@ -242,13 +242,6 @@ namespace Garvibex.Battle
             TriggerVertigo();
         }
 
-        /// <summary>
-        /// Asked each frame while the disappear pose runs.
-        /// </summary>
-        public virtual void DisappearReason()
-        {
-        }
-
         public virtual bool IsPlayerHadSkill()
         {
             return false;
@@ -326,7 +319,6 @@ namespace Garvibex.Battle
             int result = 0;
             DamageOperationArg arg = new DamageOperationArg();
             arg.BaseValue = baseValue;
-            arg.Target = this;
             for (int i = 0; i < m_BuffDataMap.Count; i++)
             {
                 if (m_BuffDataMap[i].Data.Type == type)

@@ -139,5 +139,12 @@ namespace Garvibex.Battle
         {
             TriggerAction(CharActionType.Disappear);
         }
+
+        /// <summary>
+        /// Asked each frame while the disappear pose runs.
+        /// </summary>
+        public virtual void DisappearReason()
+        {
+        }
     }
 }

@@ -47,11 +47,7 @@ namespace Garvibex.Battle
             }
             if (m_Action == CharActionType.Disappear)
             {
-                BattleCharController chara = fsm as BattleCharController;
-                if (chara != null)
-                {
-                    chara.DisappearReason();
-                }
+                fsm.DisappearReason();
             }
             else if (m_Length > 0 && Time.time - m_EnterTime >= m_Length)
             {

@@ -6,7 +6,5 @@ namespace Garvibex.Battle
     public class DamageOperationArg
     {
         public int BaseValue;
-        public BattleCharController Atker;
-        public BattleCharController Target;
     }
 }
