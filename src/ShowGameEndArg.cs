@@ -4,7 +4,7 @@ using Garvibex.UI;
 namespace Garvibex
 {
     /// <summary>
-    /// A finished battle, for the end panel: won or lost, the level, the score and what it pays.
+    /// The result of a level, handed to the level-result panel.
     /// </summary>
     public class ShowGameEndArg : EventArgs
     {

@@ -64,6 +64,9 @@ namespace Garvibex.Battle
             if (obj == null)
             {
                 obj = new GameObject(info.ModelName);
+            }
+            if (obj.GetComponentInChildren<Animator>(true) == null)
+            {
                 obj.AddComponent<Animator>();
             }
             obj.tag = "BattleCharacter";
