@@ -56,7 +56,7 @@ namespace Garvibex
         void Start()
         {
             InitLoadingTips();
-            if (LevelManager.Instance.LoadingLevel == Level.NONE)
+            if (LevelManager.Instance.LoadingLevel == Level.None)
             {
                 GameDebug.LogError("the loading level is null,return to Worldlevel");
                 LevelManager.Instance.LoadLevel(Level.World);
@@ -188,7 +188,7 @@ namespace Garvibex
         {
             // With DoNotCache, nothing is preloaded: the asset cache is cleared and the scene
             // switch starts at once.
-            if (AssetManager.Instance.CacheType != AssetCacheType.DoNotCache)
+            if (AssetManager.Instance.CacheType != AssetCacheType.NotCache)
             {
                 m_CacheData = LevelCacheDataManager.Instance.GetCacheList(level);
                 m_SpriteCacheList = LevelCacheDataManager.Instance.GetSpriteCacheList(level);
@@ -310,7 +310,7 @@ namespace Garvibex
 			m_StartLoadingScene = true;
             // NONE or Loading as a target would loop back into this scene, so those fall back to
             // World.
-            if (LevelManager.Instance.LoadingLevel == Level.NONE || LevelManager.Instance.LoadingLevel == Level.Loading)
+            if (LevelManager.Instance.LoadingLevel == Level.None || LevelManager.Instance.LoadingLevel == Level.Loading)
             {
                 LevelManager.Instance.LoadLevel(Level.World, LoadingSceneEnd);
             }
@@ -825,7 +825,7 @@ namespace Garvibex
             LevelData level = null;
             // This chooses the level the map panel will show next: 150001 when none is set, the
             // following level when one exists, otherwise the current one.
-            if (UserDataManager.Instance.UserLevelData.CurrentLevel == Level.NONE)
+            if (UserDataManager.Instance.UserLevelData.CurrentLevel == 0)
             {
                 level = LevelDataManager.Instance.GetData(150001);
             }

@@ -1,0 +1,96 @@
+// Stands in for the Unity player: loads the game's first scene, runs the frame loop and turns typed lines into taps.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static readonly string[] Scenes = { "Scene0_Main", "Scene1_World", "Scene2_Battle", "Scene3_Loading" };
+
+        public static int Main(string[] args)
+        {
+            return Run(Console.In, Console.Out);
+        }
+
+        // Reads commands a line each: "click <path>", "wait <seconds>", "show", "quit". While no line
+        // is waiting, frames run in real time; an end of input counts as quit.
+        public static int Run(TextReader input, TextWriter output)
+        {
+            string dir = AppContext.BaseDirectory;
+            EngineLoop.AssetsPath = Path.Combine(dir, "Assets");
+            foreach (string scene in Scenes)
+            {
+                EngineLoop.RegisterScene(scene, Path.Combine(dir, "Scenes", scene + ".scene"));
+            }
+            SceneManager.LoadScene(Scenes[0]);
+
+            BlockingCollection<string> lines = new BlockingCollection<string>();
+            Thread reader = new Thread(() =>
+            {
+                string line;
+                while ((line = input.ReadLine()) != null)
+                {
+                    lines.Add(line);
+                }
+                lines.CompleteAdding();
+            }) { IsBackground = true };
+            reader.Start();
+
+            float frame = 1f / 30f;
+            while (true)
+            {
+                string line;
+                if (!lines.TryTake(out line, (int)(frame * 1000)))
+                {
+                    if (lines.IsCompleted)
+                    {
+                        break;
+                    }
+                    EngineLoop.Step();
+                    continue;
+                }
+                string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+                string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+                try
+                {
+                    if (parts[0] == "quit")
+                    {
+                        break;
+                    }
+                    else if (parts[0] == "show")
+                    {
+                        output.Write(EngineLoop.Show());
+                    }
+                    else if (parts[0] == "wait")
+                    {
+                        EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                    }
+                    else if (parts[0] == "click")
+                    {
+                        EngineLoop.Click(arg);
+                        EngineLoop.Step();
+                    }
+                    else if (parts[0].Length > 0)
+                    {
+                        output.WriteLine("commands: click <path>, wait <seconds>, show, quit");
+                    }
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine("! " + e.Message);
+                }
+                output.Flush();
+            }
+            EngineLoop.Pause(true);
+            EngineLoop.Quit();
+            output.Flush();
+            return 0;
+        }
+    }
+}
