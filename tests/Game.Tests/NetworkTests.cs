@@ -313,5 +313,30 @@ namespace Game.Tests
             sender.LastNoticeID = "0";
             Assert.Empty(SendAndWait(sender).Notices);
         }
+
+        [Fact]
+        public void ACommandWithNoAnswerTimesOut()
+        {
+            // A port that takes the connection and never answers.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                InitNetwork("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+                List<int> codes = new List<int>();
+                Singleton<EventSystem>.Instance.CheckCDKEYHandler += (s, e) => codes.Add(e.code);
+                CheckCDKEYCmd cmd = new CheckCDKEYCmd();
+                cmd.CDKEY = "ABC123";
+                float start = Time.time;
+                CheckCDKEYCmd reply = SendAndWait(cmd);
+                Assert.Equal(CmdCode.TimeOut, reply.code);
+                Assert.True(Time.time - start >= 30f);
+                Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
     }
 }
