@@ -40,11 +40,12 @@ namespace GameServer
         public class Notice
         {
             public long Id { get; set; }
-            // Empty: for every user.
+            // Empty: for every user (a notice written into the state file by hand).
             public string ToUDID { get; set; } = string.Empty;
             public string NoticeType { get; set; } = string.Empty;
             public string NoticeName { get; set; } = string.Empty;
             public string NoticeInfo { get; set; } = string.Empty;
+            // Unix seconds; 0: never (sent as a week from the fetch).
             public long InvalidTime { get; set; }
             public string FromUDID { get; set; } = string.Empty;
             public int FromIconIndex { get; set; }
@@ -327,7 +328,7 @@ namespace GameServer
                 item["NoticeType"] = n.NoticeType;
                 item["NoticeName"] = n.NoticeName;
                 item["NoticeInfo"] = n.NoticeInfo;
-                item["NoticeInvalidTimeStamp"] = n.InvalidTime.ToString(CultureInfo.InvariantCulture);
+                item["NoticeInvalidTimeStamp"] = (n.InvalidTime > 0 ? n.InvalidTime : now + MAILDAYS * 24L * 3600L).ToString(CultureInfo.InvariantCulture);
                 item["FromUDID"] = n.FromUDID;
                 item["FromIconIndex"] = n.FromIconIndex;
                 item["FromProgress"] = n.FromProgress;
