@@ -149,6 +149,23 @@ namespace Garvibex
             GameDebug.Log("PlatFormManager: no social friends");
         }
 
+        /// <summary>
+        /// The server's answer about the social account's saved game: with one there the player
+        /// chooses which game to keep, else the usual sync decides (and uploads this one).
+        /// </summary>
+        public void FetchSocialProgressCallBack(FetchSocialProgressCmd cmd)
+        {
+            Singleton<UI.GameUIManager>.Instance.ScreenLoading(false, 0);
+            if (cmd.code == CmdCode.RespondSuccess && cmd.RespondCode == 1)
+            {
+                Singleton<UI.GameUIManager>.Instance.OpenSyncSocialPanel(cmd.ServerProgress, cmd.ServerCoin, cmd.ServerCash);
+            }
+            else
+            {
+                Singleton<UserDataManager>.Instance.TrySyncData();
+            }
+        }
+
         public void ReportRoleInfo()
         {
         }
