@@ -1,3 +1,4 @@
+// Stands in for the game server's command routing: decodes each request with json/protos and encodes the reply.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,4 @@
+// Stands in for the game server's storage: users, saved data, scores and mail, answered per command.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
