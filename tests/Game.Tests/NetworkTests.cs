@@ -197,6 +197,17 @@ namespace Game.Tests
             FetchRankCmd other = new FetchRankCmd();
             other.LevelId = "150002";
             Assert.Empty(SendAndWait(other).Scores);
+
+            // The wanted rank (UserInfoData asks for it as "Wanted") is built from the wanted scores.
+            UpdateWantedScoreCmd wanted = new UpdateWantedScoreCmd();
+            wanted.UDID = "player-1";
+            wanted.Score = "56";
+            SendAndWait(wanted);
+            FetchRankCmd wantedRank = new FetchRankCmd();
+            wantedRank.LevelId = "Wanted";
+            UserScore best = Assert.Single(SendAndWait(wantedRank).Scores);
+            Assert.Equal("player-1", best.UDID);
+            Assert.Equal("56", best.Score);
         }
 
         [Fact]
