@@ -1,3 +1,4 @@
+// Stands in for the game server's storage: users, saved data, scores and mail, answered per command.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,11 +41,12 @@ namespace GameServer
         public class Notice
         {
             public long Id { get; set; }
-            // Empty: for every user.
+            // Empty: for every user (a notice written into the state file by hand).
             public string ToUDID { get; set; } = string.Empty;
             public string NoticeType { get; set; } = string.Empty;
             public string NoticeName { get; set; } = string.Empty;
             public string NoticeInfo { get; set; } = string.Empty;
+            // Unix seconds; 0: never (sent as a week from the fetch).
             public long InvalidTime { get; set; }
             public string FromUDID { get; set; } = string.Empty;
             public int FromIconIndex { get; set; }
@@ -327,7 +329,7 @@ namespace GameServer
                 item["NoticeType"] = n.NoticeType;
                 item["NoticeName"] = n.NoticeName;
                 item["NoticeInfo"] = n.NoticeInfo;
-                item["NoticeInvalidTimeStamp"] = n.InvalidTime.ToString(CultureInfo.InvariantCulture);
+                item["NoticeInvalidTimeStamp"] = (n.InvalidTime > 0 ? n.InvalidTime : now + MAILDAYS * 24L * 3600L).ToString(CultureInfo.InvariantCulture);
                 item["FromUDID"] = n.FromUDID;
                 item["FromIconIndex"] = n.FromIconIndex;
                 item["FromProgress"] = n.FromProgress;

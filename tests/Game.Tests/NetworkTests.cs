@@ -197,6 +197,17 @@ namespace Game.Tests
             FetchRankCmd other = new FetchRankCmd();
             other.LevelId = "150002";
             Assert.Empty(SendAndWait(other).Scores);
+
+            // The wanted rank (UserInfoData asks for it as "Wanted") is built from the wanted scores.
+            UpdateWantedScoreCmd wanted = new UpdateWantedScoreCmd();
+            wanted.UDID = "player-1";
+            wanted.Score = "56";
+            SendAndWait(wanted);
+            FetchRankCmd wantedRank = new FetchRankCmd();
+            wantedRank.LevelId = "Wanted";
+            UserScore best = Assert.Single(SendAndWait(wantedRank).Scores);
+            Assert.Equal("player-1", best.UDID);
+            Assert.Equal("56", best.Score);
         }
 
         [Fact]
@@ -312,6 +323,31 @@ namespace Game.Tests
             sender.UDID = "player-1";
             sender.LastNoticeID = "0";
             Assert.Empty(SendAndWait(sender).Notices);
+        }
+
+        [Fact]
+        public void ACommandWithNoAnswerTimesOut()
+        {
+            // A port that takes the connection and never answers.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                InitNetwork("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+                List<int> codes = new List<int>();
+                Singleton<EventSystem>.Instance.CheckCDKEYHandler += (s, e) => codes.Add(e.code);
+                CheckCDKEYCmd cmd = new CheckCDKEYCmd();
+                cmd.CDKEY = "ABC123";
+                float start = Time.time;
+                CheckCDKEYCmd reply = SendAndWait(cmd);
+                Assert.Equal(CmdCode.TimeOut, reply.code);
+                Assert.True(Time.time - start >= 30f);
+                Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
     }
 }
