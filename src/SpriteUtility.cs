@@ -6,7 +6,7 @@ namespace Garvibex
     /// <summary>
     /// Sprites by name from the resources folder, kept until Clear.
     /// </summary>
-    public static class SpriteUtility
+    public static partial class SpriteUtility
     {
         private static Dictionary<string, Sprite> m_Sprites = new Dictionary<string, Sprite>();
 
@@ -25,14 +25,6 @@ namespace Garvibex
                 }
             }
             return ret;
-        }
-
-        /// <summary>
-        /// The portrait of the player's icon index (a GameConfigData portrait).
-        /// </summary>
-        public static Sprite GetPortrait(int iconIndex)
-        {
-            return GetSprite(GameConfigDataManager.Instance.GetIconStr(iconIndex));
         }
 
         public static void CacheSprite(string name)
