@@ -20,8 +20,8 @@ namespace Game.Tests
     {
         private static string Dir;
 
-        // Tables a fresh install reads: energy levels, the game config row (one energy point every
-        // 300 seconds) and a few items (diamonds, coins, a battle item).
+        // The tables a fresh install reads, from Assets/Resources: energy levels, the game config
+        // row (one energy point every 300 seconds), the items, characters and levels.
         private static void Fresh()
         {
             EngineLoop.Reset();
@@ -33,12 +33,17 @@ namespace Game.Tests
             Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), Dir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
             foreach (var f in Directory.GetFiles(Dir)) File.Delete(f);
-            EnergyLvDataManager.Instance.ResetData();
-            EnergyLvDataManager.Instance.LoadDataFromAsset(new TextAsset("h\n1,30,0,0,\n2,40,0,0,\n"));
-            GameConfigDataManager.Instance.ResetData();
-            GameConfigDataManager.Instance.LoadDataFromAsset(new TextAsset("h\n300,10,60001|60003,1,1,24,1,1,1,1,1,1,1,1,1,2,1,1,1,,,1,1,4,0.5,1,1,1,3,1,5|1\n"));
-            ItemDataManager.Instance.ResetData();
-            ItemDataManager.Instance.LoadDataFromAsset(new TextAsset("h\n90001,cash,5,1,0,i,,,0,0,,d,,0,0,0\n90002,coin,4,1,0,i,,,0,0,,d,,0,0,0\n80001,hammer,9,1,0,i,1|2,,0,0,,d,,0,0,0\n"));
+            Load(EnergyLvDataManager.Instance, "EnergyLvData");
+            Load(GameConfigDataManager.Instance, "GameConfigData");
+            Load(ItemDataManager.Instance, "ItemData");
+            Load(CharacterDataManager.Instance, "CharacterData");
+            Load(LevelDataManager.Instance, "LevelData");
+        }
+
+        private static void Load(IDataResolver table, string name)
+        {
+            table.ResetData();
+            Assert.True(table.LoadDataFromAsset(Resources.Load<TextAsset>("Data/" + name)), name);
         }
 
         [Fact]
@@ -58,8 +63,8 @@ namespace Game.Tests
 
             udm.AddCoin(500);
             udm.AddCoin(-120);
-            udm.AddItem(80001, 2);
-            udm.AddItem(90001, 15);
+            udm.AddItem(93001, 2);
+            udm.AddItem(GameUtility.CashItemId, 15);
             udm.UserLevelData.SetAndSaveLevelRecord(150001, 4200, 3);
             Assert.False(udm.IsPlayerFirstInGame);
             udm.AddEnergy(-6);
@@ -72,7 +77,7 @@ namespace Game.Tests
             udm2.Init();
             Assert.Equal(380, (int)udm2.UserCurrencyData.Coin);
             Assert.Equal(15, (int)udm2.UserCurrencyData.Cash);
-            Assert.Equal(2, udm2.UserPackageData.GetItemCount(80001));
+            Assert.Equal(2, udm2.UserPackageData.GetItemCount(93001));
             Assert.Equal(3, udm2.UserLevelData.GetStarByLevelId(150001));
             Assert.Equal(4200, udm2.UserLevelData.GetScoreByLevelid(150001));
             Assert.Equal(24, (int)udm2.UserCurrencyData.Energy);
@@ -84,7 +89,7 @@ namespace Game.Tests
             var udm3 = Singleton<UserDataManager>.Instance;
             udm3.Init();
             Assert.Equal(380, (int)udm3.UserCurrencyData.Coin);
-            Assert.Equal(2, udm3.UserPackageData.GetItemCount(80001));
+            Assert.Equal(2, udm3.UserPackageData.GetItemCount(93001));
 
             // Energy comes back one point per 300 s of the engine's clock, up to the cap.
             Singleton<EnergyManager>.Instance.Init();
