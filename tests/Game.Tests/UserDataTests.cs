@@ -16,19 +16,30 @@ namespace Game.Tests
     /// Encrypt and the save file format (a line of ciphertext; the backup copy with its prefix),
     /// and the game clock the energy, sign-in and daily rules read.
     /// </summary>
-    public class UserDataTests
+    public class UserDataTests : IDisposable
     {
         // The key string and the backup prefix as UserDataManager names them.
         private const string SaveKey = "<SAVE_ENCRYPTION_KEY>";
         private const string BackupKey = "DAC0YOCH";
 
-        private static string FreshDataDir()
+        private string m_DataDir;
+
+        private string FreshDataDir()
         {
             EngineLoop.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "userdata-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            return dir;
+            m_DataDir = Path.Combine(Path.GetTempPath(), "userdata-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_DataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_DataDir);
+            return m_DataDir;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            if (m_DataDir != null && Directory.Exists(m_DataDir))
+            {
+                Directory.Delete(m_DataDir, true);
+            }
         }
 
         // What UserDataManager.EncryptAndSave and SaveBackUp write, and DecryptAndLoad and
