@@ -197,6 +197,17 @@ namespace Game.Tests
             FetchRankCmd other = new FetchRankCmd();
             other.LevelId = "150002";
             Assert.Empty(SendAndWait(other).Scores);
+
+            // The wanted rank (UserInfoData asks for it as "Wanted") is built from the wanted scores.
+            UpdateWantedScoreCmd wanted = new UpdateWantedScoreCmd();
+            wanted.UDID = "player-1";
+            wanted.Score = "56";
+            SendAndWait(wanted);
+            FetchRankCmd wantedRank = new FetchRankCmd();
+            wantedRank.LevelId = "Wanted";
+            UserScore best = Assert.Single(SendAndWait(wantedRank).Scores);
+            Assert.Equal("player-1", best.UDID);
+            Assert.Equal("56", best.Score);
         }
 
         [Fact]
@@ -270,6 +281,73 @@ namespace Game.Tests
             CheckCDKEYCmd reply = SendAndWait(cmd);
             Assert.Equal(CmdCode.ResolveFailed, reply.code);
             Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
+        }
+
+        [Fact]
+        public void MailBetweenPlayersAndTheServerClock()
+        {
+            StartAndInit();
+            FetchUserInfoCmd info = new FetchUserInfoCmd();
+            info.UDID = "player-2";
+            FetchUserInfoCmd answered = SendAndWait(info);
+            Assert.True(answered.ServerTime > 0);
+            Assert.True(Singleton<TimeManager>.Instance.HadServerTime());
+
+            SendFriendsMessageCmd ask = new SendFriendsMessageCmd();
+            ask.UDID = "player-1";
+            ask.Name = "Ana";
+            ask.IconIndex = 4;
+            ask.NoticeArg = 3;
+            ask.NoticeType = NoticeType.SendEnergyNotice.ToString();
+            ask.SendFriends = new List<string> { "player-2" };
+            Assert.Equal(CmdCode.RespondSuccess, SendAndWait(ask).code);
+
+            FetchNoticeCmd fetch = new FetchNoticeCmd();
+            fetch.UDID = "player-2";
+            fetch.LastNoticeID = "0";
+            FetchNoticeCmd mail = SendAndWait(fetch);
+            NoticeMessage notice = Assert.Single(mail.Notices);
+            Assert.Equal("SendEnergyNotice", notice.NoticeType);
+            Assert.Equal("player-1", notice.FromUDID);
+            Assert.Equal("Ana", notice.NoticeName);
+            Assert.Equal(4, notice.FromIconIndex);
+            Assert.Equal(3, notice.NoticeArg);
+            Assert.Equal(notice.NoticeId, mail.LastNoticeID);
+
+            // Nothing newer than the last notice seen; the sender's own box is empty.
+            FetchNoticeCmd again = new FetchNoticeCmd();
+            again.UDID = "player-2";
+            again.LastNoticeID = mail.LastNoticeID;
+            Assert.Empty(SendAndWait(again).Notices);
+            FetchNoticeCmd sender = new FetchNoticeCmd();
+            sender.UDID = "player-1";
+            sender.LastNoticeID = "0";
+            Assert.Empty(SendAndWait(sender).Notices);
+        }
+
+        [Fact]
+        public void ACommandWithNoAnswerTimesOut()
+        {
+            // A port that takes the connection and never answers.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                InitNetwork("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+                List<int> codes = new List<int>();
+                Singleton<EventSystem>.Instance.CheckCDKEYHandler += (s, e) => codes.Add(e.code);
+                CheckCDKEYCmd cmd = new CheckCDKEYCmd();
+                cmd.CDKEY = "ABC123";
+                float start = Time.time;
+                CheckCDKEYCmd reply = SendAndWait(cmd);
+                Assert.Equal(CmdCode.TimeOut, reply.code);
+                Assert.True(Time.time - start >= 30f);
+                Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
     }
 }
