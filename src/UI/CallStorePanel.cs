@@ -93,7 +93,7 @@ namespace Garvibex.UI
         public void OnPreViewButtonClick()
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
-            Singleton<GameUIManager>.Instance.OpenCallPreViewPanel(CallStoreType.None);
+            Singleton<GameUIManager>.Instance.OpenCallPreViewPanel(default(CallStoreType));
         }
 
         public void OnExitButtonClick()
