@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -17,6 +18,8 @@ namespace Garvibex
         private const int ITERATIONS = 1000;
         private const int KEYLENGTH = 32;
         private const int TAGLENGTH = 32;
+        //每个密钥串只推导一次.
+        private static readonly Dictionary<string, byte[]> m_Keys = new Dictionary<string, byte[]>();
 
         /// <summary>
         /// Encrypts the text with a key derived from key; an empty text gives an empty string.
@@ -104,7 +107,17 @@ namespace Garvibex
         /// </summary>
         private static byte[] DeriveKeys(string key)
         {
-            return Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(key ?? string.Empty), SALT, ITERATIONS, HashAlgorithmName.SHA256, KEYLENGTH * 2);
+            key = key ?? string.Empty;
+            lock (m_Keys)
+            {
+                byte[] keys;
+                if (!m_Keys.TryGetValue(key, out keys))
+                {
+                    keys = Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(key), SALT, ITERATIONS, HashAlgorithmName.SHA256, KEYLENGTH * 2);
+                    m_Keys[key] = keys;
+                }
+                return keys;
+            }
         }
 
         private static byte[] GetPart(byte[] data, int start, int length)
