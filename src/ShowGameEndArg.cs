@@ -4,7 +4,7 @@ using Garvibex.UI;
 namespace Garvibex
 {
     /// <summary>
-    /// The result of a level, handed to the level-result panel.
+    /// A finished battle, for the end panel: won or lost, the level, the score and what it pays.
     /// </summary>
     public class ShowGameEndArg : EventArgs
     {
