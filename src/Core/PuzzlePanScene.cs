@@ -905,7 +905,7 @@ namespace Garvibex.Core
         {
             bool perform = false;
             CheckNode node = CheckNodes[tag];
-            if (node.Status == CheckNodeStatus.End)
+            if (node.Status == CheckNodeStatus.Ready)
             {
                 CheckFunc func = CheckFuncs[tag];
 
@@ -1648,7 +1648,7 @@ namespace Garvibex.Core
                 CoreMatchListUnit unit1 = m_pan.CheckMatchSingle(m_switchingPair[1].Block.Coord);
 
                 // 两个里面至少有一个消除
-                if (unit0.Method != FindBlockMethods.None || unit1.Method != FindBlockMethods.None)
+                if (unit0.Method != MatchMethod.None || unit1.Method != MatchMethod.None)
                 {
                     PlaceTwoWrapper(m_switchingPair[0], m_switchingPair[1]);
 
@@ -2685,7 +2685,7 @@ namespace Garvibex.Core
             // 监听地图变化
             PerformShieldEffect(collectCommand.counter);
 
-            List<Coordinate> coords = m_pan.GetAllBlockCoordinates();
+            {List<Coordinate> coords = m_pan.GetAllBlockCoordinates();
 
             for (int i = 0; i < coords.Count; ++i)
             {
@@ -2695,7 +2695,7 @@ namespace Garvibex.Core
                 {
                     wrapper.CheckRefreshExplodeSwellAction();
                 }
-            }
+            }}
         }
 
         private Dictionary<TriggerInfo, float> CaculateBaseDelay(EliminatedTargets target, SwitchType switchType)
