@@ -42,6 +42,12 @@ namespace Garvibex.Battle
         public List<BuffUseInfo> Buffs { get { return m_BuffDataMap; } }
 
         /// <summary>
+        /// Only a character whose row gives it health can lose it and fall (a team member's row
+        /// has Hp 0: it takes hits but cannot fall).
+        /// </summary>
+        public bool HasHp { get { return MaxHp > 0; } }
+
+        /// <summary>
         /// Alive, set up, and held by no move-limit buff.
         /// </summary>
         public bool IsPlayerCanMove
@@ -185,11 +191,12 @@ namespace Garvibex.Battle
 
         #region Hit and death
         /// <summary>
-        /// Takes the damage (none under an UnDamage buff) and answers the health left, never below 0.
+        /// Takes the damage (none under an UnDamage buff, or without health) and answers the health
+        /// left, never below 0.
         /// </summary>
         public virtual int GetDamage(int Damage)
         {
-            if (!HadBuff(BattleBuffType.UnDamage))
+            if (HasHp && !HadBuff(BattleBuffType.UnDamage))
             {
                 m_currentHp -= Damage;
                 m_currentHp = m_currentHp < 0 ? 0 : m_currentHp;
@@ -202,7 +209,7 @@ namespace Garvibex.Battle
         /// </summary>
         public int Heal(int value)
         {
-            if (!m_IsDead)
+            if (!m_IsDead && HasHp)
             {
                 m_currentHp += value;
                 int max = MaxHp;
@@ -216,7 +223,7 @@ namespace Garvibex.Battle
         /// </summary>
         public bool IsTriggerDead()
         {
-            return m_currentHp <= 0;
+            return HasHp && m_currentHp <= 0;
         }
 
         /// <summary>
@@ -225,7 +232,7 @@ namespace Garvibex.Battle
         /// </summary>
         public virtual void RefreshCharState()
         {
-            if (m_currentHp <= 0 && !m_IsDead)
+            if (HasHp && m_currentHp <= 0 && !m_IsDead)
             {
                 m_IsDead = true;
                 DelAllBuff();
