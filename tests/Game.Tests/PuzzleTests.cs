@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Garvibex;
+using Garvibex.Core;
+using PelviRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PuzzleTests
+    {
+        [Fact]
+        public void Explore()
+        {
+            EngineLoop.Reset();
+            string dir = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            StringWriter log = new StringWriter();
+            TextWriter old = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                EngineLoop.RegisterScene("Scene2_Battle", Path.Combine(AppContext.BaseDirectory, "Scenes", "Scene2_Battle.scene"));
+                Singleton<AssetManager>.Instance.InitInEditor();
+                Singleton<GameDataManager>.Instance.InitInEditor();
+                GameManager.Instance.CurrentLevel = 150001;
+                GameManager.Instance.FirstInPan = false;
+                SceneManager.LoadScene("Scene2_Battle");
+                EngineLoop.Run(3f);
+                PuzzlePanScene pan = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
+                log.WriteLine("STATE " + (pan != null && pan.Fsm != null ? pan.Fsm.CurrentStateID.ToString() : "none"));
+                log.WriteLine(EngineLoop.Show());
+            }
+            finally
+            {
+                Console.SetError(old);
+                File.WriteAllText("/tmp/pz/log.txt", log.ToString());
+            }
+        }
+    }
+}
