@@ -152,6 +152,10 @@ namespace UnityEngine
         static void Bind(string lhs, string op, string rhs, Func<string, GameObject> get)
         {
             var (path, member) = SplitMember(lhs);
+            // "<obj>.<field>.<member>": a member of a serialized plain object held in a field
+            string[] nested = null;
+            int dotAt = op == "->" ? -1 : path.IndexOf('.', path.LastIndexOf('/') + 1);
+            if (dotAt >= 0) { nested = path.Substring(dotAt + 1).Split('.'); path = path.Substring(0, dotAt); }
             var go = get(path);
             if (op == "->")
             {
@@ -164,7 +168,9 @@ namespace UnityEngine
                 return;
             }
             if ((member == "active" || member == "activeSelf") && op == ":=") { go.m_ActiveSelf = bool.Parse(rhs); return; }
-            object owner = go.m_Components.FirstOrDefault(c => FindMember(c.GetType(), member) != null);
+            object owner = go.m_Components.FirstOrDefault(c => FindMember(c.GetType(), nested == null ? member : nested[0]) != null);
+            if (nested != null && owner != null)
+                foreach (var field in nested) owner = GetValue(owner, FindMember(owner.GetType(), field)) ?? throw new MissingMemberException(path + "." + field + " is null");
             if (owner == null && (member == "tag" || member == "layer" || member == "name")) owner = go;
             var info = owner == null ? null : FindMember(owner.GetType(), member) ?? throw new MissingMemberException(path + " has no member " + member);
             if (info == null) throw new MissingMemberException(path + " has no component with a member " + member);
