@@ -238,5 +238,151 @@ namespace Game.Tests
             Assert.Empty(mate.Buffs);
         }
         #endregion
+
+        #region A battle as the program plays it
+        static UserDataManager Udm { get { return Singleton<UserDataManager>.Instance; } }
+
+        /// <summary>
+        /// The program's start for a battle: the asset index, every table, the kept game manager
+        /// with its UI, the save (a first-time player: the demo team), the level chosen; then the
+        /// battle scene the Player registers, run until the goal intro has ended the init state.
+        /// UserDataManager keeps its save folder for the process, so that (temporary) folder is
+        /// emptied.
+        /// </summary>
+        BattleMain StartBattle(int level)
+        {
+            string dir = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), dir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            foreach (var f in Directory.GetFiles(dir)) File.Delete(f);
+            EngineLoop.RegisterScene("Scene2_Battle", Path.Combine(AppContext.BaseDirectory, "Scenes", "Scene2_Battle.scene"));
+            Singleton<AssetManager>.Instance.InitInEditor();
+            Singleton<GameDataManager>.Instance.InitInEditor();
+            UnityEngine.Object.DontDestroyOnLoad(Singleton<AssetManager>.Instance.LoadInstance("GameManager"));
+            Udm.Init();
+            Singleton<AudioManager>.Instance.Init();
+            Singleton<Garvibex.UI.GameUIManager>.Instance.Init();
+            GameManager.Instance.CurrentLevel = level;
+            GameManager.Instance.FirstInPan = false;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Scene2_Battle");
+            EngineLoop.Step();
+            BattleMain main = UnityEngine.Object.FindObjectOfType<BattleMain>();
+            Assert.NotNull(main);
+            Assert.True(EngineLoop.RunUntil(() => main.InitBattleOk && main.IsGroupMoveEnd, 10f));
+            EngineLoop.Step();
+            Assert.Equal((int)BattleState.PlayerMove, main.CurrentState.GetUniqueId());
+            return main;
+        }
+
+        /// <summary>
+        /// What the board sends for one swap that clears blocks of a colour: the move it costs,
+        /// the collected blocks, then the end of the cascade with the colours cleared.
+        /// </summary>
+        static void BoardClear(BattleMain main, BlockType type, int count)
+        {
+            var limit = new RefreshLimitArg();
+            limit.type = AddType.Move;
+            limit.count = -1;
+            EventSystem.Instance.FireRefreshLimitEvent(main.m_PanManager, limit);
+            var collect = new Garvibex.Core.CoreBlockCollectCommand(main.m_PanManager.Pan);
+            for (int i = 0; i < count; i++) collect.counter.AddBlock((int)type, true);
+            var collected = new EliminateCollectArg();
+            collected.Commands = new List<Garvibex.Core.CoreCommand>();
+            collected.Commands.Add(collect);
+            EventSystem.Instance.FireEliminateCollectEvent(main.m_PanManager, collected);
+            var info = new Garvibex.Core.CoreEliminateInfoCommand();
+            var cleared = new Garvibex.Core.BlockEliminateInfo();
+            cleared.type = type;
+            cleared.attackType = Garvibex.Core.CoreAttackType.Normal;
+            cleared.count = count;
+            info.info.Add(cleared);
+            var end = new EliminateEndArg();
+            end.Command = info;
+            end.IsSwtich = true;
+            EventSystem.Instance.FireEliminateEndEvent(main.m_PanManager, end);
+        }
+
+        static bool PlayerTurnAgain(BattleMain main)
+        {
+            return main.CurrentState.GetUniqueId() == (int)BattleState.PlayerMove && main.IsPlayerActionEnd
+                && main.PlayerActionsCount == 0 && main.InActionCharactersCount == 0;
+        }
+
+        [Fact]
+        public void BoardClearMakesTheHeroStrikeAndTheEnemysTurnHitsTheTeam()
+        {
+            BattleMain main = StartBattle(150001);
+            Assert.Equal(20, main.BattleTurn);
+            Assert.Equal(2, main.MatesMap.Count);
+            MateController hero = main.MateLeader;
+            Assert.True(hero.Info.isLeader);
+            Assert.Equal(500, main.Enemy.CurrentHp);
+            bool enemyTurn = false;
+            EventSystem.Instance.EnterEnemyMoveHandler += (s, a) => enemyTurn = true;
+
+            // Three of the hero's colour: the hero walks up and strikes (attack 100, rate 100%).
+            BoardClear(main, hero.Info.blockType, 3);
+            Assert.True(EngineLoop.RunUntil(() => main.Enemy.CurrentHp < 500, 5f));
+            Assert.Equal(400, main.Enemy.CurrentHp);
+            Assert.True(EngineLoop.RunUntil(() => PlayerTurnAgain(main), 10f));
+            Assert.Equal(19, main.BattleTurn);
+            Assert.False(enemyTurn);
+
+            // With 18 moves left the enemy's skill 300102 (every 3 moves) is due: its turn comes,
+            // and it strikes the whole team (attack 80, rate 120%).
+            BoardClear(main, hero.Info.blockType, 3);
+            Assert.True(EngineLoop.RunUntil(() => enemyTurn, 10f));
+            Assert.Equal(300, main.Enemy.CurrentHp);
+            // Each mate's HUD shows the blow.
+            Assert.True(EngineLoop.RunUntil(() => Array.FindAll(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "-96").Length == 2, 10f));
+            Assert.True(EngineLoop.RunUntil(() => PlayerTurnAgain(main), 15f));
+            foreach (var mate in main.MatesMap.Values) Assert.False(mate.IsDead);
+            Assert.Equal(18, main.BattleTurn);
+        }
+
+        [Fact]
+        public void WonBattlePaysItsCashAndOpensTheEndPanel()
+        {
+            BattleMain main = StartBattle(150001);
+            int cash = Udm.UserCurrencyData.Cash;
+            // The level asks for 10 blocks of the hero's colour (140001).
+            BoardClear(main, (BlockType)140001, 10);
+            // The goals met, the closing bonus starts; the board plays it and reports its end.
+            Assert.True(EngineLoop.RunUntil(() => main.CurrentState.GetUniqueId() == (int)BattleState.PassLevel, 30f));
+            Garvibex.UI.UIGameEndPanel end = null;
+            Assert.True(EngineLoop.RunUntil(() => (end = UnityEngine.Object.FindObjectOfType<Garvibex.UI.UIGameEndPanel>()) != null && end.IsPanelShow, 10f));
+            int pay = ActiveDataManager.Instance.GetActiveDataByType(ActiveType.DoubleDrop) != null ? 10 : 5;
+            Assert.Equal(cash + pay, (int)Udm.UserCurrencyData.Cash);
+        }
+
+        [Fact]
+        public void LostBattleOffersMoreMovesAndGivenUpFailsTheLevel()
+        {
+            BattleMain main = StartBattle(150001);
+            // The offer of more moves stands in the battle's UI.
+            var offer = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BuyTimePanel")).GetComponent<Garvibex.UI.BuyTimePanel>();
+            offer.gameObject.name = "BuyTimePanel";
+            offer.transform.SetParent(main.m_3DMask.transform.parent, false);
+            offer.gameObject.SetActive(false);
+            bool failed = false;
+            EventSystem.Instance.BattleFailHandler += (s, a) => failed = true;
+
+            // Every move spent without meeting the goals; the board's last round ends.
+            var limit = new RefreshLimitArg();
+            limit.type = AddType.Move;
+            limit.count = -20;
+            EventSystem.Instance.FireRefreshLimitEvent(main.m_PanManager, limit);
+            EventSystem.Instance.FirePanRoundEndEvent(main.m_PanManager, EventArgs.Empty);
+            Assert.True(EngineLoop.RunUntil(() => offer.IsPanelShow, 5f));
+            Assert.True(offer.IsAddLimit);
+            Assert.Equal((int)BattleState.PlayerMove, main.CurrentState.GetUniqueId());
+
+            EngineLoop.Click("Canvas/BuyTimePanel/GiveUpButton");
+            Assert.True(EngineLoop.RunUntil(() => main.CurrentState.GetUniqueId() == (int)BattleState.LevelFail, 5f));
+            Assert.True(EngineLoop.RunUntil(() => failed, 5f));
+            Garvibex.UI.UIGameEndPanel end = null;
+            Assert.True(EngineLoop.RunUntil(() => (end = UnityEngine.Object.FindObjectOfType<Garvibex.UI.UIGameEndPanel>()) != null && end.IsPanelShow, 10f));
+        }
+        #endregion
     }
 }
