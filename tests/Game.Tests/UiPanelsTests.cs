@@ -1,0 +1,103 @@
+// A panel of the ui-panels part driven as the program drives it: opened through GameUIManager,
+// acted on through taps the engine stand-in delivers. It compiles once GameUIManager builds; until
+// then the file is left out by the UI_PANELS symbol (-p:DefineConstants=UI_PANELS runs it).
+#if UI_PANELS
+using System;
+using System.IO;
+using System.Reflection;
+using Garvibex;
+using Garvibex.UI;
+using PelviRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class UiPanelsTests : IDisposable
+    {
+        private string m_Dir;
+
+        // A fresh save folder and a scene whose one root holds GameUIManager (its canvases are the
+        // engine's placeholders); then the start-up Scene0Manager runs: the asset index, the game
+        // manager prefab and its chain (tables, user data, audio, the managers) until it is done.
+        private UserDataManager Boot()
+        {
+            EngineLoop.Reset();
+            m_Dir = Path.Combine(Path.GetTempPath(), "uipanels-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_Dir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
+            string save = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), save);
+            foreach (string f in Directory.GetFiles(save)) File.Delete(f);
+            string scene = Path.Combine(m_Dir, "ui.scene");
+            File.WriteAllText(scene, "UIRoot: GameUIManager\n");
+            EngineLoop.RegisterScene("UiPanels", scene);
+            SceneManager.LoadScene("UiPanels");
+            EngineLoop.Step();
+            Singleton<AssetManager>.Instance.Init();
+            Assert.NotNull(Singleton<AssetManager>.Instance.LoadInstance("GameManager"));
+            Singleton<GameManager>.Instance.Init();
+            // The update check asks the (absent) server over real HTTP, so real time is let pass too.
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!EngineLoop.RunUntil(() => Singleton<GameManager>.Instance.InitOk, 1f))
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < 20, "the start-up did not finish");
+                System.Threading.Thread.Sleep(20);
+            }
+            return Singleton<UserDataManager>.Instance;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            if (m_Dir != null && Directory.Exists(m_Dir))
+            {
+                Directory.Delete(m_Dir, true);
+            }
+        }
+
+        private static bool Active(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        [Fact]
+        public void EnergyLevelUpCostsCoinsTooFewShowsTheBoxAndTheRealMoneyLevelStaysUnbought()
+        {
+            UserDataManager udm = Boot();
+            // A player who has passed no level gets level 1 and full energy back on every save.
+            udm.UserLevelData.SetAndSaveLevelRecord(150001, 4200, 3);
+            const string lvup = "UIRoot/m_FrontCanvas/EnergyPanel/EnergyLvUpButton";
+            Singleton<GameUIManager>.Instance.OnOpenEnergyPanel(null);
+            Assert.True(EngineLoop.RunUntil(() => Active(lvup), 2f));
+
+            // Level 2 asks 500 coins: with none the not-enough box shows and nothing changes.
+            EngineLoop.Click(lvup);
+            Assert.True(EngineLoop.RunUntil(() => Active("UIRoot/m_HigherCanvas/ConfBox"), 2f));
+            Assert.Equal(1, (int)udm.UserCurrencyData.EnergyLv);
+
+            udm.AddCoin(600);
+            EngineLoop.Click(lvup);
+            Assert.Equal(2, (int)udm.UserCurrencyData.EnergyLv);
+            Assert.Equal(100, (int)udm.UserCurrencyData.Coin);
+            Assert.Equal(40, udm.UserCurrencyData.GetMaxEnergy());
+            Assert.Equal("2", GameObject.Find("UIRoot/m_FrontCanvas/EnergyPanel/m_EnergyLvText").GetComponent<UnityEngine.UI.Text>().text);
+
+            // Level 3 is bought with real money: billing answers unpaid, the level stays.
+            EngineLoop.Click(lvup);
+            EngineLoop.Run(1f);
+            Assert.Equal(2, (int)udm.UserCurrencyData.EnergyLv);
+            Assert.Equal(100, (int)udm.UserCurrencyData.Coin);
+
+            // The level survives a reload of the save.
+            EngineLoop.Reset();
+            UserDataManager again = Singleton<UserDataManager>.Instance;
+            again.Init();
+            Assert.Equal(2, (int)again.UserCurrencyData.EnergyLv);
+        }
+    }
+}
+#endif
