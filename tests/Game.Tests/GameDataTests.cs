@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Garvibex;
+using PelviRio;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,28 @@ namespace Game.Tests
         static string Header(string table)
         {
             return File.ReadAllLines(Path.Combine(EngineLoop.AssetsPath, "Resources", "Data", table + ".csv"))[0];
+        }
+
+        [Fact]
+        public void GameDataManagerLoadsEveryTableThroughTheFrameLoop()
+        {
+            // The start's order: the resource index, the GameManager prefab it names, then the
+            // tables, a frame or two each.
+            Singleton<AssetManager>.Instance.Init();
+            Assert.NotNull(Singleton<AssetManager>.Instance.LoadInstance("GameManager"));
+            Singleton<GameDataManager>.Instance.Init();
+            Assert.True(EngineLoop.RunUntil(() => Singleton<GameDataManager>.Instance.InitOK, 60f));
+
+            string log = m_Log.ToString();
+            Assert.DoesNotContain("ResourcesXML is NULL", log);
+            Assert.DoesNotContain("load CSV error", log);
+            Assert.Equal(6f, Singleton<GameManager>.Instance.InitProgress, 3);
+            Assert.NotNull(LevelDataManager.Instance.GetData(GameUtility.DemoLevelID));
+            Assert.Equal(60001, CharacterDataManager.Instance.GetData(60001).Id);
+            Assert.NotNull(ItemDataManager.Instance.GetData(CharacterDataManager.Instance.GetData(60001).DefaultWeapon));
+            Assert.Equal(30, EnergyLvDataManager.Instance.GetData(1).MaxEnergy);
+            // GameManager.InitGameDataCallBack went on to load the player's data.
+            Assert.True(EngineLoop.RunUntil(() => Singleton<UserDataManager>.Instance.InitOk, 5f));
         }
 
         [Fact]
