@@ -60,6 +60,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CachedPrefabsComeFromThePoolAndGoBack()
+        {
+            AssetManager assets = Singleton<AssetManager>.Instance;
+            assets.Init();
+            bool cached = false;
+            assets.CacheGameObject("LevelButton", 2, () => cached = true);
+            Assert.True(EngineLoop.RunUntil(() => cached, 5f));
+            EngineLoop.Run(0.2f);
+
+            GameObject button = assets.LoadInstance("LevelButton");
+            Assert.True(button.activeSelf);
+            Assert.Same(assets.transform, button.transform.parent);
+            GameObject second = assets.LoadInstance("LevelButton");
+            Assert.NotSame(button, second);
+            Assert.Same(assets.transform, second.transform.parent);
+            assets.DeSpawn(button);
+            Assert.False(button.activeSelf);
+            Assert.Same(button, assets.LoadInstance("LevelButton"));
+        }
+
+        [Fact]
         public void BadRowIsReportedAndLeftOut()
         {
             // A copy of the assets folder whose SkillData table ends in a row with a word where the
