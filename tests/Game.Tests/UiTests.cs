@@ -1,10 +1,8 @@
 // These tests open the game's panels through GameUIManager and act on them through taps delivered
-// by the engine stand-in. They compile once GameUIManager and the panels it holds are in the build;
-// until then the UI_FULL symbol leaves the file out (-p:DefineConstants=UI_FULL to build them).
+// by the engine stand-in.
 // The startup chain runs as the program runs it (GameManager.Init: tables, user data, audio, the
 // managers), against the server stand-in on a free 127.0.0.1 port; a resume (as after the app was
 // in the background) fetches the user info, whose reply sets the server clock the store needs.
-#if UI_FULL
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -250,4 +248,3 @@ namespace Game.Tests
         }
     }
 }
-#endif
