@@ -18,6 +18,7 @@ namespace Game.Tests
             string dir = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
             StringWriter log = new StringWriter();
             TextWriter old = Console.Error;
             Console.SetError(log);
@@ -26,6 +27,11 @@ namespace Game.Tests
                 EngineLoop.RegisterScene("Scene2_Battle", Path.Combine(AppContext.BaseDirectory, "Scenes", "Scene2_Battle.scene"));
                 Singleton<AssetManager>.Instance.InitInEditor();
                 Singleton<GameDataManager>.Instance.InitInEditor();
+                GameObject manager = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameManager"));
+                manager.name = "GameManager";
+                UnityEngine.Object.DontDestroyOnLoad(manager);
+                GameManager.Instance.InitGameDataCallBack();
+                EngineLoop.Run(0.5f);
                 GameManager.Instance.CurrentLevel = 150001;
                 GameManager.Instance.FirstInPan = false;
                 SceneManager.LoadScene("Scene2_Battle");
