@@ -1,11 +1,6 @@
-// These tests drive UserDataManager end to end. It compiles only once the network commands it
-// calls exist (UploadAllUserDataCmd, FetchUserDataCmd, TrySyncUserDataCmd, UpdateSocialDataCmd,
-// FetchSocialProgressCmd, HttpCallBackArg) and GameUIManager builds; until then the file is left
-// out by the USERDATA_FULL symbol. Define it (-p:DefineConstants=USERDATA_FULL) to run them.
-// UserDataManager fixes its save folder the first time it is used in a process (a static path
-// from GAME_DATA_DIR), so each test sets a fresh folder, then empties whatever folder the manager
-// holds (always a temporary one here).
-#if USERDATA_FULL
+// UserDataManager end to end. It fixes its save folder the first time it is used in a process (a
+// static path from GAME_DATA_DIR), so each test sets a fresh folder, then empties whatever folder
+// the manager holds (always a temporary one here).
 using System;
 using System.IO;
 using System.Reflection;
@@ -112,4 +107,3 @@ namespace Game.Tests
         }
     }
 }
-#endif
