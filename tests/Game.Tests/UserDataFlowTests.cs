@@ -26,6 +26,10 @@ namespace Game.Tests
             string savePath = (string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Dir = Path.GetFullPath(savePath);
             Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), Dir);
+            if (Path.GetFullPath(fresh + "/") != Dir)
+            {
+                Directory.Delete(fresh);
+            }
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
             foreach (var f in Directory.GetFiles(Dir)) File.Delete(f);
             Load(EnergyLvDataManager.Instance, "EnergyLvData");
