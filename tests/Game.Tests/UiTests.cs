@@ -22,6 +22,8 @@ namespace Game.Tests
     {
         private Process m_Server;
         private string m_Url;
+        private readonly TextWriter m_Err = Console.Error;
+        private readonly StringWriter m_Log = new StringWriter();
 
         public UiTests()
         {
@@ -37,10 +39,18 @@ namespace Game.Tests
             m_Server = Process.Start(info);
             Assert.StartsWith("listening", m_Server.StandardOutput.ReadLine());
             m_Url = "http://127.0.0.1:" + port + "/";
+            // The engine writes its log to the error stream; a test fails on any exception in it.
+            Console.SetError(m_Log);
+        }
+
+        private void NoException()
+        {
+            Assert.DoesNotContain("Exception: ", m_Log.ToString());
         }
 
         public void Dispose()
         {
+            Console.SetError(m_Err);
             if (m_Server != null && !m_Server.HasExited)
             {
                 m_Server.Kill();
@@ -163,6 +173,7 @@ namespace Game.Tests
             Assert.True(Shown(Higher + "ConfBox"));
             Assert.Equal(5, (int)Udm.UserCurrencyData.Coin);
             Assert.Equal(had + row.Count, Udm.UserPackageData.GetItemCount(row.ItemId));
+            NoException();
         }
 
         [Fact]
@@ -178,6 +189,7 @@ namespace Game.Tests
             EngineLoop.Run(5f);
             Assert.Equal(coins, (int)Udm.UserCurrencyData.Coin);
             Assert.True(Udm.UserCurrencyData.IsFirstCharge(pack.Id));
+            NoException();
         }
 
         [Fact]
@@ -214,6 +226,7 @@ namespace Game.Tests
             Tap(Base + "ActivePanel/DailyTask/Gird/m_Scroll/content/DailyTaskItem0");
             Assert.True(Udm.UserInfoData.IsDailyTaskRewardComplete(task.Id));
             Assert.Equal(before + task.Reward.Count, Holding(task.Reward.ItemId));
+            NoException();
         }
 
         [Fact]
@@ -229,6 +242,7 @@ namespace Game.Tests
             Tap(Base + "SystemNoticePanel/InfoPanel/RewardButton");
             Assert.Equal(cash + 300, (int)Udm.UserCurrencyData.Cash);
             Assert.Empty(Udm.UserNoticeBoxData.GetDataByType(NoticeType.SystemNotice));
+            NoException();
         }
 
         [Fact]
@@ -245,6 +259,7 @@ namespace Game.Tests
             Assert.False(Udm.UserInfoData.IsMusicOpen);
             Assert.False(Singleton<AudioManager>.Instance.IsMusicOpen);
             Assert.True(Singleton<AudioManager>.Instance.IsAudioOpen);
+            NoException();
         }
     }
 }
