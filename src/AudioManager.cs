@@ -144,12 +144,12 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// Clips are loaded once by name and kept.
+        /// Clips are loaded once by name and kept; no name (a line without a voice) is no clip.
         /// </summary>
         private AudioClip GetClip(string clipName)
         {
-            AudioClip clip;
-            if (!m_Clips.TryGetValue(clipName, out clip))
+            AudioClip clip = null;
+            if (!string.IsNullOrEmpty(clipName) && !m_Clips.TryGetValue(clipName, out clip))
             {
                 clip = Singleton<AssetManager>.Instance.LoadAudioClip(clipName);
                 if (clip != null)
