@@ -1,7 +1,5 @@
 // A panel of the ui-panels part driven as the program drives it: opened through GameUIManager,
-// acted on through taps the engine stand-in delivers. It compiles once GameUIManager builds; until
-// then the file is left out by the UI_PANELS symbol (-p:DefineConstants=UI_PANELS runs it).
-#if UI_PANELS
+// acted on through taps the engine stand-in delivers.
 using System;
 using System.IO;
 using System.Reflection;
@@ -52,6 +50,7 @@ namespace Game.Tests
         public void Dispose()
         {
             EngineLoop.Reset();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
             if (m_Dir != null && Directory.Exists(m_Dir))
             {
                 Directory.Delete(m_Dir, true);
@@ -100,4 +99,3 @@ namespace Game.Tests
         }
     }
 }
-#endif
