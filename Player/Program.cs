@@ -1,8 +1,10 @@
 // Stands in for the Unity player: loads the game's first scene, runs the frame loop and turns typed lines into taps.
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -23,6 +25,9 @@ namespace Player
         public static int Run(TextReader input, TextWriter output)
         {
             string dir = AppContext.BaseDirectory;
+            // The game's scripts, so the scene files can name their components.
+            Assembly.Load("Game");
+            Assembly.Load("Plugins");
             EngineLoop.AssetsPath = Path.Combine(dir, "Assets");
             foreach (string scene in Scenes)
             {
@@ -69,7 +74,7 @@ namespace Player
                     }
                     else if (parts[0] == "wait")
                     {
-                        EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                        Wait(float.Parse(arg, CultureInfo.InvariantCulture));
                     }
                     else if (parts[0] == "click")
                     {
@@ -91,6 +96,24 @@ namespace Player
             EngineLoop.Quit();
             output.Flush();
             return 0;
+        }
+
+        // Frames for that much game time, no faster than the clock on the wall (replies from the
+        // server come in real time).
+        private static void Wait(float seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            float start = Time.unscaledTime;
+            float end = start + seconds - 1e-4f;
+            while (Time.unscaledTime < end)
+            {
+                EngineLoop.Step();
+                double ahead = (Time.unscaledTime - start) - clock.Elapsed.TotalSeconds;
+                if (ahead > 0)
+                {
+                    Thread.Sleep((int)(ahead * 1000));
+                }
+            }
         }
     }
 }
