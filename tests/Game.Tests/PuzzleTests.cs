@@ -38,6 +38,26 @@ namespace Game.Tests
                 EngineLoop.Run(3f);
                 PuzzlePanScene pan = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
                 log.WriteLine("STATE " + (pan != null && pan.Fsm != null ? pan.Fsm.CurrentStateID.ToString() : "none"));
+                Garvibex.Battle.BattleMain battle = pan.BattleMain;
+                int score = 0;
+                EventSystem.Instance.BattleScoreChangeHandler += (o, e) => score = e.Score;
+                pan.Pan.CheckValidMove();
+                CoreBlock[] pairs = pan.Pan.ValidMatchPair;
+                CoreBlock a = pairs[2] != null ? pairs[2] : pairs[0];
+                CoreBlock b = pairs[2] != null ? pairs[3] : pairs[1];
+                log.WriteLine("PAIR " + a.Coord + " " + b.Coord + " turns " + battle.BattleTurn);
+                pan[a.Coord].gameObject.name = "SwapFrom";
+                EngineLoop.PointerDown("Pan/BlockRoot/SwapFrom");
+                EngineLoop.Drag("Pan/BlockRoot/SwapFrom", new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
+                EngineLoop.PointerUp("Pan/BlockRoot/SwapFrom");
+                string seen = "";
+                for (int i = 0; i < 300; i++)
+                {
+                    EngineLoop.Step();
+                    string id = pan.Fsm.CurrentStateID.ToString();
+                    if (!seen.EndsWith(id)) seen += id;
+                }
+                log.WriteLine("SEEN " + seen + " turns " + battle.BattleTurn + " score " + score);
                 log.WriteLine(EngineLoop.Show());
             }
             finally
