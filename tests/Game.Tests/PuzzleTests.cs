@@ -47,9 +47,9 @@ namespace Game.Tests
                 CoreBlock b = pairs[2] != null ? pairs[3] : pairs[1];
                 log.WriteLine("PAIR " + a.Coord + " " + b.Coord + " turns " + battle.BattleTurn);
                 pan[a.Coord].gameObject.name = "SwapFrom";
-                EngineLoop.PointerDown("Pan/BlockRoot/SwapFrom");
-                EngineLoop.Drag("Pan/BlockRoot/SwapFrom", new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
-                EngineLoop.PointerUp("Pan/BlockRoot/SwapFrom");
+                EngineLoop.PointerDown("PANRoot/BlockRoot/SwapFrom");
+                EngineLoop.Drag("PANRoot/BlockRoot/SwapFrom", new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
+                EngineLoop.PointerUp("PANRoot/BlockRoot/SwapFrom");
                 string seen = "";
                 for (int i = 0; i < 300; i++)
                 {

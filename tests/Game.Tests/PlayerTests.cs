@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The start as a person plays it: commands typed into the Player's own entry, with the
+    /// server stand-in on a free 127.0.0.1 port.
+    /// </summary>
+    public class PlayerTests : IDisposable
+    {
+        private const string StartButton = "Canvas/Scene0/NoLoginButton/StartButton";
+
+        private readonly string m_Dir;
+        private readonly string m_Url;
+        private readonly Process m_Server;
+
+        public PlayerTests()
+        {
+            EngineLoop.Reset();
+            m_Dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_Dir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            m_Url = "http://127.0.0.1:" + port + "/";
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Url);
+            m_Server = Dotnet(Built("stubs", "GameServer", "GameServer.dll"), port.ToString());
+            Assert.StartsWith("listening", m_Server.StandardOutput.ReadLine());
+        }
+
+        public void Dispose()
+        {
+            if (!m_Server.HasExited)
+            {
+                m_Server.Kill();
+                m_Server.WaitForExit(5000);
+            }
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        }
+
+        // What each command wrote: the Player flushes its output once per command.
+        private class PerCommand : TextWriter
+        {
+            private readonly StringBuilder m_Current = new StringBuilder();
+            public readonly List<string> Outputs = new List<string>();
+            public override Encoding Encoding { get { return Encoding.UTF8; } }
+            public override void Write(char value) { m_Current.Append(value); }
+            public override void Flush() { Outputs.Add(m_Current.ToString()); m_Current.Clear(); }
+        }
+
+        private static List<string> Play(params string[] commands)
+        {
+            PerCommand output = new PerCommand();
+            Assert.Equal(0, Player.Program.Run(new StringReader(string.Join("\n", commands) + "\n"), output));
+            return output.Outputs;
+        }
+
+        [Fact]
+        public void StartButtonLeadsIntoTheGameAndARestartKeepsTheSave()
+        {
+            List<string> seen = Play("wait 8", "show", "click " + StartButton, "wait 12", "show", "quit");
+
+            // The start screen: the game manager stands and the start button is up.
+            Assert.Contains("NoLoginButton\n      StartButton [Button]", seen[1]);
+            Assert.Contains("\nGameManager\n", seen[1]);
+            Assert.Equal(string.Empty, seen[2]);
+            // A fresh install starts with the demo battle (GameUtility.DemoLevelID): the battle
+            // scene with its board of blocks; the start and loading screens are gone.
+            Assert.Contains("\nBattle\n", seen[4]);
+            Assert.Contains("\nPANRoot\n", seen[4]);
+            Assert.Contains("BlockWrapper", seen[4]);
+            Assert.DoesNotContain("NoLoginButton", seen[4]);
+            Assert.DoesNotContain("\nLoading\n", seen[4]);
+            foreach (string name in new[] { "InfoData", "LevelData", "CurrencyData", "CharacterData", "PackageData", "NoticeBoxData" })
+            {
+                Assert.True(File.Exists(Path.Combine(m_Dir, name)), name);
+            }
+            string saved = File.ReadAllText(Path.Combine(m_Dir, "InfoData"));
+
+            // Started again (a new process, as a player does), the game reads the save back
+            // instead of making a new one.
+            Process again = Dotnet(Built("Player", "Player.dll"));
+            again.StandardInput.Write("wait 8\nshow\nquit\n");
+            again.StandardInput.Close();
+            string shown = again.StandardOutput.ReadToEnd();
+            string log = again.StandardError.ReadToEnd();
+            Assert.True(again.WaitForExit(60000));
+            Assert.Contains("StartButton [Button]", shown);
+            Assert.DoesNotContain("not found the file", log);
+            Assert.Equal(saved, File.ReadAllText(Path.Combine(m_Dir, "InfoData")));
+        }
+
+        private static Process Dotnet(string dll, params string[] args)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet");
+            info.ArgumentList.Add(dll);
+            foreach (string a in args)
+            {
+                info.ArgumentList.Add(a);
+            }
+            info.RedirectStandardInput = true;
+            info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
+            info.UseShellExecute = false;
+            return Process.Start(info);
+        }
+
+        // A project's build output in the same configuration as this test's, or this test's own
+        // output when the dll was copied beside it.
+        private static string Built(params string[] parts)
+        {
+            DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            string beside = Path.Combine(bin.FullName, parts[parts.Length - 1]);
+            for (DirectoryInfo d = bin; d != null; d = d.Parent)
+            {
+                string dll = Path.Combine(d.FullName, Path.Combine(parts[..^1]), "bin", bin.Parent.Name, bin.Name, parts[parts.Length - 1]);
+                if (File.Exists(dll))
+                {
+                    return dll;
+                }
+            }
+            Assert.True(File.Exists(beside), beside);
+            return beside;
+        }
+    }
+}
