@@ -34,6 +34,7 @@ namespace Player
                 EngineLoop.RegisterScene(scene, Path.Combine(dir, "Scenes", scene + ".scene"));
             }
             SceneManager.LoadScene(Scenes[0]);
+            EngineLoop.Step();
 
             BlockingCollection<string> lines = new BlockingCollection<string>();
             Thread reader = new Thread(() =>
