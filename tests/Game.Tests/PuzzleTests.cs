@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Garvibex;
+using Garvibex.Battle;
 using Garvibex.Core;
 using PelviRio;
 using UnityEngine;
@@ -9,21 +10,34 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// Plays the battle scene's board as the Player runs it: the startup chain, then Scene2_Battle
+    /// for a level, and taps and drags delivered by the engine stand-in on the block wrappers.
+    /// </summary>
     public class PuzzleTests
     {
-        [Fact]
-        public void Explore()
+        const int Level = 150001;
+
+        // Board state ids (PanStateID): the player's turn, the locked round, swap, elimination, fall.
+        const int Idle = 1, Lock = 2, Switching = 3, Eliminate = 4, Falling = 5;
+
+        sealed class Game : IDisposable
         {
-            EngineLoop.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
-            StringWriter log = new StringWriter();
-            TextWriter old = Console.Error;
-            Console.SetError(log);
-            try
+            public readonly StringWriter Log = new StringWriter();
+            readonly TextWriter m_oldError = Console.Error;
+            public PuzzlePanScene Pan;
+            public BattleMain Battle;
+            public int Score;
+
+            public Game(int level)
             {
+                EngineLoop.Reset();
+                string dir = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
+                Console.SetError(Log);
+
                 EngineLoop.RegisterScene("Scene2_Battle", Path.Combine(AppContext.BaseDirectory, "Scenes", "Scene2_Battle.scene"));
                 Singleton<AssetManager>.Instance.InitInEditor();
                 Singleton<GameDataManager>.Instance.InitInEditor();
@@ -32,38 +46,81 @@ namespace Game.Tests
                 UnityEngine.Object.DontDestroyOnLoad(manager);
                 GameManager.Instance.InitGameDataCallBack();
                 EngineLoop.Run(0.5f);
-                GameManager.Instance.CurrentLevel = 150001;
+
+                GameManager.Instance.CurrentLevel = level;
                 GameManager.Instance.FirstInPan = false;
                 SceneManager.LoadScene("Scene2_Battle");
-                EngineLoop.Run(3f);
-                PuzzlePanScene pan = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
-                log.WriteLine("STATE " + (pan != null && pan.Fsm != null ? pan.Fsm.CurrentStateID.ToString() : "none"));
-                Garvibex.Battle.BattleMain battle = pan.BattleMain;
-                int score = 0;
-                EventSystem.Instance.BattleScoreChangeHandler += (o, e) => score = e.Score;
-                pan.Pan.CheckValidMove();
-                CoreBlock[] pairs = pan.Pan.ValidMatchPair;
+                EventSystem.Instance.BattleScoreChangeHandler += (o, e) => Score = e.Score;
+                Assert.True(EngineLoop.RunUntil(() =>
+                {
+                    Pan = UnityEngine.Object.FindObjectOfType<PuzzlePanScene>();
+                    return Pan != null && Pan.Fsm != null && Pan.Fsm.CurrentStateID == Idle;
+                }, 10f), "the board never reached the player's turn\n" + Log);
+                Battle = Pan.BattleMain;
+            }
+
+            /// <summary>
+            /// Swaps a pair the board knows to match: pointer down on one block, a drag toward the
+            /// other, pointer up. Returns the states the board went through until the next turn.
+            /// </summary>
+            public string SwapIntoMatch()
+            {
+                Pan.Pan.CheckValidMove();
+                CoreBlock[] pairs = Pan.Pan.ValidMatchPair;
                 CoreBlock a = pairs[2] != null ? pairs[2] : pairs[0];
                 CoreBlock b = pairs[2] != null ? pairs[3] : pairs[1];
-                log.WriteLine("PAIR " + a.Coord + " " + b.Coord + " turns " + battle.BattleTurn);
-                pan[a.Coord].gameObject.name = "SwapFrom";
-                EngineLoop.PointerDown("Pan/BlockRoot/SwapFrom");
-                EngineLoop.Drag("Pan/BlockRoot/SwapFrom", new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
-                EngineLoop.PointerUp("Pan/BlockRoot/SwapFrom");
-                string seen = "";
-                for (int i = 0; i < 300; i++)
-                {
-                    EngineLoop.Step();
-                    string id = pan.Fsm.CurrentStateID.ToString();
-                    if (!seen.EndsWith(id)) seen += id;
-                }
-                log.WriteLine("SEEN " + seen + " turns " + battle.BattleTurn + " score " + score);
-                log.WriteLine(EngineLoop.Show());
+                Assert.True(a != null && b != null, "no move on the board");
+
+                // Wrappers share their prefab's name: the one to drag gets a name of its own.
+                Pan[a.Coord].gameObject.name = "SwapFrom";
+                string path = "Pan/BlockRoot/SwapFrom";
+                EngineLoop.PointerDown(path);
+                EngineLoop.Drag(path, new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
+                EngineLoop.PointerUp(path);
+                Pan[b.Coord].gameObject.name = "BlockWrapper";
+                return RunStates();
             }
-            finally
+
+            /// <summary>
+            /// Runs frames until the board is back on the player (or 20 s pass), recording each
+            /// state it enters.
+            /// </summary>
+            public string RunStates()
             {
-                Console.SetError(old);
-                File.WriteAllText("/tmp/pz/log.txt", log.ToString());
+                string seen = Pan.Fsm.CurrentStateID.ToString();
+                EngineLoop.RunUntil(() =>
+                {
+                    string id = Pan.Fsm.CurrentStateID.ToString();
+                    if (!seen.EndsWith(id))
+                    {
+                        seen += id;
+                    }
+                    return seen.Length > 1 && Pan.Fsm.CurrentStateID == Idle;
+                }, 20f);
+                return seen;
+            }
+
+            public void Dispose()
+            {
+                Console.SetError(m_oldError);
+            }
+        }
+
+        [Fact]
+        public void SwapIntoMatch_CascadesBackToThePlayer_WithScoreAndMoves()
+        {
+            using (Game game = new Game(Level))
+            {
+                int moves = game.Battle.BattleTurn;
+                Assert.Equal(0, game.Score);
+
+                string states = game.SwapIntoMatch();
+
+                Assert.StartsWith("" + Switching + Eliminate + Falling, states);
+                Assert.EndsWith("" + Lock + Idle, states);
+                Assert.Equal(moves - 1, game.Battle.BattleTurn);
+                Assert.True(game.Score > 0, "no score after the match");
+                Assert.DoesNotContain("Exception", game.Log.ToString());
             }
         }
     }
