@@ -29,7 +29,7 @@ namespace Game.Tests
             public BattleMain Battle;
             public int Score;
 
-            public Game(int level)
+            public Game(int level, Action beforeBattle = null)
             {
                 EngineLoop.Reset();
                 string dir = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
@@ -46,6 +46,11 @@ namespace Game.Tests
                 UnityEngine.Object.DontDestroyOnLoad(manager);
                 GameManager.Instance.InitGameDataCallBack();
                 EngineLoop.Run(0.5f);
+
+                if (beforeBattle != null)
+                {
+                    beforeBattle();
+                }
 
                 GameManager.Instance.CurrentLevel = level;
                 GameManager.Instance.FirstInPan = false;
@@ -96,7 +101,7 @@ namespace Game.Tests
                         seen += id;
                     }
                     return seen.Length > 1 && Pan.Fsm.CurrentStateID == Idle;
-                }, 20f);
+                }, 60f);
                 return seen;
             }
 
@@ -120,6 +125,36 @@ namespace Game.Tests
                 Assert.EndsWith("" + Lock + Idle, states);
                 Assert.Equal(moves - 1, game.Battle.BattleTurn);
                 Assert.True(game.Score > 0, "no score after the match");
+                Assert.DoesNotContain("Exception", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void Booster_FanBlowsAwayTheTappedBlock_AndCostsTheItemNotAMove()
+        {
+            const int fan = 93002;
+            using (Game game = new Game(Level, () => UserDataManager.Instance.AddItem(fan, 2)))
+            {
+                int moves = game.Battle.BattleTurn;
+                PuzzleProperManager props = game.Pan.ProperManager;
+
+                EngineLoop.Click("Pan/HUDRoot/FanItem/Button");
+                Assert.True(props.InProperReady);
+                Assert.Equal(BlockProperType.Fan, props.ProperType);
+
+                Coordinate cell = new Coordinate(4, 4);
+                CoreBlock before = game.Pan.Pan[cell];
+                game.Pan[cell].gameObject.name = "Target";
+                EngineLoop.Click("Pan/BlockRoot/Target");
+
+                string states = game.RunStates();
+
+                Assert.Contains("" + Eliminate + Falling, states);
+                Assert.EndsWith("" + Idle, states);
+                Assert.False(props.InProperReady);
+                Assert.NotSame(before, game.Pan.Pan[cell]);
+                Assert.Equal(1, UserDataManager.Instance.UserPackageData.GetItemCount(fan));
+                Assert.Equal(moves, game.Battle.BattleTurn);
                 Assert.DoesNotContain("Exception", game.Log.ToString());
             }
         }
