@@ -1,13 +1,13 @@
 namespace Garvibex.Battle
 {
     /// <summary>
-    /// The board's busy states, by the board FSM's state ids (PanStateID has Lock 1 and Relocate 2;
-    /// the swap, elimination and falling states follow).
+    /// The board's busy states (swapping, eliminating, falling), by the ids its state machine
+    /// reports.
     /// </summary>
     public enum PuzzModelBehavior_EN
     {
-        Change = 3,
-        Eliminate = 4,
-        Fall = 5,
+        Change = (int)Garvibex.Core.PanStateID.Switching,
+        Eliminate = (int)Garvibex.Core.PanStateID.Eliminate,
+        Fall = (int)Garvibex.Core.PanStateID.Falling,
     }
 }
