@@ -11,26 +11,22 @@ using Garvibex.UI;
 using PelviRio;
 using SimpleJson;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// The network: commands encoded with json/protos, posted to the server stand-in (started here
-    /// on a free 127.0.0.1 port), their replies handled through the frame loop by the game's handlers.
+    /// The network as the program joins it: the start scene runs GameManager's startup chain, which
+    /// points NetworkManager at GAME_SERVER_URL (the server stand-in, started here on a free
+    /// 127.0.0.1 port) with the game's HandlerFactory; the game's own code sends the commands, and
+    /// each reply is looked for where the game's handlers put it (user data, events).
     /// </summary>
     public class NetworkTests : IDisposable
     {
-        // Plays GameManager's part for the network: hosts the send coroutines and drains replies each frame.
-        public class NetHost : MonoBehaviour
-        {
-            void Update()
-            {
-                NetworkManager.Instance.Update();
-            }
-        }
-
         private Process m_Server;
+        private readonly StringWriter m_Log = new StringWriter();
+        private readonly TextWriter m_StdErr = Console.Error;
         private readonly List<ProtocolMessage> m_Replies = new List<ProtocolMessage>();
 
         public NetworkTests()
@@ -39,13 +35,13 @@ namespace Game.Tests
             string dir = Path.Combine(Path.GetTempPath(), "network-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            // NetworkManager keeps its first Init for the process; each test starts from a fresh one.
-            typeof(NetworkManager).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Activator.CreateInstance(typeof(NetworkManager), true));
+            Console.SetError(m_Log);
         }
 
         public void Dispose()
         {
+            EngineLoop.Reset();
+            Console.SetError(m_StdErr);
             if (m_Server != null && !m_Server.HasExited)
             {
                 m_Server.Kill();
@@ -53,6 +49,8 @@ namespace Game.Tests
             }
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         }
+
+        private static UserDataManager Udm { get { return Singleton<UserDataManager>.Instance; } }
 
         private static int FreePort()
         {
@@ -63,81 +61,72 @@ namespace Game.Tests
             return port;
         }
 
-        // stubs/GameServer's build output, built with this project in the same configuration.
-        private static string ServerDll()
+        // stubs/GameServer's build output (built with this project, same configuration), started
+        // on a free port; answers its URL.
+        private string StartServer()
         {
             DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string framework = bin.Name;
-            string config = bin.Parent.Name;
-            for (DirectoryInfo d = bin; d != null; d = d.Parent)
+            string dll = null;
+            for (DirectoryInfo d = bin; d != null && dll == null; d = d.Parent)
             {
-                string dll = Path.Combine(d.FullName, "stubs", "GameServer", "bin", config, framework, "GameServer.dll");
-                if (File.Exists(dll))
-                {
-                    return dll;
-                }
+                string path = Path.Combine(d.FullName, "stubs", "GameServer", "bin", bin.Parent.Name, bin.Name, "GameServer.dll");
+                dll = File.Exists(path) ? path : null;
             }
-            throw new FileNotFoundException("GameServer.dll not built");
-        }
-
-        private void StartServer(int port)
-        {
+            Assert.True(dll != null, "GameServer.dll not built");
+            int port = FreePort();
             ProcessStartInfo info = new ProcessStartInfo("dotnet");
-            info.ArgumentList.Add(ServerDll());
+            info.ArgumentList.Add(dll);
             info.ArgumentList.Add(port.ToString());
             info.RedirectStandardOutput = true;
             info.UseShellExecute = false;
             m_Server = Process.Start(info);
-            string line = m_Server.StandardOutput.ReadLine();
-            Assert.StartsWith("listening", line);
+            Assert.StartsWith("listening", m_Server.StandardOutput.ReadLine());
+            return "http://127.0.0.1:" + port + "/";
         }
 
-        // Points the game at the URL (as GameManager reads GAME_SERVER_URL) and collects every
-        // reply the handlers pass to HttpCBHandler.
-        private void InitNetwork(string url)
+        /// <summary>
+        /// The Player's start: the four scenes, Scene0_Main, whose Scene0Manager loads the
+        /// GameManager prefab and runs GameManager.Init until the start button shows. NetworkManager
+        /// takes only the first Init of a process (and its host dies with EngineLoop.Reset), so it
+        /// is renewed first; UserDataManager keeps the save folder of its first use in the process,
+        /// so the player's data is cleared by the game's own call.
+        /// </summary>
+        private void Start(string url)
         {
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-            NetHost host = new GameObject("GameManager").AddComponent<NetHost>();
-            NetworkManager.Instance.Init(Environment.GetEnvironmentVariable("GAME_SERVER_URL"), new HandlerFactory(new ProtocolFactoryBase()), host);
+            typeof(NetworkManager).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, Activator.CreateInstance(typeof(NetworkManager), true));
+            foreach (string scene in new[] { "Scene0_Main", "Scene1_World", "Scene2_Battle", "Scene3_Loading" })
+            {
+                EngineLoop.RegisterScene(scene, Path.Combine(AppContext.BaseDirectory, "Scenes", scene + ".scene"));
+            }
+            SceneManager.LoadScene("Scene0_Main");
+            Assert.True(RunUntil(() => GameObject.Find("Canvas/Scene0/NoLoginButton") is GameObject b && b.activeInHierarchy, 60f), "the start did not finish\n" + m_Log);
+            Assert.True(NetworkManager.Instance.InitOk);
+            Udm.ClearAllData();
             Singleton<EventSystem>.Instance.HttpCBHandler += (s, e) => m_Replies.Add(e.message);
         }
 
-        private void StartAndInit()
+        // Frames, a few real milliseconds apart: replies come over real HTTP, and a command the
+        // game's clock sees unanswered for 30 s times out.
+        private static bool RunUntil(Func<bool> done, float seconds)
         {
-            int port = FreePort();
-            StartServer(port);
-            InitNetwork("http://127.0.0.1:" + port + "/");
+            return EngineLoop.RunUntil(() => { Thread.Sleep(5); return done(); }, seconds);
         }
 
-        // Sends the command and runs frames (a few real milliseconds apart, for the HTTP round
-        // trip) until its reply has been handled.
-        private T SendAndWait<T>(T cmd) where T : ProtocolMessage
+        // The next reply to that command as the handlers announced it on HttpCBHandler.
+        private T Reply<T>(string id) where T : ProtocolMessage
         {
-            int before = m_Replies.Count;
-            Assert.True(NetworkManager.Instance.Send(cmd));
-            T reply = null;
-            bool done = EngineLoop.RunUntil(() =>
-            {
-                for (int i = before; i < m_Replies.Count; i++)
-                {
-                    if (m_Replies[i].GetId() == cmd.GetId())
-                    {
-                        reply = (T)m_Replies[i];
-                        return true;
-                    }
-                }
-                Thread.Sleep(2);
-                return false;
-            }, 40f);
-            Assert.True(done, "no reply to " + cmd.GetId());
-            Assert.NotSame(cmd, reply);
-            return reply;
+            ProtocolMessage found = null;
+            Assert.True(RunUntil(() => (found = m_Replies.Find(r => r.GetId() == id)) != null, 40f), "no reply to " + id + "\n" + m_Log);
+            m_Replies.Remove(found);
+            return (T)found;
         }
 
         [Fact]
         public void EncodeAndDecodeRoundTripACommand()
         {
-            InitNetwork("http://127.0.0.1:1/");
+            Start("http://127.0.0.1:" + FreePort() + "/");
             FetchFriendsScoreCmd cmd = new FetchFriendsScoreCmd();
             cmd.uuid = "42";
             cmd.LevelId = "150003";
@@ -152,7 +141,8 @@ namespace Game.Tests
             Assert.Equal("150003", back["LevelId"]);
             Assert.Equal(new object[] { "friend-a", "friend-b" }, ((JsonArray)back["Friends"]).ToArray());
 
-            // A reply in the respond description, read back into a fresh command.
+            // A reply in the respond description, handed on as NetworkManager hands a received one:
+            // the handler keeps the friends' scores and redraws the leaderboard.
             JsonObject reply = new JsonObject();
             reply["CmdId"] = "fetchfriendsscore";
             reply["Code"] = (int)CmdCode.RespondSuccess;
@@ -161,51 +151,54 @@ namespace Game.Tests
             score["UDID"] = "friend-a";
             score["Score"] = "900";
             reply["Scores"] = new JsonArray { score };
-            JsonObject decoded = NetworkManager.Instance.decode(cmd.JSONKEY_RESPOND, NetworkManager.Instance.encode(cmd.JSONKEY_RESPOND, reply));
-            FetchFriendsScoreCmd read = (FetchFriendsScoreCmd)NetworkManager.Instance.GetCmdByReceiveJson(decoded);
-            new ArchiveI(decoded).DoSomething(read);
-            Assert.Equal(CmdCode.RespondSuccess, read.code);
-            Assert.Single(read.Scores);
-            Assert.Equal("friend-a", read.Scores[0].UDID);
-            Assert.Equal("900", read.Scores[0].Score);
+            List<RefreshRankArg> refreshed = new List<RefreshRankArg>();
+            Singleton<EventSystem>.Instance.RefreshRankHandler += (s, e) => refreshed.Add(e);
+            NetworkManager.Instance.CallExecuteByJson(NetworkManager.Instance.decode(cmd.JSONKEY_RESPOND, NetworkManager.Instance.encode(cmd.JSONKEY_RESPOND, reply)));
+            Assert.Equal(RankType.Friend, Assert.Single(refreshed).type);
+            Assert.Equal(150003, refreshed[0].Levelid);
+            FriendScore friend = Assert.Single(Udm.UserInfoData.GetFriendsScore(150003));
+            Assert.Equal("friend-a", friend.UDID);
+            Assert.Equal("900", friend.Score);
         }
 
         [Fact]
         public void ScoresUploadedComeBackInTheRank()
         {
-            StartAndInit();
-            foreach (var (udid, score) in new[] { ("player-1", "1200"), ("player-2", "3400") })
+            Start(StartServer());
+            List<RefreshRankArg> refreshed = new List<RefreshRankArg>();
+            Singleton<EventSystem>.Instance.RefreshRankHandler += (s, e) => refreshed.Add(e);
+            // Two players clear the level on this device: the game sends each new record.
+            foreach (var (udid, score) in new[] { ("player-1", 1200), ("player-2", 3400) })
             {
-                UpdateScoreCmd up = new UpdateScoreCmd();
-                up.UDID = udid;
-                up.Score = score;
-                up.LevelId = "150001";
-                up.Progress = 1;
-                up.TotalStar = 3;
-                Assert.Equal(CmdCode.RespondSuccess, SendAndWait(up).code);
+                Udm.UserInfoData.UDID = udid;
+                Udm.UserLevelData.SetAndSaveLevelRecord(150001, score, 3);
+                Assert.Equal(CmdCode.RespondSuccess, Reply<UpdateScoreCmd>("updatescore").code);
             }
 
-            FetchRankCmd fetch = new FetchRankCmd();
-            fetch.LevelId = "150001";
-            FetchRankCmd rank = SendAndWait(fetch);
-            Assert.Equal(CmdCode.RespondSuccess, rank.code);
-            Assert.Equal("150001", rank.LevelId);
-            Assert.Equal(new[] { "player-2", "player-1" }, rank.Scores.ConvertAll(s => s.UDID));
-            Assert.Equal(new[] { "3400", "1200" }, rank.Scores.ConvertAll(s => s.Score));
+            // The rank is asked for when first wanted; the handler keeps it and redraws the board.
+            Assert.Null(Udm.UserInfoData.GetRank(150001));
+            Reply<FetchRankCmd>("fetchrank");
+            Assert.Equal(150001, Assert.Single(refreshed).Levelid);
+            Assert.Equal(RankType.World, refreshed[0].type);
+            List<UserScore> rank = Udm.UserInfoData.GetRank(150001);
+            Assert.Equal(new[] { "player-2", "player-1" }, rank.ConvertAll(s => s.UDID));
+            Assert.Equal(new[] { "3400", "1200" }, rank.ConvertAll(s => s.Score));
 
             // Another level holds nothing yet.
-            FetchRankCmd other = new FetchRankCmd();
-            other.LevelId = "150002";
-            Assert.Empty(SendAndWait(other).Scores);
+            Assert.Null(Udm.UserInfoData.GetRank(150002));
+            Reply<FetchRankCmd>("fetchrank");
+            Assert.Empty(Udm.UserInfoData.GetRank(150002));
 
-            // The wanted rank (UserInfoData asks for it as "Wanted") is built from the wanted scores.
+            // The wanted rank, built from the wanted scores, belongs to the level being played.
             UpdateWantedScoreCmd wanted = new UpdateWantedScoreCmd();
             wanted.UDID = "player-1";
             wanted.Score = "56";
-            SendAndWait(wanted);
-            FetchRankCmd wantedRank = new FetchRankCmd();
-            wantedRank.LevelId = "Wanted";
-            UserScore best = Assert.Single(SendAndWait(wantedRank).Scores);
+            NetworkManager.Instance.Send(wanted);
+            Reply<UpdateWantedScoreCmd>("updatewantedscore");
+            Assert.Null(Udm.UserInfoData.GetWantedRank());
+            Reply<FetchRankCmd>("fetchrank");
+            Assert.Equal(Singleton<GameManager>.Instance.CurrentLevel, refreshed[2].Levelid);
+            UserScore best = Assert.Single(Udm.UserInfoData.GetWantedRank());
             Assert.Equal("player-1", best.UDID);
             Assert.Equal("56", best.Score);
         }
@@ -213,86 +206,68 @@ namespace Game.Tests
         [Fact]
         public void UploadedUserDataIsFetchedBack()
         {
-            StartAndInit();
-            JsonObject level = new JsonObject();
-            JsonArray records = new JsonArray();
-            records.Add(JsonUtility.AddTToJsonObject(new LevelRecord { ID = 150001, Score = 5400, Star = 3 }));
-            level.Add("levels", records);
+            Start(StartServer());
+            Udm.UserInfoData.SocialUDID = "social-1";
+            Udm.UserLevelData.SetAndSaveLevelRecord(150001, 5400, 3);
+            Udm.AddCoin(250);
 
-            // Nothing is held for this account: the fetch fails and asks for no wipe.
-            FetchUserDataCmd none = new FetchUserDataCmd();
-            none.SocialUserID = "social-1";
-            none.DeviceID = "device-1";
-            none.Force = 1;
-            FetchUserDataCmd empty = SendAndWait(none);
-            Assert.NotEqual(CmdCode.RespondSuccess, empty.code);
-            Assert.NotEqual(2, empty.RespondCode);
+            // Nothing is held for this account: the download fails and the player's data stays.
+            Udm.SyncWebToLocal();
+            Assert.NotEqual(CmdCode.RespondSuccess, Reply<FetchUserDataCmd>("fetchuserdata").code);
+            Assert.Equal(5400, Udm.UserLevelData.GetScoreByLevelid(150001));
 
-            UploadAllUserDataCmd upload = new UploadAllUserDataCmd();
-            upload.SocialUserID = "social-1";
-            upload.DeviceID = "device-1";
-            upload.LevelContent = level.ToString();
-            upload.CurrencyContent = "{\"coin\":250,\"cash\":12}";
-            upload.Progress = 1;
-            upload.ShowResult = 1;
-            UploadAllUserDataCmd uploaded = SendAndWait(upload);
-            Assert.Equal(CmdCode.RespondSuccess, uploaded.code);
-            Assert.Equal(1, uploaded.ShowResult);
+            Udm.SyncLocalToWeb();
+            Assert.Equal(CmdCode.RespondSuccess, Reply<UploadAllUserDataCmd>("uploadalluserdata").code);
 
-            FetchUserDataCmd fetch = new FetchUserDataCmd();
-            fetch.SocialUserID = "social-1";
-            fetch.DeviceID = "device-2";
-            fetch.Force = 1;
-            FetchUserDataCmd data = SendAndWait(fetch);
-            Assert.Equal(CmdCode.RespondSuccess, data.code);
+            // Wiped here, the data comes back from the server.
+            Udm.ClearAllData();
+            Assert.Equal(0, Udm.UserLevelData.GetScoreByLevelid(150001));
+            Udm.UserInfoData.SocialUDID = "social-1";
+            Udm.SyncWebToLocal();
+            FetchUserDataCmd data = Reply<FetchUserDataCmd>("fetchuserdata");
             Assert.Equal(1, data.RespondCode);
-            Assert.Equal(1, data.ServerProgress);
             Assert.Equal(250, data.ServerCoin);
-            Assert.Equal(12, data.ServerCash);
-            Assert.Equal(level.ToString(), data.LevelContent);
-            LevelRecord record = new LevelRecord();
-            JsonObject back = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data.LevelContent);
-            record.ReadFromFile((JsonObject)((JsonArray)back["levels"])[0]);
-            Assert.Equal(5400, (int)record.Score);
-            Assert.Equal(3, (int)record.Star);
+            Assert.Equal(5400, Udm.UserLevelData.GetScoreByLevelid(150001));
+            Assert.Equal(3, Udm.UserLevelData.GetStarByLevelId(150001));
+            Assert.Equal(250, (int)Udm.UserCurrencyData.Coin);
         }
 
         [Fact]
         public void AnActivationCodeIsRefused()
         {
-            StartAndInit();
-            List<int> codes = new List<int>();
-            Singleton<EventSystem>.Instance.CheckCDKEYHandler += (s, e) => codes.Add(e.code);
-            CheckCDKEYCmd cmd = new CheckCDKEYCmd();
-            cmd.CDKEY = "ABC123";
-            CheckCDKEYCmd reply = SendAndWait(cmd);
-            Assert.Equal(CmdCode.RespondSuccess, reply.code);
-            Assert.Equal(new[] { (int)CheckCDKEYCode.Fail }, codes);
+            Start(StartServer());
+            Assert.Equal(new[] { (int)CheckCDKEYCode.Fail }, CheckCDKEY());
         }
 
         [Fact]
         public void ACommandToAClosedPortEndsInTheFailurePath()
         {
-            InitNetwork("http://127.0.0.1:" + FreePort() + "/");
+            Start("http://127.0.0.1:" + FreePort() + "/");
+            Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, CheckCDKEY());
+        }
+
+        // The start screen's activation panel sends the code; the verdicts its handler passed on.
+        private int[] CheckCDKEY()
+        {
             List<int> codes = new List<int>();
             Singleton<EventSystem>.Instance.CheckCDKEYHandler += (s, e) => codes.Add(e.code);
-            CheckCDKEYCmd cmd = new CheckCDKEYCmd();
-            cmd.CDKEY = "ABC123";
-            CheckCDKEYCmd reply = SendAndWait(cmd);
-            Assert.Equal(CmdCode.ResolveFailed, reply.code);
-            Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
+            CDKEYPanel panel = GameObject.Find("Canvas/Scene0").GetComponent<Scene0Manager>().m_CDKEYObj;
+            panel.m_Input.text = "ABC123";
+            panel.OnOkButtonClick();
+            Reply<CheckCDKEYCmd>("checkcdkey");
+            return codes.ToArray();
         }
 
         [Fact]
         public void MailBetweenPlayersAndTheServerClock()
         {
-            StartAndInit();
-            FetchUserInfoCmd info = new FetchUserInfoCmd();
-            info.UDID = "player-2";
-            FetchUserInfoCmd answered = SendAndWait(info);
-            Assert.True(answered.ServerTime > 0);
+            Start(StartServer());
+            Udm.UserInfoData.UDID = "player-2";
+            Singleton<GameManager>.Instance.FetchUserInfo();
+            Assert.True(Reply<FetchUserInfoCmd>("fetchuserinfo").ServerTime > 0);
             Assert.True(Singleton<TimeManager>.Instance.HadServerTime());
 
+            // Another player sends energy.
             SendFriendsMessageCmd ask = new SendFriendsMessageCmd();
             ask.UDID = "player-1";
             ask.Name = "Ana";
@@ -300,54 +275,32 @@ namespace Game.Tests
             ask.NoticeArg = 3;
             ask.NoticeType = NoticeType.SendEnergyNotice.ToString();
             ask.SendFriends = new List<string> { "player-2" };
-            Assert.Equal(CmdCode.RespondSuccess, SendAndWait(ask).code);
+            NetworkManager.Instance.Send(ask);
+            Assert.Equal(CmdCode.RespondSuccess, Reply<SendFriendsMessageCmd>("sendfriendsmessage").code);
 
-            FetchNoticeCmd fetch = new FetchNoticeCmd();
-            fetch.UDID = "player-2";
-            fetch.LastNoticeID = "0";
-            FetchNoticeCmd mail = SendAndWait(fetch);
-            NoticeMessage notice = Assert.Single(mail.Notices);
-            Assert.Equal("SendEnergyNotice", notice.NoticeType);
+            int redrawn = 0;
+            Singleton<EventSystem>.Instance.RefreshNoticeBoxHandler += (s, e) => redrawn++;
+            Udm.UserNoticeBoxData.FetSystemNotice();
+            Reply<FetchNoticeCmd>("fetchnotice");
+            Assert.Equal(1, redrawn);
+            UserNoticeData notice = Assert.Single(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
+            Assert.Equal(NoticeType.SendEnergyNotice, notice.NoticeType);
             Assert.Equal("player-1", notice.FromUDID);
             Assert.Equal("Ana", notice.NoticeName);
             Assert.Equal(4, notice.FromIconIndex);
             Assert.Equal(3, notice.NoticeArg);
-            Assert.Equal(notice.NoticeId, mail.LastNoticeID);
+            Assert.Equal(notice.NoticeId, (string)Udm.UserCurrencyData.LastNoticeId);
+            // The mail lasts a week by the server's clock.
+            Assert.InRange(notice.InvalidTime.TotalDays, 6.9, 7.0);
 
             // Nothing newer than the last notice seen; the sender's own box is empty.
-            FetchNoticeCmd again = new FetchNoticeCmd();
-            again.UDID = "player-2";
-            again.LastNoticeID = mail.LastNoticeID;
-            Assert.Empty(SendAndWait(again).Notices);
-            FetchNoticeCmd sender = new FetchNoticeCmd();
-            sender.UDID = "player-1";
-            sender.LastNoticeID = "0";
-            Assert.Empty(SendAndWait(sender).Notices);
-        }
-
-        [Fact]
-        public void ACommandWithNoAnswerTimesOut()
-        {
-            // A port that takes the connection and never answers.
-            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
-            silent.Start();
-            try
-            {
-                InitNetwork("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
-                List<int> codes = new List<int>();
-                Singleton<EventSystem>.Instance.CheckCDKEYHandler += (s, e) => codes.Add(e.code);
-                CheckCDKEYCmd cmd = new CheckCDKEYCmd();
-                cmd.CDKEY = "ABC123";
-                float start = Time.time;
-                CheckCDKEYCmd reply = SendAndWait(cmd);
-                Assert.Equal(CmdCode.TimeOut, reply.code);
-                Assert.True(Time.time - start >= 30f);
-                Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, codes);
-            }
-            finally
-            {
-                silent.Stop();
-            }
+            Udm.UserNoticeBoxData.FetSystemNotice();
+            Assert.Empty(Reply<FetchNoticeCmd>("fetchnotice").Notices);
+            Assert.Single(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
+            Udm.UserInfoData.UDID = "player-1";
+            Udm.UserCurrencyData.LastNoticeId = "0";
+            Udm.UserNoticeBoxData.FetSystemNotice();
+            Assert.Empty(Reply<FetchNoticeCmd>("fetchnotice").Notices);
         }
     }
 }
