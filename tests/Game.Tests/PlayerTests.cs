@@ -100,6 +100,40 @@ namespace Game.Tests
             Assert.Equal(saved, File.ReadAllText(Path.Combine(m_Dir, "InfoData")));
         }
 
+        [Fact]
+        public void AReturningPlayerGoesToTheWorldMapAndOpensALevel()
+        {
+            // This player went through the opening (the character met there joined the team) and
+            // won the first level (as the battle's end records it).
+            PelviRio.Singleton<Garvibex.AssetManager>.Instance.InitInEditor();
+            PelviRio.Singleton<Garvibex.GameDataManager>.Instance.InitInEditor();
+            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.Init();
+            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserCharacterData.ForStartGame();
+            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserLevelData.SetAndSaveLevelRecord(150001, 1500, 2);
+            EngineLoop.Reset();
+
+            List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "show",
+                "click Canvas/LevelButtonPanel/LevelButton1", "wait 2", "show",
+                "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 12", "show", "quit");
+
+            // The world map: a button per level of the first land; the won level shows its
+            // number, the next one is open, the one after is locked (no number).
+            Assert.Contains("\nWorld\n", seen[3]);
+            Assert.Contains("MapGround_0", seen[3]);
+            Assert.Contains("LevelButton0 [Button]\n      Label \"1\"", seen[3]);
+            Assert.Contains("LevelButton1 [Button]\n      Label \"2\"", seen[3]);
+            Assert.Contains("LevelButton2 [Button]\n      Label \"\"", seen[3]);
+            Assert.DoesNotContain("LevelPanel", seen[3]);
+            // A tap on the open level opens the level panel.
+            Assert.Contains("      LevelPanel\n        StartButton [Button]", seen[6]);
+            Assert.Contains("m_currentLevel \"2\"", seen[6]);
+            // Its start button spends the energy and loads that level's battle, board and all.
+            Assert.Equal(string.Empty, seen[7]);
+            Assert.Contains("\nBattle\n", seen[9]);
+            Assert.Contains("BlockWrapper", seen[9]);
+            Assert.DoesNotContain("\nWorld\n", seen[9]);
+        }
+
         private static Process Dotnet(string dll, params string[] args)
         {
             ProcessStartInfo info = new ProcessStartInfo("dotnet");
