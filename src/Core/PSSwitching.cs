@@ -3,7 +3,8 @@ using PelviRio;
 namespace Garvibex.Core
 {
     /// <summary>
-    /// The swap tween is playing; the board's CheckAfterSwitch moves on when it ends.
+    /// The swap tween is playing; the board's CheckAfterSwitch moves on when it ends. The chosen
+    /// cell is let go as the swap starts, so the next touch starts a fresh pick.
     /// </summary>
     public class PSSwitching : FSMState
     {
@@ -17,6 +18,12 @@ namespace Garvibex.Core
         public override int GetUniqueId()
         {
             return (int)PanStateID.Switching;
+        }
+
+        public override void DoBeforeEntering(IFSMHost host)
+        {
+            PuzzlePanScene scene = host as PuzzlePanScene;
+            scene.UnChooseBlock();
         }
     }
 }
