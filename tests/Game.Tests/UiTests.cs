@@ -45,7 +45,8 @@ namespace Game.Tests
 
         private void NoException()
         {
-            Assert.DoesNotContain("Exception: ", m_Log.ToString());
+            string log = m_Log.ToString();
+            Assert.False(log.Contains("Exception: "), log);
         }
 
         public void Dispose()
@@ -97,6 +98,8 @@ namespace Game.Tests
                 string dir = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
                 Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), dir);
                 Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+                // Another test may have removed the folder the manager holds.
+                Directory.CreateDirectory(dir);
                 foreach (var f in Directory.GetFiles(dir)) File.Delete(f);
             }
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Url);
