@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -25,9 +26,23 @@ namespace Game.Tests
         public PlayerTests()
         {
             EngineLoop.Reset();
-            m_Dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_Dir);
+            // A player starts in a new process: the managers kept in static fields start afresh.
+            foreach (Type kept in new[] { typeof(Garvibex.LevelManager), typeof(PelviRio.NetworkManager) })
+            {
+                kept.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Activator.CreateInstance(kept, true));
+            }
+            string fresh = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(fresh);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", fresh);
+            // UserDataManager keeps the save folder it first saw in this process: use that one,
+            // emptied (always a temporary one here).
+            m_Dir = Path.GetFullPath((string)typeof(Garvibex.UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), m_Dir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            foreach (string f in Directory.GetFiles(m_Dir))
+            {
+                File.Delete(f);
+            }
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
