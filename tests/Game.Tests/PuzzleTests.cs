@@ -77,17 +77,19 @@ namespace Game.Tests
                 Assert.True(a != null && b != null, "no move on the board");
 
                 // Wrappers share their prefab's name: the one to drag gets a name of its own.
-                Pan[a.Coord].gameObject.name = "SwapFrom";
+                GameObject wrapper = Pan[a.Coord].gameObject;
+                string name = wrapper.name;
+                wrapper.name = "SwapFrom";
                 string path = "Pan/BlockRoot/SwapFrom";
                 EngineLoop.PointerDown(path);
                 EngineLoop.Drag(path, new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
                 EngineLoop.PointerUp(path);
-                Pan[b.Coord].gameObject.name = "BlockWrapper";
+                wrapper.name = name;
                 return RunStates();
             }
 
             /// <summary>
-            /// Runs frames until the board is back on the player (or 20 s pass), recording each
+            /// Runs frames until the board is back on the player (or 60 s pass), recording each
             /// state it enters.
             /// </summary>
             public string RunStates()
@@ -144,8 +146,11 @@ namespace Game.Tests
 
                 Coordinate cell = new Coordinate(4, 4);
                 CoreBlock before = game.Pan.Pan[cell];
-                game.Pan[cell].gameObject.name = "Target";
+                GameObject wrapper = game.Pan[cell].gameObject;
+                string name = wrapper.name;
+                wrapper.name = "Target";
                 EngineLoop.Click("Pan/BlockRoot/Target");
+                wrapper.name = name;
 
                 string states = game.RunStates();
 
@@ -155,6 +160,36 @@ namespace Game.Tests
                 Assert.NotSame(before, game.Pan.Pan[cell]);
                 Assert.Equal(1, UserDataManager.Instance.UserPackageData.GetItemCount(fan));
                 Assert.Equal(moves, game.Battle.BattleTurn);
+                Assert.DoesNotContain("Exception", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void PlayingToTheEnd_WinsTheLevel_WithItsStars()
+        {
+            using (Game game = new Game(Level))
+            {
+                bool bonusEnded = false;
+                EventSystem.Instance.EndLastBonusHandler += (o, e) => bonusEnded = true;
+                LevelData level = GameManager.Instance.CurrentLevelData;
+
+                // Swap until the goal is met and the last bonus runs, or the moves run out.
+                for (int i = 0; i < 25 && game.Pan.CurrentStage == PanStage.Running && game.Battle.BattleTurn > 0; i++)
+                {
+                    game.SwapIntoMatch();
+                }
+
+                Assert.True(EngineLoop.RunUntil(() => GameObject.Find("GameEndPanel") != null, 120f), "no end panel\n" + game.Log);
+                EngineLoop.Run(5f);
+
+                // Level 150001 asks for 10 swords in 20 moves; the board's random colours make the
+                // goal all but certain, and a miss would end in the loss instead.
+                Assert.True(bonusEnded, "the level was not won");
+                Assert.Equal(PanStage.End, game.Pan.CurrentStage);
+                Assert.True(game.Score >= level.Star1Score);
+                int stars = game.Score >= level.Star3Score ? 3 : game.Score >= level.Star2Score ? 2 : 1;
+                Assert.Equal(stars, UserDataManager.Instance.UserLevelData.GetStarByLevelId(Level));
+                Assert.Contains("\"" + game.Score + "\"", EngineLoop.Show());
                 Assert.DoesNotContain("Exception", game.Log.ToString());
             }
         }
