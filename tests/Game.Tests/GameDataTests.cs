@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Garvibex;
+using PelviRio;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,49 @@ namespace Game.Tests
         static string Header(string table)
         {
             return File.ReadAllLines(Path.Combine(EngineLoop.AssetsPath, "Resources", "Data", table + ".csv"))[0];
+        }
+
+        [Fact]
+        public void GameDataManagerLoadsEveryTableThroughTheFrameLoop()
+        {
+            // The start's order: the resource index, the GameManager prefab it names, then the
+            // tables, a frame or two each.
+            Singleton<AssetManager>.Instance.Init();
+            Assert.NotNull(Singleton<AssetManager>.Instance.LoadInstance("GameManager"));
+            Singleton<GameDataManager>.Instance.Init();
+            Assert.True(EngineLoop.RunUntil(() => Singleton<GameDataManager>.Instance.InitOK, 60f));
+
+            string log = m_Log.ToString();
+            Assert.DoesNotContain("ResourcesXML is NULL", log);
+            Assert.DoesNotContain("load CSV error", log);
+            Assert.Equal(6f, Singleton<GameManager>.Instance.InitProgress, 3);
+            Assert.NotNull(LevelDataManager.Instance.GetData(GameUtility.DemoLevelID));
+            Assert.Equal(60001, CharacterDataManager.Instance.GetData(60001).Id);
+            Assert.NotNull(ItemDataManager.Instance.GetData(CharacterDataManager.Instance.GetData(60001).DefaultWeapon));
+            Assert.Equal(30, EnergyLvDataManager.Instance.GetData(1).MaxEnergy);
+            // GameManager.InitGameDataCallBack went on to load the player's data.
+            Assert.True(EngineLoop.RunUntil(() => Singleton<UserDataManager>.Instance.InitOk, 5f));
+        }
+
+        [Fact]
+        public void CachedPrefabsComeFromThePoolAndGoBack()
+        {
+            AssetManager assets = Singleton<AssetManager>.Instance;
+            assets.Init();
+            bool cached = false;
+            assets.CacheGameObject("LevelButton", 2, () => cached = true);
+            Assert.True(EngineLoop.RunUntil(() => cached, 5f));
+            EngineLoop.Run(0.2f);
+
+            GameObject button = assets.LoadInstance("LevelButton");
+            Assert.True(button.activeSelf);
+            Assert.Same(assets.transform, button.transform.parent);
+            GameObject second = assets.LoadInstance("LevelButton");
+            Assert.NotSame(button, second);
+            Assert.Same(assets.transform, second.transform.parent);
+            assets.DeSpawn(button);
+            Assert.False(button.activeSelf);
+            Assert.Same(button, assets.LoadInstance("LevelButton"));
         }
 
         [Fact]

@@ -80,7 +80,7 @@ namespace Game.Tests
                 GameObject wrapper = Pan[a.Coord].gameObject;
                 string name = wrapper.name;
                 wrapper.name = "SwapFrom";
-                string path = "Pan/BlockRoot/SwapFrom";
+                string path = "PANRoot/BlockRoot/SwapFrom";
                 EngineLoop.PointerDown(path);
                 EngineLoop.Drag(path, new Vector2((b.Coord.x - a.Coord.x) * 50, (b.Coord.y - a.Coord.y) * 50));
                 EngineLoop.PointerUp(path);
@@ -140,7 +140,7 @@ namespace Game.Tests
                 int moves = game.Battle.BattleTurn;
                 PuzzleProperManager props = game.Pan.ProperManager;
 
-                EngineLoop.Click("Pan/HUDRoot/FanItem/Button");
+                EngineLoop.Click("PANRoot/HUDRoot/FanItem/Button");
                 Assert.True(props.InProperReady);
                 Assert.Equal(BlockProperType.Fan, props.ProperType);
 
@@ -149,7 +149,7 @@ namespace Game.Tests
                 GameObject wrapper = game.Pan[cell].gameObject;
                 string name = wrapper.name;
                 wrapper.name = "Target";
-                EngineLoop.Click("Pan/BlockRoot/Target");
+                EngineLoop.Click("PANRoot/BlockRoot/Target");
                 wrapper.name = name;
 
                 string states = game.RunStates();
