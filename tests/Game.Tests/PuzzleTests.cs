@@ -18,6 +18,9 @@ namespace Game.Tests
     {
         const int Level = 150001;
 
+        // The level's goal: swords (the red block) to collect.
+        const int Sword = 140001;
+
         // Board state ids (PanStateID): the player's turn, the locked round, swap, elimination, fall.
         const int Idle = 1, Lock = 2, Switching = 3, Eliminate = 4, Falling = 5;
 
@@ -25,6 +28,8 @@ namespace Game.Tests
         {
             public readonly StringWriter Log = new StringWriter();
             readonly TextWriter m_oldError = Console.Error;
+            readonly string m_oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+            readonly string m_oldServer = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
             public PuzzlePanScene Pan;
             public BattleMain Battle;
             public int Score;
@@ -68,12 +73,16 @@ namespace Game.Tests
             /// Swaps a pair the board knows to match: pointer down on one block, a drag toward the
             /// other, pointer up. Returns the states the board went through until the next turn.
             /// </summary>
-            public string SwapIntoMatch()
+            public string SwapIntoMatch(int colour = 0)
             {
                 Pan.Pan.CheckValidMove();
                 CoreBlock[] pairs = Pan.Pan.ValidMatchPair;
                 CoreBlock a = pairs[2] != null ? pairs[2] : pairs[0];
                 CoreBlock b = pairs[2] != null ? pairs[3] : pairs[1];
+                if (colour != 0)
+                {
+                    FindMoveOf(colour, ref a, ref b);
+                }
                 Assert.True(a != null && b != null, "no move on the board");
 
                 // Wrappers share their prefab's name: the one to drag gets a name of its own.
@@ -86,6 +95,45 @@ namespace Game.Tests
                 EngineLoop.PointerUp(path);
                 wrapper.name = name;
                 return RunStates();
+            }
+
+            /// <summary>
+            /// A swap that moves a block of the given colour into a line of its own colour, found
+            /// by trying each swap on the core board and undoing it; the pair is kept when none.
+            /// </summary>
+            void FindMoveOf(int colour, ref CoreBlock a, ref CoreBlock b)
+            {
+                CoreBlockPan board = Pan.Pan;
+                for (int x = 0; x < CoreDefine.PANWIDTH; x++)
+                {
+                    for (int y = 0; y < CoreDefine.PANHEIGHT; y++)
+                    {
+                        foreach (Coordinate step in new[] { new Coordinate(1, 0), new Coordinate(-1, 0), new Coordinate(0, 1), new Coordinate(0, -1) })
+                        {
+                            Coordinate c1 = new Coordinate(x, y);
+                            Coordinate c2 = new Coordinate(x + step.x, y + step.y);
+                            if (!CoreUtility.ValidCoordinate(c2) || !board.CheckTwoBlockCanSwitch(c1, c2))
+                            {
+                                continue;
+                            }
+                            CoreBlock from = board[c1];
+                            CoreBlock to = board[c2];
+                            if (from == null || to == null || from.ID != colour || !CoreDefine.IsNormal(to.ID))
+                            {
+                                continue;
+                            }
+                            board.SwitchTwoBlock(from, to);
+                            bool match = board.CheckMatchSingle(from.Coord).Method != MatchMethod.None;
+                            board.SwitchTwoBlock(from, to);
+                            if (match)
+                            {
+                                a = from;
+                                b = to;
+                                return;
+                            }
+                        }
+                    }
+                }
             }
 
             /// <summary>
@@ -110,6 +158,8 @@ namespace Game.Tests
             public void Dispose()
             {
                 Console.SetError(m_oldError);
+                Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_oldDataDir);
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_oldServer);
             }
         }
 
@@ -173,17 +223,16 @@ namespace Game.Tests
                 EventSystem.Instance.EndLastBonusHandler += (o, e) => bonusEnded = true;
                 LevelData level = GameManager.Instance.CurrentLevelData;
 
-                // Swap until the goal is met and the last bonus runs, or the moves run out.
+                // Swap swords into lines until the goal is met and the last bonus runs.
                 for (int i = 0; i < 25 && game.Pan.CurrentStage == PanStage.Running && game.Battle.BattleTurn > 0; i++)
                 {
-                    game.SwapIntoMatch();
+                    game.SwapIntoMatch(Sword);
                 }
 
                 Assert.True(EngineLoop.RunUntil(() => GameObject.Find("GameEndPanel") != null, 120f), "no end panel\n" + game.Log);
                 EngineLoop.Run(5f);
 
-                // Level 150001 asks for 10 swords in 20 moves; the board's random colours make the
-                // goal all but certain, and a miss would end in the loss instead.
+                // Level 150001 asks for 10 swords in 20 moves.
                 Assert.True(bonusEnded, "the level was not won");
                 Assert.Equal(PanStage.End, game.Pan.CurrentStage);
                 Assert.True(game.Score >= level.Star1Score);
