@@ -6,7 +6,7 @@ namespace Garvibex.Core
     /// A found match, or a request to eliminate, waiting for PreEliminate. A line match is
     /// classified from the runs through its centre block: five in a line, a row and a column
     /// crossing (L when the centre ends both runs, T otherwise), four in a row (FourH) or a column
-    /// (FourV), three.
+    /// (FourV), three. A swapped pair that goes off without a line is Switch.
     /// </summary>
     public class CoreMatchListUnit
     {
@@ -35,7 +35,8 @@ namespace Garvibex.Core
         }
 
         /// <summary>
-        /// Two special blocks swapped together.
+        /// Two blocks swapped that go off together: a five (first) with any block, or two special
+        /// blocks. Its method is Switch, so AddMatchedUnit keeps it.
         /// </summary>
         public CoreMatchListUnit(CoreBlock block1, CoreBlock block2, TriggerType type)
         {
@@ -44,6 +45,7 @@ namespace Garvibex.Core
             m_matchList.Add(block1);
             m_matchList.Add(block2);
             m_triggerType = type;
+            m_method = MatchMethod.Switch;
         }
 
         /// <summary>

@@ -4,9 +4,12 @@ using UnityEngine;
 namespace Garvibex.Core
 {
     /// <summary>
-    /// The way one block falls in a refill. Nodes run in search order: Nodes[0] is the cell the
-    /// block ends in, the last node the cell it starts from. Coords and Vector3s give the same
-    /// cells in travel order, and TransPair the index pairs of transporter jumps in them.
+    /// The way one block falls in a refill. While the board searches (CalculatePath, Generate,
+    /// CheckDepth) Nodes run in search order: Nodes[0] is the cell the block ends in, the last node
+    /// the cell it starts from. DoBeforeHandler, called by the scene before it shows the fall, turns
+    /// Nodes into travel order: Nodes[0] is then the block's previous position. Coords and Vector3s
+    /// always give the cells in travel order, and TransPair the index pairs of transporter jumps in
+    /// them.
     /// </summary>
     public class FallPath
     {
@@ -15,6 +18,7 @@ namespace Garvibex.Core
         List<Coordinate> m_coords = new List<Coordinate>();
         List<Vector3> m_vector3s = new List<Vector3>();
         List<int[]> m_transPair = new List<int[]>();
+        bool m_travelOrder = false;
 
         public CoreBlock FromBlock;
         public Coordinate RootCoord = Coordinate.Default;
@@ -133,10 +137,16 @@ namespace Garvibex.Core
         }
 
         /// <summary>
-        /// Rebuilds the travel-order data from the nodes before the fall is shown.
+        /// Puts the nodes in travel order (once) and rebuilds the travel-order data before the fall
+        /// is shown.
         /// </summary>
         public void DoBeforeHandler()
         {
+            if (!m_travelOrder)
+            {
+                m_nodes.Reverse();
+                m_travelOrder = true;
+            }
             Refresh();
         }
 
@@ -145,9 +155,9 @@ namespace Garvibex.Core
             m_coords.Clear();
             m_vector3s.Clear();
             m_transPair.Clear();
-            for (int i = m_nodes.Count - 1; i >= 0; i--)
+            for (int j = 0; j < m_nodes.Count; j++)
             {
-                Coordinate c = m_nodes[i].Coord;
+                Coordinate c = m_nodes[m_travelOrder ? j : m_nodes.Count - 1 - j].Coord;
                 m_coords.Add(c);
                 Vector2 pos = CoreUtility.CoordinateToPosition(c);
                 m_vector3s.Add(new Vector3(pos.x, pos.y, 0f));

@@ -4152,7 +4152,7 @@ namespace Garvibex.Core
                 else
                 {
                     // 需要确定他的之前位置
-                    Coordinate coord = m_pan.FalledBlocks[block].Coords[0];
+                    Coordinate coord = m_pan.FalledBlocks[block].Nodes[0].Coord;
 
                     wrapper = this[coord];
 

@@ -392,6 +392,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FiveSwappedWithABlockClearsItsColour()
+        {
+            CoreBlockPan pan = NewBoard();
+            // The five block, CoreDefine's colour-clearing special.
+            const int Five = 140049;
+            Paint(pan, new Dictionary<Coordinate, int> { { new Coordinate(4, 4), Five } });
+            CoreBlock five = pan[new Coordinate(4, 4)];
+            Assert.True(CoreDefine.IsFive(five.ID));
+            MatchType colour = pan[new Coordinate(5, 4)].MatchType;
+
+            Assert.True(Swap(pan, new Coordinate(5, 4), new Coordinate(4, 4)));
+            Assert.Single(pan.MatchedUnit);
+            List<Coordinate> expected = new List<Coordinate> { five.Coord };
+            foreach (Coordinate c in pan.ValidCoords)
+            {
+                if (pan[c] != five && pan[c].MatchType == colour)
+                {
+                    expected.Add(c);
+                }
+            }
+            Assert.True(expected.Count > 10);
+
+            List<Coordinate> cleared = null;
+            List<Step> steps = Resolve(pan, s =>
+            {
+                if (s == 0)
+                {
+                    cleared = pan.ValidCoords.FindAll(c => pan[c] == null);
+                }
+            });
+
+            // The five and every block of the swapped colour went, and nothing else.
+            Assert.Equal(MatchMethod.Switch, steps[0].Units[0].Method);
+            Assert.Equal(expected.Count, cleared.Count);
+            Assert.All(expected, c => Assert.Contains(c, cleared));
+            AssertFull(pan);
+        }
+
+        [Fact]
         public void BoardWithoutMoveIsReshuffledToOneWithAMove()
         {
             CoreBlockPan pan = NewBoard();
