@@ -118,14 +118,7 @@ namespace Game.Tests
         [Fact]
         public void AReturningPlayerGoesToTheWorldMapAndOpensALevel()
         {
-            // This player went through the opening (the character met there joined the team) and
-            // won the first level (as the battle's end records it).
-            PelviRio.Singleton<Garvibex.AssetManager>.Instance.InitInEditor();
-            PelviRio.Singleton<Garvibex.GameDataManager>.Instance.InitInEditor();
-            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.Init();
-            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserCharacterData.ForStartGame();
-            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserLevelData.SetAndSaveLevelRecord(150001, 1500, 2);
-            EngineLoop.Reset();
+            Returning(150001);
 
             List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "show",
                 "click Canvas/LevelButtonPanel/LevelButton1", "wait 2", "show",
@@ -147,6 +140,43 @@ namespace Game.Tests
             Assert.Contains("\nBattle\n", seen[9]);
             Assert.Contains("BlockWrapper", seen[9]);
             Assert.DoesNotContain("\nWorld\n", seen[9]);
+        }
+
+        [Fact]
+        public void GivingUpALostBattleLeadsBackToTheWorldMap()
+        {
+            Returning(150001, 150002);
+
+            // Level 3 is played against the clock: once its 60 seconds are out the battle offers
+            // more time or giving up; given up, the end panel's button leads back to the map.
+            List<string> seen = Play("wait 8", "click " + StartButton, "wait 12",
+                "click Canvas/LevelButtonPanel/LevelButton2", "wait 2",
+                "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 75", "show",
+                "click Canvas/BuyTimePanel/GiveUpButton", "wait 8", "show",
+                "click GameManager/UI/FrontCanvas/GameEndPanel/NextButton", "wait 12", "show", "quit");
+
+            Assert.Contains("\nBattle\n", seen[7]);
+            Assert.Contains("GiveUpButton [Button]", seen[7]);
+            Assert.Contains("GameEndPanel\n        NextButton [Button]", seen[10]);
+            Assert.Equal(string.Empty, seen[11]);
+            Assert.Contains("\nWorld\n", seen[13]);
+            Assert.DoesNotContain("\nBattle\n", seen[13]);
+            Assert.Contains("LevelButton2 [Button]\n      Label \"3\"", seen[13]);
+        }
+
+        // A player who went through the opening (the character met there joined the team) and
+        // won these levels (as a battle's end records them), saved by the game's own classes.
+        private static void Returning(params int[] won)
+        {
+            PelviRio.Singleton<Garvibex.AssetManager>.Instance.InitInEditor();
+            PelviRio.Singleton<Garvibex.GameDataManager>.Instance.InitInEditor();
+            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.Init();
+            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserCharacterData.ForStartGame();
+            foreach (int level in won)
+            {
+                PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserLevelData.SetAndSaveLevelRecord(level, 1500, 2);
+            }
+            EngineLoop.Reset();
         }
 
         private static Process Dotnet(string dll, params string[] args)
