@@ -47,6 +47,7 @@ namespace UnityEngine
             if (any || type == typeof(GameObject)) return new GameObject(name, typeof(RectTransform), true);
             var blank = (Object)Activator.CreateInstance(type, true);
             blank.m_Name = name;
+            if (blank is Material material) material.mainTexture = new Texture2D { m_Name = name };
             return blank;
         }
     }

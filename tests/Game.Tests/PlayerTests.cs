@@ -121,6 +121,7 @@ namespace Game.Tests
             Returning(150001);
 
             List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "show",
+                "click Canvas/LevelButtonPanel/LevelButton2",
                 "click Canvas/LevelButtonPanel/LevelButton1", "wait 2", "show",
                 "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 12", "show", "quit");
 
@@ -132,14 +133,15 @@ namespace Game.Tests
             Assert.Contains("LevelButton1 [Button]\n      Label \"2\"", seen[3]);
             Assert.Contains("LevelButton2 [Button]\n      Label \"\"", seen[3]);
             Assert.DoesNotContain("LevelPanel", seen[3]);
-            // A tap on the open level opens the level panel.
-            Assert.Contains("      LevelPanel\n        StartButton [Button]", seen[6]);
-            Assert.Contains("m_currentLevel \"2\"", seen[6]);
+            // The locked level takes no tap; a tap on the open level opens the level panel.
+            Assert.Contains("cannot be tapped", seen[4]);
+            Assert.Contains("      LevelPanel\n        StartButton [Button]", seen[7]);
+            Assert.Contains("m_currentLevel \"2\"", seen[7]);
             // Its start button spends the energy and loads that level's battle, board and all.
-            Assert.Equal(string.Empty, seen[7]);
-            Assert.Contains("\nBattle\n", seen[9]);
-            Assert.Contains("BlockWrapper", seen[9]);
-            Assert.DoesNotContain("\nWorld\n", seen[9]);
+            Assert.Equal(string.Empty, seen[8]);
+            Assert.Contains("\nBattle\n", seen[10]);
+            Assert.Contains("BlockWrapper", seen[10]);
+            Assert.DoesNotContain("\nWorld\n", seen[10]);
         }
 
         [Fact]

@@ -135,6 +135,9 @@ namespace UnityEngine
                 if (g != null && g.enabled && !g.blocksRaycasts)
                     throw new InvalidOperationException("\"" + path + "\" cannot be tapped: the CanvasGroup on \"" + t.name + "\" blocks no raycasts");
             }
+            Graphic[] graphics = found.GetComponents<Graphic>();
+            if (graphics.Length > 0 && Array.TrueForAll(graphics, g => !g.raycastTarget))
+                throw new InvalidOperationException("\"" + path + "\" cannot be tapped: its graphic is no raycast target");
             return found.gameObject;
         }
 
