@@ -53,6 +53,17 @@ namespace UnityEngine
             }
         }
 
+        // Stops it for good, running the routines' finally blocks.
+        internal void Dispose()
+        {
+            m_Stopped = true;
+            while (m_Stack.Count > 0)
+            {
+                try { (m_Stack.Pop() as IDisposable)?.Dispose(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
         // Runs the routine (and the routines it yields) up to its next wait.
         internal void Advance()
         {

@@ -160,7 +160,20 @@ namespace UnityEngine
         public static void Reset()
         {
             HasQuit = true;
-            DestroyAll();
+            s_QuitRequested = false;
+            // Every object goes, kept ones, templates and whatever an OnDestroy makes on the way,
+            // each with its OnDisable/OnDestroy so the game's own code lets go of what it registered.
+            for (int pass = 0; pass < 10 && s_Objects.Any(g => !g.m_Destroyed); pass++)
+                foreach (var g in s_Objects.Where(g => !g.m_Destroyed && (g.transform.parent is null || g.transform.parent.gameObject.m_Destroyed)).ToList())
+                    DestroyNow(g);
+            foreach (var g in s_Objects) { g.m_Destroyed = true; foreach (var c in g.m_Components) c.m_Destroyed = true; }
+            foreach (var b in s_Behaviours) b.m_Destroyed = true;
+            // Coroutines end for good: their routines are disposed (a worker-thread routine's host
+            // then stops it), invokes, pending destroys and scene loads are dropped.
+            Coroutine[] running;
+            lock (s_Coroutines) { running = s_Coroutines.ToArray(); s_Coroutines.Clear(); }
+            foreach (var c in running) c.Dispose();
+            s_Pointer = null; s_Pressed = null;
             s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStarts.Clear(); s_Coroutines.Clear();
             s_ToDestroy.Clear(); s_Invokes.Clear(); s_Operations.Clear();
             s_FixedAccumulator = 0f;

@@ -18,10 +18,7 @@ namespace Game.Tests
 
         public BattleTests()
         {
-            EngineLoop.Reset();
-            m_Dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_Dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            m_Dir = TestData.Fresh();
         }
 
         public void Dispose()

@@ -52,10 +52,7 @@ namespace Game.Tests
 
         static CoreBlockPan NewBoard()
         {
-            EngineLoop.Reset();
-            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "core-rules-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            TestData.Fresh();
 
             foreach (string table in Tables)
             {

@@ -19,10 +19,7 @@ namespace Game.Tests
 
         public GameDataTests()
         {
-            EngineLoop.Reset();
-            m_Dir = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_Dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            m_Dir = TestData.Fresh();
             Console.SetError(m_Log);
         }
 

@@ -31,10 +31,7 @@ namespace Game.Tests
 
         public NetworkTests()
         {
-            EngineLoop.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "network-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            TestData.Fresh();
             Console.SetError(m_Log);
         }
 
@@ -86,16 +83,13 @@ namespace Game.Tests
 
         /// <summary>
         /// The Player's start: the four scenes, Scene0_Main, whose Scene0Manager loads the
-        /// GameManager prefab and runs GameManager.Init until the start button shows. NetworkManager
-        /// takes only the first Init of a process (and its host dies with EngineLoop.Reset), so it
-        /// is renewed first; UserDataManager keeps the save folder of its first use in the process,
-        /// so the player's data is cleared by the game's own call.
+        /// GameManager prefab and runs GameManager.Init until the start button shows (NetworkManager,
+        /// which takes only the first Init of a process, was renewed by TestData); the player's data
+        /// is cleared by the game's own call.
         /// </summary>
         private void Start(string url)
         {
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-            typeof(NetworkManager).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Activator.CreateInstance(typeof(NetworkManager), true));
             foreach (string scene in new[] { "Scene0_Main", "Scene1_World", "Scene2_Battle", "Scene3_Loading" })
             {
                 EngineLoop.RegisterScene(scene, Path.Combine(AppContext.BaseDirectory, "Scenes", scene + ".scene"));

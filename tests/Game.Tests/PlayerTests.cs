@@ -24,10 +24,7 @@ namespace Game.Tests
 
         public PlayerTests()
         {
-            EngineLoop.Reset();
-            m_Dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_Dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            m_Dir = TestData.Fresh();
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -110,7 +107,7 @@ namespace Game.Tests
             PelviRio.Singleton<Garvibex.UserDataManager>.Instance.Init();
             PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserCharacterData.ForStartGame();
             PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserLevelData.SetAndSaveLevelRecord(150001, 1500, 2);
-            EngineLoop.Reset();
+            TestData.Restart();
 
             List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "show",
                 "click Canvas/LevelButtonPanel/LevelButton1", "wait 2", "show",

@@ -31,10 +31,7 @@ namespace Game.Tests
 
             public Game(int level, Action beforeBattle = null)
             {
-                EngineLoop.Reset();
-                string dir = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(dir);
-                Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+                TestData.Fresh();
                 Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
                 Console.SetError(Log);
 

@@ -21,10 +21,7 @@ namespace Game.Tests
         // manager prefab and its chain (tables, user data, audio, the managers) until it is done.
         private UserDataManager Boot()
         {
-            EngineLoop.Reset();
-            m_Dir = Path.Combine(Path.GetTempPath(), "uipanels-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_Dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
+            m_Dir = TestData.Fresh();
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
             string save = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), save);
@@ -92,7 +89,7 @@ namespace Game.Tests
             Assert.Equal(100, (int)udm.UserCurrencyData.Coin);
 
             // The level survives a reload of the save.
-            EngineLoop.Reset();
+            TestData.Restart();
             UserDataManager again = Singleton<UserDataManager>.Instance;
             again.Init();
             Assert.Equal(2, (int)again.UserCurrencyData.EnergyLv);

@@ -88,16 +88,10 @@ namespace Game.Tests
         /// </summary>
         private void Start(bool keepSave = false)
         {
-            EngineLoop.Reset();
+            TestData.Restart();
             if (!keepSave)
             {
-                string fresh = Path.Combine(Path.GetTempPath(), "uitest-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(fresh);
-                Environment.SetEnvironmentVariable("GAME_DATA_DIR", fresh);
-                string dir = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-                Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), dir);
-                Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-                foreach (var f in Directory.GetFiles(dir)) File.Delete(f);
+                TestData.Fresh();
             }
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Url);
             // NetworkManager keeps its first Init for the process; each start begins from a fresh one.

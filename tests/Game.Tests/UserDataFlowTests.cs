@@ -1,6 +1,5 @@
 // UserDataManager end to end. It fixes its save folder the first time it is used in a process (a
-// static path from GAME_DATA_DIR), so each test sets a fresh folder, then empties whatever folder
-// the manager holds (always a temporary one here).
+// static path from GAME_DATA_DIR), so each test empties the process's one data folder (TestData).
 using System;
 using System.IO;
 using System.Reflection;
@@ -19,19 +18,7 @@ namespace Game.Tests
         // row (one energy point every 300 seconds), the items, characters and levels.
         private static void Fresh()
         {
-            EngineLoop.Reset();
-            string fresh = Path.Combine(Path.GetTempPath(), "udflow-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(fresh);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", fresh);
-            string savePath = (string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Dir = Path.GetFullPath(savePath);
-            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), Dir);
-            if (Path.GetFullPath(fresh + "/") != Dir)
-            {
-                Directory.Delete(fresh);
-            }
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
-            foreach (var f in Directory.GetFiles(Dir)) File.Delete(f);
+            Dir = TestData.Fresh();
             Load(EnergyLvDataManager.Instance, "EnergyLvData");
             Load(GameConfigDataManager.Instance, "GameConfigData");
             Load(ItemDataManager.Instance, "ItemData");

@@ -26,10 +26,7 @@ namespace Game.Tests
 
         private string FreshDataDir()
         {
-            EngineLoop.Reset();
-            m_DataDir = Path.Combine(Path.GetTempPath(), "userdata-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_DataDir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_DataDir);
+            m_DataDir = TestData.Fresh();
             return m_DataDir;
         }
 

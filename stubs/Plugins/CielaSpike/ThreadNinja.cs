@@ -65,7 +65,7 @@ namespace CielaSpike
         // Runs the routine until it asks for the frame loop (true) or ends (false); waits for what it yields.
         private bool RunInBackground()
         {
-            while (!m_Stopped && m_Routine.MoveNext())
+            while (!m_Stopped && m_Host != null && m_Routine.MoveNext())
             {
                 object current = m_Routine.Current;
                 if (current == Ninja.JumpToUnity) return true;
