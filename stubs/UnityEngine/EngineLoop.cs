@@ -159,13 +159,24 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            HasQuit = true;
             s_QuitRequested = false;
-            // Every object goes, kept ones, templates and whatever an OnDestroy makes on the way,
-            // each with its OnDisable/OnDestroy so the game's own code lets go of what it registered.
-            for (int pass = 0; pass < 10 && s_Objects.Any(g => !g.m_Destroyed); pass++)
-                foreach (var g in s_Objects.Where(g => !g.m_Destroyed && (g.transform.parent is null || g.transform.parent.gameObject.m_Destroyed)).ToList())
-                    DestroyNow(g);
+            // Every object goes, each with its OnDisable/OnDestroy so the game's own code lets go of
+            // what it registered: first the scene's roots, as a scene change does while the game still
+            // plays (the kept managers those handlers call are still there), then the kept ones, the
+            // latest made first, templates, and whatever an OnDestroy makes on the way; the last pass
+            // runs as after a quit, when the game's singletons answer null instead of being made again.
+            bool quit = HasQuit;
+            HasQuit = false;
+            if (!quit)
+                foreach (var g in Roots().Where(r => !r.m_Kept)) DestroyNow(g);
+            for (int pass = 0; pass < 6; pass++)
+            {
+                HasQuit = quit || pass >= 4;
+                var left = s_Objects.Where(g => !g.m_Destroyed && (g.transform.parent is null || g.transform.parent.gameObject.m_Destroyed)).Reverse().ToList();
+                if (left.Count == 0) break;
+                foreach (var g in left) DestroyNow(g);
+            }
+            HasQuit = true;
             foreach (var g in s_Objects) { g.m_Destroyed = true; foreach (var c in g.m_Components) c.m_Destroyed = true; }
             foreach (var b in s_Behaviours) b.m_Destroyed = true;
             // Coroutines end for good: their routines are disposed (a worker-thread routine's host
