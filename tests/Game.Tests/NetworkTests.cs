@@ -284,8 +284,9 @@ namespace Game.Tests
             Assert.Equal(4, notice.FromIconIndex);
             Assert.Equal(3, notice.NoticeArg);
             Assert.Equal(notice.NoticeId, (string)Udm.UserCurrencyData.LastNoticeId);
-            // The mail lasts a week by the server's clock.
-            Assert.InRange(notice.InvalidTime.TotalDays, 6.9, 7.0);
+            // The mail lasts a week by the server's clock (which counts whole seconds, as does the
+            // server time the game's clock starts from: up to a second more can be left).
+            Assert.InRange(notice.InvalidTime.TotalDays, 6.9, 7.0 + 1.0 / 86400);
 
             // Nothing newer than the last notice seen; the sender's own box is empty.
             Udm.UserNoticeBoxData.FetSystemNotice();
