@@ -45,7 +45,8 @@ namespace Game.Tests
 
         private void NoException()
         {
-            Assert.DoesNotContain("Exception: ", m_Log.ToString());
+            string log = m_Log.ToString();
+            Assert.False(log.Contains("Exception: "), log);
         }
 
         public void Dispose()
