@@ -25,24 +25,7 @@ namespace Game.Tests
 
         public PlayerTests()
         {
-            EngineLoop.Reset();
-            // A player starts in a new process: the managers kept in static fields start afresh.
-            foreach (Type kept in new[] { typeof(Garvibex.LevelManager), typeof(PelviRio.NetworkManager) })
-            {
-                kept.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Activator.CreateInstance(kept, true));
-            }
-            string fresh = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(fresh);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", fresh);
-            // UserDataManager keeps the save folder it first saw in this process: use that one,
-            // emptied (always a temporary one here).
-            m_Dir = Path.GetFullPath((string)typeof(Garvibex.UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), m_Dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_Dir);
-            foreach (string f in Directory.GetFiles(m_Dir))
-            {
-                File.Delete(f);
-            }
+            m_Dir = TestData.Fresh();
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -178,7 +161,7 @@ namespace Game.Tests
             {
                 PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserLevelData.SetAndSaveLevelRecord(level, 1500, 2);
             }
-            EngineLoop.Reset();
+            TestData.Restart();
         }
 
         private static Process Dotnet(string dll, params string[] args)
