@@ -13,15 +13,12 @@ namespace Garvibex.UI
         public Color m_InProgressColor = Color.white;
         public Color m_CompleteColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-        private UIRewardType m_Type = UIRewardType.None;
-
         /// <summary>
         /// With changeButton, a Button on this object can be pressed only while the reward can be
         /// claimed.
         /// </summary>
         public void SetRewardType(UIRewardType type, bool changeButton = true)
         {
-            m_Type = type;
             Color color = m_NoneColor;
             switch (type)
             {
@@ -45,7 +42,7 @@ namespace Garvibex.UI
                 Button button = GetComponent<Button>();
                 if (button != null)
                 {
-                    button.interactable = m_Type == UIRewardType.CanReward;
+                    button.interactable = type == UIRewardType.CanReward;
                 }
             }
         }
