@@ -64,38 +64,41 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StartButtonLeadsIntoTheGameAndARestartKeepsTheSave()
+        public void StartButtonLeadsThroughTheOpeningAndARestartGoesToTheWorldMap()
         {
-            List<string> seen = Play("wait 8", "show", "click " + StartButton, "wait 12", "show", "quit");
+            List<string> seen = Play("wait 8", "show", "click " + StartButton, "wait 12", "show",
+                "click GameManager/UI/Battle0Plot", "wait 1", "show", "quit");
 
             // The start screen: the game manager stands and the start button is up.
             Assert.Contains("NoLoginButton\n      StartButton [Button]", seen[1]);
             Assert.Contains("\nGameManager\n", seen[1]);
             Assert.Equal(string.Empty, seen[2]);
             // A fresh install starts with the demo battle (GameUtility.DemoLevelID): the battle
-            // scene with its board of blocks; the start and loading screens are gone.
+            // scene with its board of blocks and the opening tutorial's plot over it; the start
+            // and loading screens are gone.
             Assert.Contains("\nBattle\n", seen[4]);
             Assert.Contains("\nPANRoot\n", seen[4]);
             Assert.Contains("BlockWrapper", seen[4]);
+            Assert.Contains("\n    Battle0Plot\n", seen[4]);
             Assert.DoesNotContain("NoLoginButton", seen[4]);
             Assert.DoesNotContain("\nLoading\n", seen[4]);
-            foreach (string name in new[] { "InfoData", "LevelData", "CurrencyData", "CharacterData", "PackageData", "NoticeBoxData" })
-            {
-                Assert.True(File.Exists(Path.Combine(m_Dir, name)), name);
-            }
-            string saved = File.ReadAllText(Path.Combine(m_Dir, "InfoData"));
+            // A tap ends the plot: the character met in the opening joins the team, the board stays.
+            Assert.Equal(string.Empty, seen[5]);
+            Assert.DoesNotContain("Battle0Plot", seen[7]);
+            Assert.Contains("BlockWrapper", seen[7]);
 
-            // Started again (a new process, as a player does), the game reads the save back
-            // instead of making a new one.
+            // Started again (a new process, as a player does), the game reads the save back: the
+            // opening is done, so the start button leads to the world map.
             Process again = Dotnet(Built("Player", "Player.dll"));
-            again.StandardInput.Write("wait 8\nshow\nquit\n");
+            again.StandardInput.Write("wait 8\nclick " + StartButton + "\nwait 12\nshow\nquit\n");
             again.StandardInput.Close();
             string shown = again.StandardOutput.ReadToEnd();
             string log = again.StandardError.ReadToEnd();
             Assert.True(again.WaitForExit(60000));
-            Assert.Contains("StartButton [Button]", shown);
+            Assert.Contains("\nWorld\n", shown);
+            Assert.DoesNotContain("\nBattle\n", shown);
             Assert.DoesNotContain("not found the file", log);
-            Assert.Equal(saved, File.ReadAllText(Path.Combine(m_Dir, "InfoData")));
+            Assert.NotNull(Saved().UserCharacterData.GetCharacterHad(60003));
         }
 
         [Fact]
@@ -153,15 +156,23 @@ namespace Game.Tests
         // won these levels (as a battle's end records them), saved by the game's own classes.
         private static void Returning(params int[] won)
         {
+            Garvibex.UserDataManager user = Saved();
+            user.UserCharacterData.ForStartGame();
+            foreach (int level in won)
+            {
+                user.UserLevelData.SetAndSaveLevelRecord(level, 1500, 2);
+            }
+            TestData.Restart();
+        }
+
+        // The save as the game reads it at its start.
+        private static Garvibex.UserDataManager Saved()
+        {
+            TestData.Restart();
             PelviRio.Singleton<Garvibex.AssetManager>.Instance.InitInEditor();
             PelviRio.Singleton<Garvibex.GameDataManager>.Instance.InitInEditor();
             PelviRio.Singleton<Garvibex.UserDataManager>.Instance.Init();
-            PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserCharacterData.ForStartGame();
-            foreach (int level in won)
-            {
-                PelviRio.Singleton<Garvibex.UserDataManager>.Instance.UserLevelData.SetAndSaveLevelRecord(level, 1500, 2);
-            }
-            TestData.Restart();
+            return PelviRio.Singleton<Garvibex.UserDataManager>.Instance;
         }
 
         private static Process Dotnet(string dll, params string[] args)
