@@ -14,22 +14,22 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        // Listeners wired in a prefab or scene file: kept by Instantiate with the target remapped to the copy.
-        readonly List<(Object target, MethodInfo method)> m_Persistent = new List<(Object, MethodInfo)>();
+        // Listeners wired in a prefab or scene file (with their fixed argument, if any): kept by Instantiate with the target remapped to the copy.
+        readonly List<(Object target, MethodInfo method, object[] fixedArgs)> m_Persistent = new List<(Object, MethodInfo, object[])>();
         readonly List<Delegate> m_Calls = new List<Delegate>();
 
-        internal void AddPersistent(Object target, MethodInfo method) { m_Persistent.Add((target, method)); }
+        internal void AddPersistent(Object target, MethodInfo method, object[] fixedArgs) { m_Persistent.Add((target, method, fixedArgs)); }
         protected void Add(Delegate call) { m_Calls.Add(call); }
         protected void Remove(Delegate call) { m_Calls.Remove(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
 
         protected void InvokeAll(object[] args)
         {
-            foreach (var (target, method) in m_Persistent.ToArray())
+            foreach (var (target, method, fixedArgs) in m_Persistent.ToArray())
             {
                 if (!target) continue;
                 var ps = method.GetParameters();
-                var pass = ps.Select((p, i) => i < args.Length ? args[i] : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+                var pass = fixedArgs ?? ps.Select((p, i) => i < args.Length ? args[i] : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
                 EngineLoop.Call(target, method, pass);
             }
             foreach (var call in m_Calls.ToArray()) EngineLoop.Call(call.Target, call.Method, args);
@@ -38,8 +38,8 @@ namespace UnityEngine.Events
         internal UnityEventBase Clone(Dictionary<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (var (target, method) in m_Persistent)
-                copy.m_Persistent.Add((target != null && map.TryGetValue(target, out var t) ? t : target, method));
+            foreach (var (target, method, fixedArgs) in m_Persistent)
+                copy.m_Persistent.Add((target != null && map.TryGetValue(target, out var t) ? t : target, method, fixedArgs));
             return copy;
         }
     }

@@ -159,12 +159,15 @@ namespace UnityEngine
             var go = get(path);
             if (op == "->")
             {
-                var (targetPath, method) = SplitMember(rhs);
+                // "<obj2>.<Method>(<value>)": a call with a fixed argument, as Unity's static parameter
+                int open = rhs.EndsWith(")") ? rhs.IndexOf('(') : -1;
+                var (targetPath, method) = SplitMember(open < 0 ? rhs : rhs.Substring(0, open));
                 var ev = go.m_Components.Select(c => GetMember(c, member) ?? (member == "onClick" ? GetMember(c, "onValueChanged") ?? GetMember(c, "onEndEdit") : null))
                     .OfType<UnityEventBase>().FirstOrDefault() ?? throw new MissingMemberException(path + " has no event " + member);
                 var target = get(targetPath).m_Components.FirstOrDefault(c => c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public) != null)
                     ?? throw new MissingMethodException(targetPath + " has no component with a public method " + method);
-                ev.AddPersistent(target, target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public));
+                var call = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
+                ev.AddPersistent(target, call, open < 0 ? null : new[] { Parse(call.GetParameters()[0].ParameterType, rhs.Substring(open + 1, rhs.Length - open - 2)) });
                 return;
             }
             if ((member == "active" || member == "activeSelf") && op == ":=") { go.m_ActiveSelf = bool.Parse(rhs); return; }

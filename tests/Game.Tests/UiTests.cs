@@ -241,6 +241,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FriendRequestsDeclinedAndAccepted()
+        {
+            Start();
+            foreach (string udid in new[] { "udid-a", "udid-b" })
+            {
+                UserNoticeData request = new UserNoticeData(0, NoticeType.AddFriendNotice);
+                request.FromUDID = udid;
+                Udm.UserNoticeBoxData.AddNotice(request);
+            }
+
+            Gui.OpenNoticePanel();
+            EngineLoop.Run(1f);
+            Tap(Base + "SystemNoticePanel/Tabs/FriendsTab");
+            string declined = Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice)[0].FromUDID;
+            Tap(Base + "SystemNoticePanel/Gird/m_Scroll/content/NoticeItem0/DeclineButton");
+            UserNoticeData left = Assert.Single(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
+            Tap(Base + "SystemNoticePanel/Gird/m_Scroll/content/NoticeItem0/AcceptButton");
+            Assert.Empty(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
+            Assert.Null(Udm.UserInfoData.GetFriendInfoByUDID(declined));
+            Assert.NotNull(Udm.UserInfoData.GetFriendInfoByUDID(left.FromUDID));
+            NoException();
+        }
+
+        [Fact]
         public void MusicTurnedOffStaysOffAfterReload()
         {
             Start();
