@@ -243,15 +243,9 @@ namespace Game.Tests
         /// The program's start for a battle: the asset index, every table, the kept game manager
         /// with its UI, the save (a first-time player: the demo team), the level chosen; then the
         /// battle scene the Player registers, run until the goal intro has ended the init state.
-        /// UserDataManager keeps its save folder for the process, so that (temporary) folder is
-        /// emptied.
         /// </summary>
         BattleMain StartBattle(int level)
         {
-            string dir = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
-            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), dir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            foreach (var f in Directory.GetFiles(dir)) File.Delete(f);
             EngineLoop.RegisterScene("Scene2_Battle", Path.Combine(AppContext.BaseDirectory, "Scenes", "Scene2_Battle.scene"));
             Singleton<AssetManager>.Instance.InitInEditor();
             Singleton<GameDataManager>.Instance.InitInEditor();

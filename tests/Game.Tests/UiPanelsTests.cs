@@ -2,7 +2,6 @@
 // acted on through taps the engine stand-in delivers.
 using System;
 using System.IO;
-using System.Reflection;
 using Garvibex;
 using Garvibex.UI;
 using PelviRio;
@@ -23,9 +22,6 @@ namespace Game.Tests
         {
             m_Dir = TestData.Fresh();
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
-            string save = Path.GetFullPath((string)typeof(UserDataManager).GetField("SAVEPATH", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-            Assert.StartsWith(Path.GetFullPath(Path.GetTempPath()), save);
-            foreach (string f in Directory.GetFiles(save)) File.Delete(f);
             string scene = Path.Combine(m_Dir, "ui.scene");
             File.WriteAllText(scene, "UIRoot: GameUIManager\n");
             EngineLoop.RegisterScene("UiPanels", scene);

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using Garvibex;
 using Garvibex.UI;
@@ -83,9 +82,8 @@ namespace Game.Tests
         private static GameUIManager Gui { get { return Singleton<GameUIManager>.Instance; } }
 
         /// <summary>
-        /// A fresh save folder, the scene holding the UI manager, and the game's startup chain.
-        /// UserDataManager fixes its save folder the first time it is used in a process, so that
-        /// folder (always a temporary one) is emptied instead when it is already set.
+        /// A fresh save folder (unless kept), the scene holding the UI manager, and the game's
+        /// startup chain.
         /// </summary>
         private void Start(bool keepSave = false)
         {
@@ -95,9 +93,6 @@ namespace Game.Tests
                 TestData.Fresh();
             }
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Url);
-            // NetworkManager keeps its first Init for the process; each start begins from a fresh one.
-            typeof(NetworkManager).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Activator.CreateInstance(typeof(NetworkManager), true));
             string scene = Path.Combine(Path.GetTempPath(), "uitest-ui.scene");
             File.WriteAllText(scene, "UI: GameUIManager\n");
             EngineLoop.RegisterScene("UiTest", scene);
