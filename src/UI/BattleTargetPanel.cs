@@ -56,6 +56,8 @@ namespace Garvibex.UI
             {
                 m_IntroText.text = arg.LevelData.TargetText;
             }
+            // A new set-up (the board's reset after its opening swap) replaces an intro still showing.
+            StopAllCoroutines();
             Singleton<UnityTimer>.Instance.StartTimer(this, m_ShowTime, ShowTargetEnd);
         }
 
