@@ -87,8 +87,11 @@ namespace Game.Tests
         /// </summary>
         private void Start(bool keepSave = false)
         {
-            TestData.Restart();
-            if (!keepSave)
+            if (keepSave)
+            {
+                TestData.Restart();
+            }
+            else
             {
                 TestData.Fresh();
             }
