@@ -20,8 +20,9 @@ namespace Player
             return Run(Console.In, Console.Out);
         }
 
-        // Reads commands a line each: "click <path>", "wait <seconds>", "show", "quit". While no line
-        // is waiting, frames run in real time; an end of input counts as quit.
+        // Reads commands a line each: "click <path>", "drag <path> <dx> <dy>", "type <path> <text>",
+        // "wait <seconds>", "show", "pause", "resume", "quit"; a path's "name#n" is the n-th of that name.
+        // While no line is waiting, frames run in real time; an end of input counts as quit.
         public static int Run(TextReader input, TextWriter output)
         {
             string dir = AppContext.BaseDirectory;
@@ -82,9 +83,29 @@ namespace Player
                         EngineLoop.Click(arg);
                         EngineLoop.Step();
                     }
+                    else if (parts[0] == "drag")
+                    {
+                        string[] drag = arg.Split(' ');
+                        string path = string.Join(" ", drag, 0, drag.Length - 2);
+                        EngineLoop.PointerDown(path);
+                        EngineLoop.Drag(path, new Vector2(float.Parse(drag[drag.Length - 2], CultureInfo.InvariantCulture), float.Parse(drag[drag.Length - 1], CultureInfo.InvariantCulture)));
+                        EngineLoop.PointerUp(path);
+                        EngineLoop.Step();
+                    }
+                    else if (parts[0] == "type")
+                    {
+                        string[] typed = arg.Split(new[] { ' ' }, 2);
+                        EngineLoop.TypeText(typed[0], typed.Length > 1 ? typed[1] : string.Empty);
+                        EngineLoop.Step();
+                    }
+                    else if (parts[0] == "pause" || parts[0] == "resume")
+                    {
+                        EngineLoop.Pause(parts[0] == "pause");
+                        EngineLoop.Step();
+                    }
                     else if (parts[0].Length > 0)
                     {
-                        output.WriteLine("commands: click <path>, wait <seconds>, show, quit");
+                        output.WriteLine("commands: click <path>, drag <path> <dx> <dy>, type <path> <text>, wait <seconds>, show, pause, resume, quit");
                     }
                 }
                 catch (Exception e)

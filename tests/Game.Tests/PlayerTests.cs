@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +59,113 @@ namespace Game.Tests
             public override Encoding Encoding { get { return Encoding.UTF8; } }
             public override void Write(char value) { m_Current.Append(value); }
             public override void Flush() { Outputs.Add(m_Current.ToString()); m_Current.Clear(); }
+        }
+
+        // Commands typed one at a time, each chosen after the last one's answer.
+        private class Typist : TextReader
+        {
+            private readonly BlockingCollection<string> m_Lines = new BlockingCollection<string>();
+            private readonly PerCommand m_Output = new PerCommand();
+            private readonly Task<int> m_Run;
+
+            public Typist()
+            {
+                m_Run = Task.Run(() => Player.Program.Run(this, m_Output));
+            }
+
+            public override string ReadLine()
+            {
+                return m_Lines.Take();
+            }
+
+            public string Say(string command)
+            {
+                int count = m_Output.Outputs.Count;
+                m_Lines.Add(command);
+                while (m_Output.Outputs.Count == count)
+                {
+                    Assert.False(m_Run.IsCompleted);
+                    Thread.Sleep(10);
+                }
+                return m_Output.Outputs[count];
+            }
+
+            public void Quit()
+            {
+                m_Lines.Add("quit");
+                Assert.Equal(0, m_Run.Result);
+            }
+        }
+
+        // The board as show gives it: each block's kind (its picture's name, chosen or not) by its place, with the name#n of its wrapper.
+        private static Dictionary<(int, int), (string Name, string Sprite)> Board(string shown)
+        {
+            return Regex.Matches(shown, @"(BlockWrapper#\d+) \(Block_([A-Za-z]+)\w*\) @(-?\d+),(-?\d+)").ToDictionary(
+                m => ((int)Math.Round(int.Parse(m.Groups[3].Value) / 71.0), (int)Math.Round(int.Parse(m.Groups[4].Value) / 71.0)), m => (m.Groups[1].Value, m.Groups[2].Value));
+        }
+
+        private static Dictionary<(int, int), string> Sprites(Dictionary<(int, int), (string Name, string Sprite)> board)
+        {
+            return board.ToDictionary(e => e.Key, e => e.Value.Sprite);
+        }
+
+        // The first swap of a block with its right or upper neighbour that lines up three (or, asked so, that does not).
+        private static (string Name, int Dx, int Dy) Swap(Dictionary<(int X, int Y), (string Name, string Sprite)> board, bool matching)
+        {
+            foreach (var a in board.Keys)
+            {
+                foreach (var b in new[] { (a.X + 1, a.Y), (a.X, a.Y + 1) }.Where(board.ContainsKey))
+                {
+                    var after = new Dictionary<(int X, int Y), (string Name, string Sprite)>(board) { [a] = board[b], [b] = board[a] };
+                    Func<(int X, int Y), int, int, int> run = (c, dx, dy) => Enumerable.Range(1, 2).TakeWhile(k =>
+                        after.TryGetValue((c.X + k * dx, c.Y + k * dy), out var o) && o.Sprite == after[c].Sprite).Count();
+                    bool match = new[] { a, b }.Any(c => run(c, 1, 0) + run(c, -1, 0) >= 2 || run(c, 0, 1) + run(c, 0, -1) >= 2);
+                    if (match == matching)
+                    {
+                        return (board[a].Name, (b.Item1 - a.X) * 50, (b.Item2 - a.Y) * 50);
+                    }
+                }
+            }
+            throw new InvalidOperationException("no such swap");
+        }
+
+        [Fact]
+        public void TypedCommandsSwipeTheBoardAndPauseTheApp()
+        {
+            Typist player = new Typist();
+            foreach (string command in new[] { "wait 8", "click " + StartButton, "wait 12", "click GameManager/UI/Battle0Plot", "wait 2" })
+            {
+                Assert.Equal(string.Empty, player.Say(command));
+            }
+            string shown = player.Say("show");
+            var board = Board(shown);
+            Assert.Equal(81, board.Count);
+            Assert.Contains("Value \"15\"", shown);
+
+            // A swipe that lines nothing up is swapped back: the same board, no move spent.
+            var wrong = Swap(board, false);
+            player.Say($"drag PANRoot/BlockRoot/{wrong.Name} {wrong.Dx} {wrong.Dy}");
+            player.Say("wait 4");
+            shown = player.Say("show");
+            Assert.Equal(Sprites(board), Sprites(Board(shown)));
+            Assert.Contains("Value \"15\"", shown);
+
+            // One that matches clears the line, refills the board and spends a move.
+            var right = Swap(board, true);
+            player.Say($"drag PANRoot/BlockRoot/{right.Name} {right.Dx} {right.Dy}");
+            player.Say("wait 6");
+            shown = player.Say("show");
+            Assert.NotEqual(Sprites(board), Sprites(Board(shown)));
+            Assert.Equal(81, Board(shown).Count);
+            Assert.Contains("Value \"14\"", shown);
+
+            // Back from the background, the game asks the server for the player's info and its clock.
+            Assert.False(PelviRio.Singleton<Garvibex.TimeManager>.Instance.HadServerTime());
+            player.Say("pause");
+            player.Say("resume");
+            player.Say("wait 2");
+            Assert.True(PelviRio.Singleton<Garvibex.TimeManager>.Instance.HadServerTime());
+            player.Quit();
         }
 
         private static List<string> Play(params string[] commands)

@@ -45,6 +45,15 @@ namespace UnityEngine
             Send<IEndDragHandler>(go, h => h.OnEndDrag(e));
         }
 
+        // Text typed into the InputField at that path, ending the edit as the engine does.
+        public static void TypeText(string path, string text)
+        {
+            InputField input = Target(path).GetComponent<InputField>();
+            if (input == null) throw new InvalidOperationException("\"" + path + "\" is no InputField");
+            input.text = text;
+            input.onEndEdit.Invoke(text);
+        }
+
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
@@ -52,9 +61,19 @@ namespace UnityEngine
             return sb.ToString();
         }
 
+        // Each object a line; one of several active siblings of a name carries its number (name#n, from 1), the name a path gives it.
         static void Write(StringBuilder sb, Transform t, int depth)
         {
             sb.Append(' ', depth * 2).Append(t.name);
+            List<Transform> named = Named(t.parent == null ? RootTransforms() : Children(t.parent), t.name);
+            if (named.Count > 1) sb.Append('#').Append(named.IndexOf(t) + 1);
+            Image image = t.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null) sb.Append(" (").Append(image.sprite.name).Append(')');
+            if (t.GetComponent<IDragHandler>() != null)
+            {
+                Vector2 at = ScreenPosition(t.gameObject);
+                sb.Append(" @").Append((int)Math.Round(at.x)).Append(',').Append((int)Math.Round(at.y));
+            }
             Button button = t.GetComponent<Button>();
             if (button != null && button.enabled) sb.Append(button.IsInteractable() ? " [Button]" : " [Button, not interactable]");
             Toggle toggle = t.GetComponent<Toggle>();
@@ -141,16 +160,34 @@ namespace UnityEngine
             return found.gameObject;
         }
 
+        // A segment "name#n" is the n-th active object of that name on its level.
         static Transform Find(IEnumerable<Transform> level, string[] parts, int i)
         {
+            string name = parts[i];
+            int hash = name.LastIndexOf('#'), n;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+            {
+                List<Transform> named = Named(level, name.Substring(0, hash));
+                if (n < 1 || n > named.Count) return null;
+                level = new[] { named[n - 1] };
+                name = named[n - 1].name;
+            }
             foreach (Transform t in level)
             {
-                if (t.name != parts[i] || !t.gameObject.activeInHierarchy) continue;
+                if (t.name != name || !t.gameObject.activeInHierarchy) continue;
                 if (i == parts.Length - 1) return t;
                 Transform deeper = Find(Children(t), parts, i + 1);
                 if (deeper != null) return deeper;
             }
             return null;
+        }
+
+        static List<Transform> Named(IEnumerable<Transform> level, string name)
+        {
+            List<Transform> named = new List<Transform>();
+            foreach (Transform t in level)
+                if (t.name == name && t.gameObject.activeInHierarchy) named.Add(t);
+            return named;
         }
 
         // The active scene roots, in their order.
