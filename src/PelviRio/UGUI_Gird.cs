@@ -95,11 +95,13 @@ namespace PelviRio.UI
         }
 
         /// <summary>
-        /// Forgets the data; the rows stay until the next Validate or ClearItem.
+        /// Forgets the data, the rows' too (each redraws at the next Validate); the rows stay until
+        /// then or ClearItem.
         /// </summary>
         public void ClearData(bool resetContentPos)
         {
             m_Datas.Clear();
+            m_Items.ForEach(item => item.ClearData());
             if (resetContentPos)
             {
                 Offset = 0f;

@@ -155,8 +155,8 @@ namespace UnityEngine
                     throw new InvalidOperationException("\"" + path + "\" cannot be tapped: the CanvasGroup on \"" + t.name + "\" blocks no raycasts");
             }
             Graphic[] graphics = found.GetComponents<Graphic>();
-            if (graphics.Length > 0 && Array.TrueForAll(graphics, g => !g.raycastTarget))
-                throw new InvalidOperationException("\"" + path + "\" cannot be tapped: its graphic is no raycast target");
+            if (graphics.Length > 0 && Array.TrueForAll(graphics, g => !g.raycastTarget || !g.enabled))
+                throw new InvalidOperationException("\"" + path + "\" cannot be tapped: its graphic is disabled or no raycast target");
             return found.gameObject;
         }
 
