@@ -253,7 +253,7 @@ namespace Game.Tests
             EngineLoop.Run(1f);
             Tap(Base + "SystemNoticePanel/Tabs/FriendsTab");
             string declined = Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice)[0].FromUDID;
-            Tap(Base + "SystemNoticePanel/Gird/m_Scroll/content/NoticeItem0/DeclineButton");
+            Tap(Base + "SystemNoticePanel/Gird/m_Scroll/content/NoticeItem0/AcceptButton/DeclineButton");
             UserNoticeData left = Assert.Single(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
             Tap(Base + "SystemNoticePanel/Gird/m_Scroll/content/NoticeItem0/AcceptButton");
             Assert.Empty(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
