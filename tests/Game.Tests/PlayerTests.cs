@@ -264,6 +264,22 @@ namespace Game.Tests
             Assert.Matches(@"LevelButton2 \[Button\] \(LevelButton_Current\) @\S+\n      Label ""3""", seen[13]);
         }
 
+        [Fact]
+        public void TheWorldMapsMenuOpensTheStoreAndTheSettings()
+        {
+            Returning(150001);
+
+            // Back from the background the game has the server's clock, which the store needs.
+            List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "pause", "resume", "wait 2",
+                "click Canvas/MainUI/StoreButton", "wait 2", "show",
+                "click GameManager/UI/FrontCanvas/StorePanel/ExitButton", "wait 2",
+                "click Canvas/MainUI/InfoMenuButton", "wait 1", "click Canvas/MainUI/InfoMenuButton/SettingButton", "wait 2", "show", "quit");
+
+            Assert.Contains("      StorePanel\n", seen[8]);
+            Assert.Equal(string.Empty, seen[9] + seen[11] + seen[13]);
+            Assert.Contains("      SettingPanel\n", seen[15]);
+        }
+
         // A player who went through the opening (the character met there joined the team) and
         // won these levels (as a battle's end records them), saved by the game's own classes.
         private static void Returning(params int[] won)
