@@ -4,11 +4,13 @@ using PelviRio;
 namespace Garvibex
 {
     /// <summary>
-    /// Puts the notices and mail the server answered into the mailbox, remembers the newest id and
-    /// redraws the mailbox.
+    /// Puts the notices and mail the server answered into the mailbox (the game notice, a type of its
+    /// own, in its place), remembers the newest id and redraws the mailbox.
     /// </summary>
     public class FetchNoticeHandler : CmdHandler
     {
+        private const string GAMENOTICE = "GameNotice";
+
         public FetchNoticeHandler(ProtocolMessage cmd) : base(cmd)
         {
         }
@@ -25,7 +27,8 @@ namespace Garvibex
             {
                 NoticeMessage notice = cmd.Notices[i];
                 NoticeType type;
-                if (!Enum.TryParse(notice.NoticeType, out type))
+                bool gameNotice = notice.NoticeType == GAMENOTICE;
+                if (!Enum.TryParse(notice.NoticeType, out type) && !gameNotice)
                 {
                     continue;
                 }
@@ -44,7 +47,14 @@ namespace Garvibex
                 {
                     data.AttachMent.Add(new UserItemData(new Attachment(notice.AttachItemIds[j], notice.AttachCounts[j])));
                 }
-                userData.UserNoticeBoxData.AddNotice(data);
+                if (gameNotice)
+                {
+                    userData.UserNoticeBoxData.SetGameNotice(data);
+                }
+                else
+                {
+                    userData.UserNoticeBoxData.AddNotice(data);
+                }
             }
             if (!string.IsNullOrEmpty(cmd.LastNoticeID))
             {

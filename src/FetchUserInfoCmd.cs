@@ -37,6 +37,7 @@ namespace Garvibex
             else if (ar.IsReceiving())
             {
                 ar.DoSomething("ServerTime", ref ServerTime);
+                ar.DoSomething("UDID", ref UDID);
             }
         }
     }

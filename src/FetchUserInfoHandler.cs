@@ -3,7 +3,8 @@ using PelviRio;
 namespace Garvibex
 {
     /// <summary>
-    /// Sets the game clock from the server's time.
+    /// Sets the game clock from the server's time, keeps the UDID the server gives a device that
+    /// has none, then fetches the mail.
     /// </summary>
     public class FetchUserInfoHandler : CmdHandler
     {
@@ -14,10 +15,21 @@ namespace Garvibex
         protected override void OnReceive(ProtocolMessage msg)
         {
             FetchUserInfoCmd cmd = (FetchUserInfoCmd)msg;
-            if (cmd.code == CmdCode.RespondSuccess && cmd.ServerTime > 0)
+            if (cmd.code != CmdCode.RespondSuccess)
+            {
+                return;
+            }
+            if (cmd.ServerTime > 0)
             {
                 Singleton<TimeManager>.Instance.SetServerTime(cmd.ServerTime);
             }
+            UserDataManager userData = Singleton<UserDataManager>.Instance;
+            if (!userData.UserInfoData.HadUDID() && !string.IsNullOrEmpty(cmd.UDID))
+            {
+                userData.UserInfoData.UDID = cmd.UDID;
+                userData.WriterToFile(UserDataType.InfoData);
+            }
+            userData.UserNoticeBoxData.FetSystemNotice();
         }
     }
 }

@@ -93,7 +93,7 @@ namespace Garvibex
 
         //悬赏
         private ObscuredInt m_WantedScore = 0;
-        private ObscuredInt m_WantedBeatIndex = 0;
+        private ObscuredInt m_WantedBeatIndex = -1;
 
         //占卜卡(当天)
         private ObscuredInt m_DivCardItemId = 0;
@@ -314,7 +314,7 @@ namespace Garvibex
             JsonUtility.TryGetInt(data, WANTEDSTARTKEY, out m_WantedStartTime, 0);
 
             JsonUtility.TryGetInt(data, WANTEDSCOREKEY, out m_WantedScore, 0);
-            JsonUtility.TryGetInt(data, WANTEDBEATKEY, out m_WantedBeatIndex, 0);
+            JsonUtility.TryGetInt(data, WANTEDBEATKEY, out m_WantedBeatIndex, -1);
 
             JsonUtility.TryGetInt(data, DIVCARDIDKEY, out m_DivCardItemId, 0);
             JsonUtility.TryGetInt(data, DIVCARDCOUNTKEY, out m_DivCardCount, 0);
@@ -432,7 +432,7 @@ namespace Garvibex
             m_DayTime = string.Empty;
             ClearDailyData();
             m_WantedScore = 0;
-            m_WantedBeatIndex = 0;
+            m_WantedBeatIndex = -1;
             m_DivCardItemId = 0;
             m_DivCardCount = 0;
             m_DivCardTime = string.Empty;

@@ -59,6 +59,10 @@ namespace Garvibex.UI
             cmd.NoticeType = m_Type.ToString();
             cmd.SendFriends = m_Selected;
             NetworkManager.Instance.Send(cmd);
+            if (m_Type == NoticeType.RequestEnergyNotice)
+            {
+                info.AddDailyTaskCount(DailyTaskType.RequestEnergy);
+            }
             Singleton<GameUIManager>.Instance.ShowMessage(StringType.RequestHadSend);
             OnExitButtonClick();
         }

@@ -96,7 +96,13 @@ namespace GameServer
             {
                 case "fetchuserinfo":
                     reply["ServerTime"] = Now();
-                    if (req.Str("UDID") == string.Empty || m_Data.Users.ContainsKey(req.Str("UDID")))
+                    if (req.Str("UDID") == string.Empty)
+                    {
+                        // A device without an account id is given a new one.
+                        reply["UDID"] = Guid.NewGuid().ToString("N");
+                        return false;
+                    }
+                    if (m_Data.Users.ContainsKey(req.Str("UDID")))
                     {
                         return false;
                     }

@@ -59,8 +59,8 @@ namespace Game.Tests
         }
 
         // stubs/GameServer's build output (built with this project, same configuration), started
-        // on a free port; answers its URL.
-        private string StartServer()
+        // on a free port, with the state file if one is named; answers its URL.
+        private string StartServer(string stateFile = null)
         {
             DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             string dll = null;
@@ -74,6 +74,10 @@ namespace Game.Tests
             ProcessStartInfo info = new ProcessStartInfo("dotnet");
             info.ArgumentList.Add(dll);
             info.ArgumentList.Add(port.ToString());
+            if (stateFile != null)
+            {
+                info.ArgumentList.Add(stateFile);
+            }
             info.RedirectStandardOutput = true;
             info.UseShellExecute = false;
             m_Server = Process.Start(info);
@@ -252,14 +256,24 @@ namespace Game.Tests
             return codes.ToArray();
         }
 
+        // Back from the background: the game fetches the player's info (pause and focus both ask;
+        // the second ask finds the first one in flight), and its reply fetches the mail.
+        private void Resume()
+        {
+            EngineLoop.Pause(false);
+            Assert.True(Reply<FetchUserInfoCmd>("fetchuserinfo").ServerTime > 0);
+            Reply<FetchNoticeCmd>("fetchnotice");
+        }
+
         [Fact]
-        public void MailBetweenPlayersAndTheServerClock()
+        public void AFreshPlayerIsGivenAUDIDAndItsMail()
         {
             Start(StartServer());
-            Udm.UserInfoData.UDID = "player-2";
-            Singleton<GameManager>.Instance.FetchUserInfo();
-            Assert.True(Reply<FetchUserInfoCmd>("fetchuserinfo").ServerTime > 0);
+            Assert.False(Udm.UserInfoData.HadUDID());
+            Resume();
             Assert.True(Singleton<TimeManager>.Instance.HadServerTime());
+            string udid = Udm.UserInfoData.UDID;
+            Assert.False(string.IsNullOrEmpty(udid));
 
             // Another player sends energy.
             SendFriendsMessageCmd ask = new SendFriendsMessageCmd();
@@ -268,14 +282,14 @@ namespace Game.Tests
             ask.IconIndex = 4;
             ask.NoticeArg = 3;
             ask.NoticeType = NoticeType.SendEnergyNotice.ToString();
-            ask.SendFriends = new List<string> { "player-2" };
+            ask.SendFriends = new List<string> { udid };
             NetworkManager.Instance.Send(ask);
             Assert.Equal(CmdCode.RespondSuccess, Reply<SendFriendsMessageCmd>("sendfriendsmessage").code);
 
             int redrawn = 0;
             Singleton<EventSystem>.Instance.RefreshNoticeBoxHandler += (s, e) => redrawn++;
-            Udm.UserNoticeBoxData.FetSystemNotice();
-            Reply<FetchNoticeCmd>("fetchnotice");
+            Resume();
+            Assert.Equal(udid, (string)Udm.UserInfoData.UDID);
             Assert.Equal(1, redrawn);
             UserNoticeData notice = Assert.Single(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
             Assert.Equal(NoticeType.SendEnergyNotice, notice.NoticeType);
@@ -296,6 +310,20 @@ namespace Game.Tests
             Udm.UserCurrencyData.LastNoticeId = "0";
             Udm.UserNoticeBoxData.FetSystemNotice();
             Assert.Empty(Reply<FetchNoticeCmd>("fetchnotice").Notices);
+        }
+
+        [Fact]
+        public void TheServersGameNoticeIsTheSettingsGameNotice()
+        {
+            // A game notice for everyone, written into the server's state file by hand.
+            string state = Path.Combine(Application.persistentDataPath, "server.json");
+            File.WriteAllText(state, "{\"Notices\":[{\"Id\":1,\"NoticeType\":\"GameNotice\",\"NoticeName\":\"News\",\"NoticeInfo\":\"A new land\"}],\"LastNoticeId\":1}");
+            Start(StartServer(state));
+            Resume();
+            UserNoticeData notice = Udm.UserNoticeBoxData.GetGameNotice(false);
+            Assert.Equal("News", notice.NoticeName);
+            Assert.Equal("A new land", notice.NoticeInfo);
+            Assert.Empty(Udm.UserNoticeBoxData.GetDataByType(NoticeType.SystemNotice));
         }
     }
 }
