@@ -263,6 +263,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnergyAskedOfFriendsCountsTheDailyTask()
+        {
+            Start();
+            UserNoticeData friend = new UserNoticeData(0, NoticeType.AddFriendNotice);
+            friend.FromUDID = "udid-a";
+            Udm.UserInfoData.AddFriend(friend);
+
+            Gui.OpenFriendRequestPanel(NoticeType.RequestEnergyNotice);
+            EngineLoop.Run(1f);
+            Tap(Front + "RequestEnergyPanel/SendButton");
+            Assert.Equal(1, Udm.UserInfoData.GetDailyTaskCount(DailyTaskType.RequestEnergy));
+            NoException();
+        }
+
+        [Fact]
         public void MusicTurnedOffStaysOffAfterReload()
         {
             Start();
