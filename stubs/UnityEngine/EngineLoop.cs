@@ -196,9 +196,11 @@ namespace UnityEngine
             PlayerPrefs.Forget();
         }
 
+        // As the player at quit: the scene's roots first, then the kept ones (latest made first), then templates.
         static void DestroyAll()
         {
-            foreach (var g in Roots().Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
+            var roots = Roots();
+            foreach (var g in roots.Where(r => !r.m_Kept).Concat(roots.Where(r => r.m_Kept).Reverse()).Concat(s_Objects.Where(g => g.m_Template && g.transform.parent is null)).ToList()) DestroyNow(g);
         }
         #endregion
 
