@@ -271,6 +271,7 @@ namespace Garvibex.UI
                     // this item id before user info is saved.
                     Singleton<UserDataManager>.Instance.UserInfoData.AddDailyTaskCount(DailyTaskType.BuyCashItem, false);
                     Singleton<UserDataManager>.Instance.UserInfoData.BuyCashItem(m_CashData.Id, m_BuyCount);
+                    Singleton<UserDataManager>.Instance.AddItem(new UserItemData(m_CashData.ItemId, m_CashData.Count * m_BuyCount));
                     Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData); 
                     ClosePanel();
                     if (m_BuyCallBack != null)
