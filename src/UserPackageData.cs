@@ -98,7 +98,7 @@ namespace Garvibex
             {
                 return;
             }
-            UserItemData had = GetItem(data.ItemId);
+            UserItemData had = m_Package.Find(s => s.ItemId == data.ItemId);
             if (had != null)
             {
                 had.Count = (int)had.Count + (int)data.Count;
@@ -140,9 +140,12 @@ namespace Garvibex
             return true;
         }
 
+        /// <summary>
+        /// The held entry of that item, or an empty one (count 0) when none is held.
+        /// </summary>
         public UserItemData GetItem(int id)
         {
-            return m_Package.Find(s => s.ItemId == id);
+            return m_Package.Find(s => s.ItemId == id) ?? new UserItemData(id, 0);
         }
 
         public int GetItemCount(int id)
