@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using PelviRio;
 using UnityEngine.UI;
@@ -14,7 +15,25 @@ namespace Garvibex.UI
         public Text m_EnergyLvText;
         public List<EnergyItem> m_Items = new List<EnergyItem>();
 
+        void Start()
+        {
+            Singleton<EventSystem>.Instance.RefreshUserCurrencyHandler += RefreshCurrency;
+        }
+
+        void OnDestroy()
+        {
+            if (Singleton<EventSystem>.Instance != null)
+            {
+                Singleton<EventSystem>.Instance.RefreshUserCurrencyHandler -= RefreshCurrency;
+            }
+        }
+
         public void InitPanel()
+        {
+            Refresh();
+        }
+
+        private void RefreshCurrency(object obj, EventArgs arg)
         {
             Refresh();
         }
