@@ -2249,7 +2249,7 @@ namespace Garvibex.UI
             {
                 if (Singleton<UserDataManager>.Instance.UserLevelData.CanUnLockType() == UnLockType.NeedRequest)
                 {
-                    m_UnLockPanel.ShowPanel(UIPanelType.UnLockPanel);
+                    m_UnLockPanel.InitPanel();
                 }
                 else
                 {
