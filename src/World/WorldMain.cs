@@ -104,6 +104,8 @@ namespace Garvibex.World
         private bool m_IsInAutoMove = false;
         private bool m_HadChangeSetting = false;
         private bool m_HadStartTutorial = false;
+        //刚开放的功能
+        private UnLockFuncData m_UnLockFunc;
         public float CurrentSpeed { get { return m_CurrentSpeed; } }
         public bool InitWorld { get { return m_InitWorld; } }
         private float deltaTime { get { return Time.deltaTime; } }
@@ -1023,6 +1025,7 @@ namespace Garvibex.World
         {
             // The flag is cleared first, so later HadNewLevel checks see no pending move.
             GameManager.Instance.HadNewLevel = false;
+            m_UnLockFunc = UnLockFuncDataManager.Instance.GetAllData().Find(s => s.NeedLevelIndex == UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
             if (!UserDataManager.Instance.UserLevelData.IsCurrentMaxLevel())
             {
                 // Input stays locked from here until the 1.2 s timer below releases it. The
@@ -1092,6 +1095,14 @@ namespace Garvibex.World
             if (m_CurrentAnimObj != null)
             {
                 m_CurrentAnimObj.SetActive(true);
+            }
+            // A feature the passed level opens is told first; the rest follows when its notice closes.
+            if (m_UnLockFunc != null)
+            {
+                UnLockFuncType type = m_UnLockFunc.UnLockFuncType;
+                m_UnLockFunc = null;
+                GameUIManager.Instance.OpenUnLockFuncPanel(type, MoveNextEnd);
+                return;
             }
             TutorialData tutorial = TutorialDataManager.Instance.GetCanStartTutorialData(TutorialStartType.ReceiveNewLevel);
             if (tutorial != null)
