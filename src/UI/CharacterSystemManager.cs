@@ -75,13 +75,13 @@ namespace Garvibex.UI
         public void OnCharStoreButtonClick()
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
-            Singleton<GameUIManager>.Instance.OpenCharStorePanel();
+            ChangePanelDirect(UIPanelType.CharStorePanel, Singleton<GameUIManager>.Instance.OpenCharStorePanel);
         }
 
         public void OnCharRewardButtonClick()
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
-            Singleton<GameUIManager>.Instance.OpenCharRewardPanel();
+            ChangePanelDirect(UIPanelType.CharRewardPanel, Singleton<GameUIManager>.Instance.OpenCharRewardPanel);
         }
 
         public void OnExitButtonClick()
