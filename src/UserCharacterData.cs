@@ -204,6 +204,24 @@ namespace Garvibex
         }
 
         /// <summary>
+        /// Takes the character off the team, or puts a held one on while there is room; false
+        /// when nothing changed.
+        /// </summary>
+        public bool ChangeOnBattle(int id)
+        {
+            if (!m_OnBattle.Remove(id))
+            {
+                if (m_OnBattle.Count >= MAXONBATTLE || m_Characters.Find(s => s.DataId == id) == null)
+                {
+                    return false;
+                }
+                m_OnBattle.Add(id);
+            }
+            m_OnBattleInfoIsDirty = true;
+            return true;
+        }
+
+        /// <summary>
         /// The team of the first (demo) battle.
         /// </summary>
         public List<GameCharacterData> GetDemoLevelOnBattleCharacter()
