@@ -90,5 +90,48 @@ namespace Game.Tests
             again.Init();
             Assert.Equal(2, (int)again.UserCurrencyData.EnergyLv);
         }
+
+        [Fact]
+        public void UnLockPanelShowsTheCoinPriceAndRefusesTooFewCoins()
+        {
+            UserDataManager udm = Boot();
+            // Every level of the first area passed: the next area asks to be unlocked.
+            for (int id = 150001; id <= 150003; id++)
+            {
+                udm.UserLevelData.SetAndSaveLevelRecord(id, 4200, 1);
+            }
+            UnLockLevelData data = UnLockLevelDataManager.Instance.GetData(udm.UserLevelData.TryUnLockLevel);
+            Singleton<GameUIManager>.Instance.OpenUnLockPanel();
+            Assert.True(EngineLoop.RunUntil(() => Active("UIRoot/m_Canvas/UnLockPanel/CoinButton"), 2f));
+            Assert.Equal(data.NeedCoin.ToString(), GameObject.Find("UIRoot/m_Canvas/UnLockPanel/m_NeedCoin").GetComponent<UnityEngine.UI.Text>().text);
+
+            udm.AddCoin(data.NeedCoin - 1 - (int)udm.UserCurrencyData.Coin);
+            EngineLoop.Click("UIRoot/m_Canvas/UnLockPanel/CoinButton");
+            Assert.True(EngineLoop.RunUntil(() => Active("UIRoot/m_HigherCanvas/ConfBox"), 2f));
+            Assert.Equal(data.Id - 1, udm.UserLevelData.UnLockLevelId);
+            Assert.Equal(data.NeedCoin - 1, (int)udm.UserCurrencyData.Coin);
+        }
+
+        [Fact]
+        public void TeamMemberTakenOffPutBackAndTakenOffForGood()
+        {
+            UserDataManager udm = Boot();
+            udm.UserCharacterData.ForStartGame();
+            udm.UserCharacterData.OnBattleInfoIsDirty = false;
+            const string button = "UIRoot/m_FrontCanvas/BattleSystemPanel/BattleButton";
+            Singleton<GameUIManager>.Instance.OpenBattleSystemPanel(null);
+            Assert.True(EngineLoop.RunUntil(() => Active(button), 2f));
+
+            EngineLoop.Click(button);
+            Assert.True(udm.UserCharacterData.IsOnlyHeroOnBattle());
+            Assert.True(udm.UserCharacterData.OnBattleInfoIsDirty);
+            EngineLoop.Click(button);
+            Assert.False(udm.UserCharacterData.IsOnlyHeroOnBattle());
+            EngineLoop.Click(button);
+            TestData.Restart();
+            udm = Singleton<UserDataManager>.Instance;
+            udm.Init();
+            Assert.True(udm.UserCharacterData.IsOnlyHeroOnBattle());
+        }
     }
 }

@@ -170,6 +170,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DiamondItemBoughtReachesThePlayer()
+        {
+            Start();
+            StoreCashData row = StoreCashDataManager.Instance.GetALLDataTodayShow()[0];
+            Udm.AddCash(row.Price);
+            int cash = (int)Udm.UserCurrencyData.Cash;
+            int had = Holding(row.ItemId);
+
+            Assert.True(Gui.OpenStorePanel(StoreType.Cash));
+            EngineLoop.Run(1f);
+            Tap(Front + "StorePanel/CashGird/m_Scroll/content/StoreCashItem0");
+            Tap(Front + "BuyItemPanel/BuyButton");
+            Assert.Equal(cash - row.Price, (int)Udm.UserCurrencyData.Cash);
+            Assert.Equal(had + row.Count, Holding(row.ItemId));
+            NoException();
+        }
+
+        [Fact]
         public void RealMoneyCoinPackStaysUnbought()
         {
             Start();
