@@ -4,6 +4,7 @@
 // managers), against the server stand-in on a free 127.0.0.1 port; a resume (as after the app was
 // in the background) fetches the user info, whose reply sets the server clock the store needs.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -173,14 +174,18 @@ namespace Game.Tests
         public void DiamondItemBoughtReachesThePlayer()
         {
             Start();
-            StoreCashData row = StoreCashDataManager.Instance.GetALLDataTodayShow()[0];
+            // The day's rows are drawn at random: one whose goods are counted as bought (a gift box opens
+            // into its contents, and a player still in the opening has the energy filled at each save).
+            List<StoreCashData> rows = StoreCashDataManager.Instance.GetALLDataTodayShow();
+            int index = rows.FindIndex(r => new UserItemData(r.ItemId, 1).Data.ItemType is not (ItemType.GiftBox or ItemType.Energy));
+            StoreCashData row = rows[index];
             Udm.AddCash(row.Price);
             int cash = (int)Udm.UserCurrencyData.Cash;
             int had = Holding(row.ItemId);
 
             Assert.True(Gui.OpenStorePanel(StoreType.Cash));
             EngineLoop.Run(1f);
-            Tap(Front + "StorePanel/CashGird/m_Scroll/content/StoreCashItem0");
+            Tap(Front + "StorePanel/CashGird/m_Scroll/content/StoreCashItem" + index);
             Tap(Front + "BuyItemPanel/BuyButton");
             Assert.Equal(cash - row.Price, (int)Udm.UserCurrencyData.Cash);
             Assert.Equal(had + row.Count, Holding(row.ItemId));
