@@ -151,7 +151,7 @@ namespace Game.Tests
             Assert.Contains("Value \"15\"", shown);
 
             // One that matches clears the line, refills the board and spends a move.
-            var right = Swap(board, true);
+            var right = Swap(Board(shown), true);
             player.Say($"drag PANRoot/BlockRoot/{right.Name} {right.Dx} {right.Dy}");
             player.Say("wait 6");
             shown = player.Say("show");
@@ -227,9 +227,9 @@ namespace Game.Tests
             // number, the next one is open, the one after is locked (no number).
             Assert.Contains("\nWorld\n", seen[3]);
             Assert.Contains("MapGround_0", seen[3]);
-            Assert.Contains("LevelButton0 [Button]\n      Label \"1\"", seen[3]);
-            Assert.Contains("LevelButton1 [Button]\n      Label \"2\"", seen[3]);
-            Assert.Contains("LevelButton2 [Button]\n      Label \"\"", seen[3]);
+            Assert.Matches(@"LevelButton0 \[Button\] \(LevelButton_Played\) @\S+\n      Label ""1""", seen[3]);
+            Assert.Matches(@"LevelButton1 \[Button\] \(LevelButton_Current\) @\S+\n      Label ""2""", seen[3]);
+            Assert.Matches(@"LevelButton2 \[Button\] \(LevelButton_Lock\) @\S+\n      Label """"", seen[3]);
             Assert.DoesNotContain("LevelPanel", seen[3]);
             // The locked level takes no tap; a tap on the open level opens the level panel.
             Assert.Contains("cannot be tapped", seen[4]);
@@ -261,7 +261,7 @@ namespace Game.Tests
             Assert.Equal(string.Empty, seen[11]);
             Assert.Contains("\nWorld\n", seen[13]);
             Assert.DoesNotContain("\nBattle\n", seen[13]);
-            Assert.Contains("LevelButton2 [Button]\n      Label \"3\"", seen[13]);
+            Assert.Matches(@"LevelButton2 \[Button\] \(LevelButton_Current\) @\S+\n      Label ""3""", seen[13]);
         }
 
         // A player who went through the opening (the character met there joined the team) and

@@ -61,19 +61,13 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        // Each object a line; one of several active siblings of a name carries its number (name#n, from 1), the name a path gives it.
+        // Each object a line; one of several active siblings of a name carries its number (name#n, from 1), the name a path gives it;
+        // what its Image shows goes in brackets (not the blank a file left, named after the field), and where a swipe starts on screen (an object that takes a press and a drag) after @.
         static void Write(StringBuilder sb, Transform t, int depth)
         {
             sb.Append(' ', depth * 2).Append(t.name);
             List<Transform> named = Named(t.parent == null ? RootTransforms() : Children(t.parent), t.name);
             if (named.Count > 1) sb.Append('#').Append(named.IndexOf(t) + 1);
-            Image image = t.GetComponent<Image>();
-            if (image != null && image.enabled && image.sprite != null) sb.Append(" (").Append(image.sprite.name).Append(')');
-            if (t.GetComponent<IDragHandler>() != null)
-            {
-                Vector2 at = ScreenPosition(t.gameObject);
-                sb.Append(" @").Append((int)Math.Round(at.x)).Append(',').Append((int)Math.Round(at.y));
-            }
             Button button = t.GetComponent<Button>();
             if (button != null && button.enabled) sb.Append(button.IsInteractable() ? " [Button]" : " [Button, not interactable]");
             Toggle toggle = t.GetComponent<Toggle>();
@@ -84,6 +78,13 @@ namespace UnityEngine
             if (slider != null && slider.enabled) sb.Append(" [Slider ").Append(slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
             Text text = t.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append(" \"").Append((text.text ?? "").Replace("\n", "\\n")).Append('"');
+            Image image = t.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null && image.sprite.name != nameof(image.sprite)) sb.Append(" (").Append(image.sprite.name).Append(')');
+            if (t.GetComponent<IPointerDownHandler>() != null && t.GetComponent<IDragHandler>() != null)
+            {
+                Vector2 at = ScreenPosition(t.gameObject);
+                sb.Append(" @").Append((int)Math.Round(at.x)).Append(',').Append((int)Math.Round(at.y));
+            }
             sb.Append('\n');
             for (int i = 0; i < t.childCount; i++)
                 if (t.GetChild(i).gameObject.activeSelf) Write(sb, t.GetChild(i), depth + 1);
