@@ -19,6 +19,7 @@ namespace Garvibex.Battle
 
           public UnityEngine.UI.Image m_3DMask;
           public UnityEngine.UI.Image m_DemoExitLevelMask;
+          public UnityEngine.UI.Text m_ScoreText;
           public float m_DemoMaskAnimTime = 1.0f;
           public float m_DemoMaskStartAlpha = 0;
 
@@ -261,6 +262,7 @@ namespace Garvibex.Battle
                EventSystem.Instance.PanRoundEndHandler += PanRoundEnd;
                EventSystem.Instance.RefreshLimitToUIHandler += RefreshLimitToUIEvent;
                EventSystem.Instance.HideBattleCameraHandler += HideBattleCameraEvent;
+               EventSystem.Instance.BattleScoreChangeHandler += BattleScoreChange;
           }
 
           private void UnRegisterEvent()
@@ -279,6 +281,7 @@ namespace Garvibex.Battle
                EventSystem.Instance.PanRoundEndHandler -= PanRoundEnd;
                EventSystem.Instance.RefreshLimitToUIHandler -= RefreshLimitToUIEvent;
                EventSystem.Instance.HideBattleCameraHandler -= HideBattleCameraEvent;
+               EventSystem.Instance.BattleScoreChangeHandler -= BattleScoreChange;
                }
           }
           #region FSM
@@ -591,7 +594,7 @@ namespace Garvibex.Battle
 
           /// <summary>
           /// Runs one frame after init, once the collect goals exist, so that DecBattleLimit
-          /// effects have goals to count toward.
+          /// effects have goals to count toward; the score and the goals are then shown.
           /// </summary>
           private void InitAllEquipEffect()
           {
@@ -615,6 +618,7 @@ namespace Garvibex.Battle
                BattleScoreChangeArg scoreArg = new BattleScoreChangeArg();
                scoreArg.Score = m_GameScore;
                EventSystem.Instance.FireBattleScoreChangeEvent(this,scoreArg);
+               FireLimitChange();
           }
           /// <summary>
           /// Move and time bonuses apply only to the matching limit type. DecBattleLimit counts
@@ -1532,6 +1536,11 @@ namespace Garvibex.Battle
           private void RefreshLimitToUIEvent(object obj, System.EventArgs arg)
           {
                FireBattleLimitToUI();
+          }
+
+          private void BattleScoreChange(object obj, BattleScoreChangeArg arg)
+          {
+               m_ScoreText.text = arg.Score.ToString();
           }
 
           private void HideBattleCameraEvent(object obj,HideBattleCameraArg arg)
