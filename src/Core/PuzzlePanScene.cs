@@ -1671,6 +1671,12 @@ namespace Garvibex.Core
                 return;
             }
 
+            // A forced swap that clears nothing brings no battle turn: the board goes back to the player.
+            if (forceCheck && !CheckEliminate())
+            {
+                (m_fsm.CurrentState.GetNextState(new PSToLockTransition()) as PSLock).BackToPlayer = true;
+            }
+
             m_fsm.PerformTransition(new PSToLockTransition(), this);
         }
 
