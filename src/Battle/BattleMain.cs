@@ -1441,6 +1441,9 @@ namespace Garvibex.Battle
                     m_BattleTime += arg.count;
                     RefreshLastRound();
                }
+               if(m_HadShowAddMovePanel){
+                    m_PanManager.ProperManager.HintAddMove(false);
+               }
                m_HadShowAddMovePanel = false;
           }
 
@@ -2305,6 +2308,9 @@ namespace Garvibex.Battle
           {
                GameUIManager.Instance.LockScreen(false);
                m_HadShowAddMovePanel = true;
+               if(m_BattleLimit == LimitType.move){
+                    m_PanManager.ProperManager.HintAddMove(true);
+               }
                ShowAddMoveArg arg = new ShowAddMoveArg();
                arg.type = m_BattleLimit;
                EventSystem.Instance.FireShowAddMoveEvent(this,arg);

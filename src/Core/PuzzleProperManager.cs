@@ -130,9 +130,15 @@ namespace Garvibex.Core
 
             UnLoadProper();
 
-            if (!item.CheckUsage() || proper.Type == BlockProperType.None || proper.Type == BlockProperType.AddMove)
+            if (!item.CheckUsage() || proper.Type == BlockProperType.None)
             {
                 item.Highlight(false);
+                return;
+            }
+
+            if (proper.Type == BlockProperType.AddMove)
+            {
+                PerformAddMove(proper.Arg, item);
                 return;
             }
 
@@ -235,6 +241,22 @@ namespace Garvibex.Core
         }
 
         /// <summary>
+        /// Extra moves act at once: the battle's limit grows by the item's moves and the item is spent.
+        /// </summary>
+        void PerformAddMove(int count, UIBattleItem item)
+        {
+            item.Highlight(false);
+
+            RefreshLimitArg arg = new RefreshLimitArg();
+            arg.type = AddType.Move;
+            arg.count = count;
+            Singleton<EventSystem>.Instance.FireRefreshLimitEvent(this, arg);
+            Singleton<EventSystem>.Instance.FireRefreshLimitToUIEvent(this, null);
+
+            item.UseItem();
+        }
+
+        /// <summary>
         /// The force switch is armed: the next swap goes through without a match.
         /// </summary>
         public bool IsSwitchProper()
@@ -285,6 +307,20 @@ namespace Garvibex.Core
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Out of moves the extra-moves button shows and unlocks; once moves are added it hides again.
+        /// </summary>
+        public void HintAddMove(bool hint)
+        {
+            for (int i = 0; i < Items.Count; i++)
+            {
+                if (Items[i] != null && Items[i].BattleItemData != null && Items[i].BattleItemData.GetProperEffect().Type == BlockProperType.AddMove)
+                {
+                    Items[i].HintAddMoveItem(hint);
+                }
+            }
         }
 
         public void HandleRefreshCount()

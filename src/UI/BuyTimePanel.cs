@@ -34,6 +34,7 @@ namespace Garvibex.UI
         void Awake()
         {
             Singleton<EventSystem>.Instance.ShowAddMoveHandler += ShowAddMove;
+            Singleton<EventSystem>.Instance.RefreshLimitHandler += LimitAdded;
         }
 
         void OnDestroy()
@@ -41,6 +42,7 @@ namespace Garvibex.UI
             if (Singleton<EventSystem>.Instance != null)
             {
                 Singleton<EventSystem>.Instance.ShowAddMoveHandler -= ShowAddMove;
+                Singleton<EventSystem>.Instance.RefreshLimitHandler -= LimitAdded;
             }
         }
 
@@ -89,6 +91,18 @@ namespace Garvibex.UI
             ShowPanel();
         }
 
+        /// <summary>
+        /// Moves or time added elsewhere (the Extra Moves booster) answer the battle's offer: it closes.
+        /// </summary>
+        private void LimitAdded(object sender, RefreshLimitArg arg)
+        {
+            if (m_IsAddLimit && IsPanelShow && arg.count > 0 && sender != (object)this)
+            {
+                m_IsAddLimit = false;
+                ClosePanel();
+            }
+        }
+
         public void OnBuyButtonClick()
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
@@ -105,6 +119,7 @@ namespace Garvibex.UI
                 arg.type = m_LimitType == LimitType.time ? AddType.Time : AddType.Move;
                 arg.count = m_LimitType == LimitType.time ? m_AddTimeCount : m_AddMoveCount;
                 Singleton<EventSystem>.Instance.FireRefreshLimitEvent(this, arg);
+                Singleton<EventSystem>.Instance.FireRefreshLimitToUIEvent(this, null);
             }
             else if (m_HighLevelPool == 0)
             {

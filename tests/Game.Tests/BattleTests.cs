@@ -244,7 +244,7 @@ namespace Game.Tests
         /// with its UI, the save (a first-time player: the demo team), the level chosen; then the
         /// battle scene the Player registers, run until the goal intro has ended the init state.
         /// </summary>
-        BattleMain StartBattle(int level)
+        BattleMain StartBattle(int level, Action beforeBattle = null)
         {
             EngineLoop.RegisterScene("Scene2_Battle", Path.Combine(AppContext.BaseDirectory, "Scenes", "Scene2_Battle.scene"));
             Singleton<AssetManager>.Instance.InitInEditor();
@@ -253,6 +253,10 @@ namespace Game.Tests
             Udm.Init();
             Singleton<AudioManager>.Instance.Init();
             Singleton<Garvibex.UI.GameUIManager>.Instance.Init();
+            if (beforeBattle != null)
+            {
+                beforeBattle();
+            }
             GameManager.Instance.CurrentLevel = level;
             GameManager.Instance.FirstInPan = false;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Scene2_Battle");
@@ -291,6 +295,29 @@ namespace Game.Tests
             end.Command = info;
             end.IsSwtich = true;
             EventSystem.Instance.FireEliminateEndEvent(main.m_PanManager, end);
+        }
+
+        /// <summary>
+        /// The last move spent without meeting the goals, as the board reports a swap and its
+        /// round's end: the battle makes its offer of more moves.
+        /// </summary>
+        static Garvibex.UI.BuyTimePanel RunOutOfMoves(BattleMain main)
+        {
+            var limit = new RefreshLimitArg();
+            limit.type = AddType.Move;
+            limit.count = -main.BattleTurn;
+            EventSystem.Instance.FireRefreshLimitEvent(main.m_PanManager, limit);
+            EventSystem.Instance.FireRefreshLimitToUIEvent(main.m_PanManager, null);
+            EventSystem.Instance.FirePanRoundEndEvent(main.m_PanManager, EventArgs.Empty);
+            var offer = UnityEngine.Object.FindObjectOfType<Garvibex.UI.BuyTimePanel>();
+            Assert.True(EngineLoop.RunUntil(() => offer.IsPanelShow, 5f));
+            Assert.Equal("0", Moves());
+            return offer;
+        }
+
+        static string Moves()
+        {
+            return GameObject.Find("Canvas/GameLimit/Value").GetComponent<UnityEngine.UI.Text>().text;
         }
 
         static bool PlayerTurnAgain(BattleMain main)
@@ -373,6 +400,36 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => failed, 5f));
             Garvibex.UI.UIGameEndPanel end = null;
             Assert.True(EngineLoop.RunUntil(() => (end = UnityEngine.Object.FindObjectOfType<Garvibex.UI.UIGameEndPanel>()) != null && end.IsPanelShow, 10f));
+        }
+
+        [Fact]
+        public void MovesBoughtOnTheOfferShowAtOnce()
+        {
+            BattleMain main = StartBattle(150001);
+            Udm.AddCash(10);
+            RunOutOfMoves(main);
+
+            EngineLoop.Click("Canvas/BuyTimePanel/BuyButton");
+            Assert.Equal(5, main.BattleTurn);
+            Assert.Equal("5", Moves());
+        }
+
+        [Fact]
+        public void OutOfMovesTheExtraMovesBoosterAddsItsMovesAndIsSpent()
+        {
+            const int extraMoves = 93001;
+            BattleMain main = StartBattle(150001, () => Udm.AddItem(extraMoves, 1));
+            Assert.Null(GameObject.Find("PANRoot/HUDRoot/AddMoveItem/Button"));
+            var offer = RunOutOfMoves(main);
+
+            // The offer shows the booster too; used, it adds the item's moves and answers the offer.
+            EngineLoop.Click("PANRoot/HUDRoot/AddMoveItem/Button");
+            Assert.Equal(5, main.BattleTurn);
+            Assert.Equal("5", Moves());
+            Assert.Equal(0, Udm.UserPackageData.GetItemCount(extraMoves));
+            Assert.True(EngineLoop.RunUntil(() => !offer.IsPanelShow, 5f));
+            Assert.Null(GameObject.Find("PANRoot/HUDRoot/AddMoveItem/Button"));
+            Assert.True(EngineLoop.RunUntil(() => PlayerTurnAgain(main), 5f));
         }
         #endregion
     }
