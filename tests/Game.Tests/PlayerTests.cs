@@ -265,7 +265,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWorldMapsMenuOpensTheStoreAndTheSettings()
+        public void TheWorldMapsMenuOpensTheStoreTheSettingsAndTheFriends()
         {
             Returning(150001);
 
@@ -273,11 +273,16 @@ namespace Game.Tests
             List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "pause", "resume", "wait 2",
                 "click Canvas/MainUI/StoreButton", "wait 2", "show",
                 "click GameManager/UI/FrontCanvas/StorePanel/ExitButton", "wait 2",
-                "click Canvas/MainUI/InfoMenuButton", "wait 1", "click Canvas/MainUI/InfoMenuButton/SettingButton", "wait 2", "show", "quit");
+                "click Canvas/MainUI/InfoMenuButton", "wait 1", "click Canvas/MainUI/InfoMenuButton/SettingButton", "wait 2", "show",
+                "click Canvas/MainUI/InfoMenuButton/FriendButton", "wait 2", "click GameManager/UI/Canvas/FriendPanel/AddFriendButton", "wait 1",
+                "type GameManager/UI/FrontCanvas/AddFriendPanel/m_UDIDInput 0123abcd", "show", "quit");
 
             Assert.Contains("      StorePanel\n", seen[8]);
             Assert.Equal(string.Empty, seen[9] + seen[11] + seen[13]);
             Assert.Contains("      SettingPanel\n", seen[15]);
+            // The friend panel's add button asks for a friend's id, typed into its field.
+            Assert.Equal(string.Empty, seen[16] + seen[18] + seen[20]);
+            Assert.Contains("m_UDIDInput [InputField \"0123abcd\"]", seen[21]);
         }
 
         // A player who went through the opening (the character met there joined the team) and
