@@ -133,7 +133,7 @@ namespace Game.Tests
         public void TypedCommandsSwipeTheBoardAndPauseTheApp()
         {
             Typist player = new Typist();
-            foreach (string command in new[] { "wait 8", "click " + StartButton, "wait 12", "click GameManager/UI/Battle0Plot", "wait 2" })
+            foreach (string command in new[] { "wait 8", "click " + StartButton, "wait 12", "click GameManager/UI/Battle0Plot", "click GameManager/UI/Battle0Plot", "wait 2" })
             {
                 Assert.Equal(string.Empty, player.Say(command));
             }
@@ -179,7 +179,7 @@ namespace Game.Tests
         public void StartButtonLeadsThroughTheOpeningAndARestartGoesToTheWorldMap()
         {
             List<string> seen = Play("wait 8", "show", "click " + StartButton, "wait 12", "show",
-                "click GameManager/UI/Battle0Plot", "wait 1", "show", "quit");
+                "click GameManager/UI/Battle0Plot", "show", "click GameManager/UI/Battle0Plot", "wait 1", "show", "quit");
 
             // The start screen: the game manager stands and the start button is up.
             Assert.Contains("NoLoginButton\n      StartButton [Button]", seen[1]);
@@ -191,13 +191,16 @@ namespace Game.Tests
             Assert.Contains("\nBattle\n", seen[4]);
             Assert.Contains("\nPANRoot\n", seen[4]);
             Assert.Contains("BlockWrapper", seen[4]);
-            Assert.Contains("\n    Battle0Plot\n", seen[4]);
+            Assert.Contains("\n    Battle0Plot", seen[4]);
+            Assert.Contains("Name \"Mate\"\n      Text \"Slimes ahead!", seen[4]);
             Assert.DoesNotContain("NoLoginButton", seen[4]);
             Assert.DoesNotContain("\nLoading\n", seen[4]);
-            // A tap ends the plot: the character met in the opening joins the team, the board stays.
+            // A tap shows the plot's next line; the tap after its last ends it: the character met
+            // in the opening joins the team, the board stays.
             Assert.Equal(string.Empty, seen[5]);
-            Assert.DoesNotContain("Battle0Plot", seen[7]);
-            Assert.Contains("BlockWrapper", seen[7]);
+            Assert.Contains("Name \"Hero\"\n      Text \"Swipe", seen[6]);
+            Assert.DoesNotContain("Battle0Plot", seen[9]);
+            Assert.Contains("BlockWrapper", seen[9]);
 
             // Started again (a new process, as a player does), the game reads the save back: the
             // opening is done, so the start button leads to the world map.
@@ -264,15 +267,44 @@ namespace Game.Tests
             Assert.Contains("LevelButton2 [Button]\n      Label \"3\"", seen[13]);
         }
 
+        [Fact]
+        public void AfterLevelOneTheWorldMapShowsTheNextTutorialsPlot()
+        {
+            Returning(false, 150001);
+
+            // Level 1 won, the world map starts the equip-weapon tutorial (TutorialData 170002,
+            // PassLevel 1): its plot a line a tap, gone after the last.
+            List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "show",
+                "click GameManager/UI/Level1Plot", "show", "click GameManager/UI/Level1Plot", "wait 1", "show", "quit");
+            Assert.Contains("\nWorld\n", seen[3]);
+            Assert.Contains("Level1Plot", seen[3]);
+            Assert.Contains("Text \"Here are some diamonds", seen[3]);
+            Assert.Contains("Text \"Open the characters", seen[5]);
+            Assert.DoesNotContain("Level1Plot", seen[8]);
+        }
+
         // A player who went through the opening (the character met there joined the team) and
         // won these levels (as a battle's end records them), saved by the game's own classes.
         private static void Returning(params int[] won)
+        {
+            Returning(true, won);
+        }
+
+        // ... who saw every tutorial's plot on the way, unless told not.
+        private static void Returning(bool tutorialsSeen, params int[] won)
         {
             Garvibex.UserDataManager user = Saved();
             user.UserCharacterData.ForStartGame();
             foreach (int level in won)
             {
                 user.UserLevelData.SetAndSaveLevelRecord(level, 1500, 2);
+            }
+            if (tutorialsSeen)
+            {
+                foreach (Garvibex.TutorialData tutorial in Garvibex.TutorialDataManager.Instance.GetAllData())
+                {
+                    user.UserInfoData.CompleteTutorial(tutorial.Id);
+                }
             }
             TestData.Restart();
         }
