@@ -48,6 +48,12 @@ namespace Game.Tests
                 UnityEngine.Object.DontDestroyOnLoad(manager);
                 GameManager.Instance.InitGameDataCallBack();
                 EngineLoop.Run(0.5f);
+                // The level's battle tutorial (a plot over the board) is not part of these runs.
+                TutorialData tutorial = TutorialDataManager.Instance.GetCanStartTutorialData(level);
+                if (tutorial != null)
+                {
+                    UserDataManager.Instance.UserInfoData.CompleteTutorial(tutorial.Id);
+                }
 
                 if (beforeBattle != null)
                 {
