@@ -251,16 +251,17 @@ namespace Game.Tests
             Returning(150001, 150002);
 
             // Level 3 is played against the clock: once its 60 seconds are out the battle offers
-            // more time or giving up; given up, the end panel's button leads back to the map.
+            // more time or giving up; given up, the end panel's exit leads back to the map.
             List<string> seen = Play("wait 8", "click " + StartButton, "wait 12",
                 "click Canvas/LevelButtonPanel/LevelButton2", "wait 2",
                 "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 75", "show",
                 "click Canvas/BuyTimePanel/GiveUpButton", "wait 8", "show",
-                "click GameManager/UI/FrontCanvas/GameEndPanel/NextButton", "wait 12", "show", "quit");
+                "click GameManager/UI/FrontCanvas/GameEndPanel/ExitButton", "wait 12", "show", "quit");
 
             Assert.Contains("\nBattle\n", seen[7]);
             Assert.Contains("GiveUpButton [Button]", seen[7]);
             Assert.Contains("GameEndPanel\n        NextButton [Button]", seen[10]);
+            Assert.Contains("        ExitButton [Button]", seen[10]);
             Assert.Equal(string.Empty, seen[11]);
             Assert.Contains("\nWorld\n", seen[13]);
             Assert.DoesNotContain("\nBattle\n", seen[13]);

@@ -96,7 +96,7 @@ namespace Game.Tests
         {
             UserDataManager udm = Boot();
             // Every level of the first area passed: the next area asks to be unlocked.
-            for (int id = 150001; id <= 150003; id++)
+            for (int id = 150001; id <= 150004; id++)
             {
                 udm.UserLevelData.SetAndSaveLevelRecord(id, 4200, 1);
             }
