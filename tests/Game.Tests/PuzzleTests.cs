@@ -187,7 +187,7 @@ namespace Game.Tests
         [Fact]
         public void Booster_FanBlowsAwayTheTappedBlock_AndCostsTheItemNotAMove()
         {
-            const int fan = 93002;
+            const int fan = 90015;
             using (Game game = new Game(Level, () => UserDataManager.Instance.AddItem(fan, 2)))
             {
                 int moves = game.Battle.BattleTurn;
