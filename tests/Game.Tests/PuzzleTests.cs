@@ -226,9 +226,22 @@ namespace Game.Tests
                 EventSystem.Instance.EndLastBonusHandler += (o, e) => bonusEnded = true;
                 LevelData level = GameManager.Instance.CurrentLevelData;
 
-                // Swap swords into lines until the goal is met and the last bonus runs.
-                for (int i = 0; i < 25 && game.Pan.CurrentStage == PanStage.Running && game.Battle.BattleTurn > 0; i++)
+                // Swap swords into lines until the goal is met and the last bonus runs; a board short of
+                // swords may spend the moves first, then five more are bought on the battle's offer.
+                for (int i = 0; i < 30 && game.Pan.CurrentStage == PanStage.Running; i++)
                 {
+                    if (game.Battle.BattleTurn == 0)
+                    {
+                        UserDataManager.Instance.AddCash(10);
+                        Garvibex.UI.BuyTimePanel offer = UnityEngine.Object.FindObjectOfType<Garvibex.UI.BuyTimePanel>();
+                        EngineLoop.RunUntil(() => offer.IsPanelShow || game.Pan.CurrentStage != PanStage.Running, 10f);
+                        if (!offer.IsPanelShow)
+                        {
+                            break;
+                        }
+                        EngineLoop.Click("Canvas/BuyTimePanel/BuyButton");
+                        EngineLoop.Run(1f);
+                    }
                     game.SwapIntoMatch(Sword);
                 }
 
