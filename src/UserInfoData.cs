@@ -599,26 +599,30 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// Share reward (energy) that sharing would give today; 0 once taken.
+        /// Count of the share reward (item|count) that sharing would give today; 0 once taken.
         /// </summary>
         public int CanGetSharedReward()
         {
             CheckTime();
             int ret = 0;
             List<int> reward = GameConfigDataManager.Instance.SharedReward;
-            if (!m_HadGetSharedReward && reward != null && reward.Count > 0)
+            if (!m_HadGetSharedReward && reward != null && reward.Count > 1)
             {
-                ret = reward[0];
+                ret = reward[1];
             }
             return ret;
         }
 
         /// <summary>
-        /// Marks today's share reward as taken.
+        /// Gives today's share reward and marks it taken.
         /// </summary>
         public void GetSharedReward()
         {
-            CheckTime();
+            int count = CanGetSharedReward();
+            if (count > 0)
+            {
+                Singleton<UserDataManager>.Instance.AddItem(GameConfigDataManager.Instance.SharedReward[0], count);
+            }
             m_HadGetSharedReward = true;
             Save();
         }

@@ -238,6 +238,9 @@ namespace Garvibex.Core
             m_panScene.RefreshCoordinate(block.Coord);
 
             UseProper();
+
+            // A turn plays nothing on the board: the player has it back at once.
+            m_currentState = null;
         }
 
         /// <summary>

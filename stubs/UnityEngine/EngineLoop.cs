@@ -223,7 +223,9 @@ namespace UnityEngine
             if (!obj) return;
             if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
             var go = obj as GameObject;
-            var comps = go != null ? go.Descendants(true).SelectMany(g => g.m_Components).ToList() : new List<Component> { obj as Component };
+            // The hierarchy as it stands now: a child moved out in an OnDestroy (to a pool) goes with it.
+            var all = go != null ? go.Descendants(true).ToList() : null;
+            var comps = go != null ? all.SelectMany(g => g.m_Components).ToList() : new List<Component> { obj as Component };
             if (comps[0] == null) { obj.m_Destroyed = true; return; }
             foreach (var b in comps.OfType<MonoBehaviour>())
                 if (b.m_Running && !b.m_Destroyed) { b.m_Running = false; Send(b, "OnDisable"); }
@@ -236,8 +238,11 @@ namespace UnityEngine
                 if (c is MonoBehaviour b) { StopCoroutines(r => r.m_Owner == b); CancelInvokes(b, null); }
             }
             if (go == null) return;
-            foreach (var g in go.Descendants(true).ToList()) g.m_Destroyed = true;
-            go.transform.m_Parent?.m_Children.Remove(go.transform);
+            foreach (var g in all)
+            {
+                g.m_Destroyed = true;
+                if (g == go || !all.Contains(g.transform.m_Parent?.gameObject)) g.transform.m_Parent?.m_Children.Remove(g.transform);
+            }
         }
         #endregion
 

@@ -371,6 +371,11 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => (end = UnityEngine.Object.FindObjectOfType<Garvibex.UI.UIGameEndPanel>()) != null && end.IsPanelShow, 10f));
             int pay = ActiveDataManager.Instance.GetActiveDataByType(ActiveType.DoubleDrop) != null ? 10 : 5;
             Assert.Equal(cash + pay, (int)Udm.UserCurrencyData.Cash);
+            // The share reward (GameConfigData's SharedReward, item|count) shows its count and gives it once taken.
+            Assert.Equal("+10", end.m_SharedRewardButton.m_RewardObj.m_value.text);
+            Udm.UserInfoData.GetSharedReward();
+            Assert.Equal(cash + pay + 10, (int)Udm.UserCurrencyData.Cash);
+            Assert.Equal(0, Udm.UserInfoData.CanGetSharedReward());
         }
 
         [Fact]

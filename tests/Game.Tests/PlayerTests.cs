@@ -246,26 +246,49 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GivingUpALostBattleLeadsBackToTheWorldMap()
+        public void GivingUpALostBattleLeadsBackToTheWorldMapAndASecondBattlePlays()
         {
             Returning(150001, 150002);
 
             // Level 3 is played against the clock: once its 60 seconds are out the battle offers
             // more time or giving up; given up, the end panel's exit leads back to the map.
-            List<string> seen = Play("wait 8", "click " + StartButton, "wait 12",
-                "click Canvas/LevelButtonPanel/LevelButton2", "wait 2",
-                "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 75", "show",
-                "click Canvas/BuyTimePanel/GiveUpButton", "wait 8", "show",
-                "click GameManager/UI/FrontCanvas/GameEndPanel/ExitButton", "wait 12", "show", "quit");
+            Typist player = new Typist();
+            foreach (string command in new[] { "wait 8", "click " + StartButton, "wait 12", "click Canvas/LevelButtonPanel/LevelButton2", "wait 2",
+                "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 75" })
+            {
+                Assert.Equal(string.Empty, player.Say(command));
+            }
+            string shown = player.Say("show");
+            Assert.Contains("\nBattle\n", shown);
+            Assert.Contains("GiveUpButton [Button]", shown);
+            player.Say("click Canvas/BuyTimePanel/GiveUpButton");
+            player.Say("wait 8");
+            shown = player.Say("show");
+            Assert.Contains("GameEndPanel\n        NextButton [Button]", shown);
+            Assert.Contains("        ExitButton [Button]", shown);
+            Assert.Equal(string.Empty, player.Say("click GameManager/UI/FrontCanvas/GameEndPanel/ExitButton"));
+            player.Say("wait 12");
+            shown = player.Say("show");
+            Assert.Contains("\nWorld\n", shown);
+            Assert.DoesNotContain("\nBattle\n", shown);
+            Assert.Matches(@"LevelButton2 \[Button\] \(LevelButton_Current\) @\S+\n      Label ""3""", shown);
 
-            Assert.Contains("\nBattle\n", seen[7]);
-            Assert.Contains("GiveUpButton [Button]", seen[7]);
-            Assert.Contains("GameEndPanel\n        NextButton [Button]", seen[10]);
-            Assert.Contains("        ExitButton [Button]", seen[10]);
-            Assert.Equal(string.Empty, seen[11]);
-            Assert.Contains("\nWorld\n", seen[13]);
-            Assert.DoesNotContain("\nBattle\n", seen[13]);
-            Assert.Matches(@"LevelButton2 \[Button\] \(LevelButton_Current\) @\S+\n      Label ""3""", seen[13]);
+            // A second battle in the same session: a match clears and refills its board and spends a move.
+            player.Say("click Canvas/LevelButtonPanel/LevelButton1");
+            player.Say("wait 2");
+            player.Say("click GameManager/UI/Canvas/LevelPanel/StartButton");
+            player.Say("wait 12");
+            shown = player.Say("show");
+            var board = Board(shown);
+            string moves = Regex.Match(shown, @"Value ""(\d+)""").Groups[1].Value;
+            var right = Swap(board, true);
+            player.Say($"drag PANRoot/BlockRoot/{right.Name} {right.Dx} {right.Dy}");
+            player.Say("wait 6");
+            shown = player.Say("show");
+            Assert.NotEqual(Sprites(board), Sprites(Board(shown)));
+            Assert.Equal(81, Board(shown).Count);
+            Assert.Contains($"Value \"{int.Parse(moves) - 1}\"", shown);
+            player.Quit();
         }
 
         [Fact]

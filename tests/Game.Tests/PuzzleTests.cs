@@ -218,6 +218,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Booster_LuckStarThenFiveStarTurnTappedBlocks_WithoutASwipeBetween()
+        {
+            using (Game game = new Game(Level, () => { UserDataManager.Instance.AddItem(90018, 1); UserDataManager.Instance.AddItem(90014, 1); }))
+            {
+                PuzzleProperManager props = game.Pan.ProperManager;
+                foreach (var (button, cell) in new[] { ("LuckStarItem", new Coordinate(4, 4)), ("FiveStarItem", new Coordinate(2, 2)) })
+                {
+                    EngineLoop.Click("PANRoot/HUDRoot/" + button + "/Button");
+                    Assert.True(props.InProperReady, button);
+                    GameObject wrapper = game.Pan[cell].gameObject;
+                    string name = wrapper.name;
+                    wrapper.name = "Target";
+                    EngineLoop.Click("PANRoot/BlockRoot/Target");
+                    wrapper.name = name;
+                    Assert.False(CoreDefine.IsNormal(game.Pan.Pan[cell].ID));
+                    game.RunStates();
+                }
+                Assert.DoesNotContain("Exception", game.Log.ToString());
+            }
+        }
+
+        [Fact]
         public void PlayingToTheEnd_WinsTheLevel_WithItsStars()
         {
             using (Game game = new Game(Level))
