@@ -292,6 +292,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMapRollsToItsLimitsAndAnUnlockedAreaOpensItsFirstLevel()
+        {
+            Returning(150001, 150002, 150003, 150004);
+            Saved().AddCoin(1000);
+            TestData.Restart();
+            TextWriter error = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            List<string> seen;
+            try
+            {
+                seen = Play("wait 8", "click " + StartButton, "wait 12", "drag Canvas/DragPanel 0 -600", "wait 5", "drag Canvas/DragPanel 0 600", "wait 5",
+                    "click Canvas/MainUI/InfoMenuButton", "wait 1", "click Canvas/MainUI/InfoMenuButton/UnLockButton", "wait 2",
+                    "click GameManager/UI/Canvas/UnLockPanel/CoinButton", "wait 10", "drag Canvas/DragPanel 0 -600", "wait 5", "show", "click Canvas/MainUI/InfoMenuButton/UnLockButton", "show", "wait 3",
+                    "click Canvas/LevelButtonPanel/LevelButton4", "wait 2", "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 12", "show", "quit");
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+
+            // A roll to either limit and back reads only the lands the map loaded.
+            Assert.DoesNotContain("Exception", log.ToString());
+            // Unlocked with coins and rolled up to, the second area shows its first level open and its name.
+            Assert.Matches(@"LevelButton4 \[Button\] \(LevelButton_Current\) @\S+\n      Label ""5""", seen[15]);
+            Assert.Contains("m_SceneName \"Green Forest\"", seen[15]);
+            // The next unlock asks for the new area's last level.
+            Assert.Contains("m_MessageText \"请先完成关卡6\"", seen[17]);
+            // Its first level plays.
+            Assert.Contains("\nBattle\n", seen[23]);
+            Assert.Contains("BlockWrapper", seen[23]);
+        }
+
+        [Fact]
         public void TheWorldMapsMenuOpensTheStoreTheSettingsAndTheFriends()
         {
             Returning(150001);
