@@ -123,7 +123,10 @@ namespace Garvibex.UI
             }
             else if (m_HighLevelPool == 0)
             {
+                // A bought run gives one of today's starts back.
                 Singleton<UserDataManager>.Instance.UserInfoData.WantedBuyTime++;
+                Singleton<UserDataManager>.Instance.UserInfoData.WantedStartTime--;
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
             }
             ClosePanel();
             if (m_SuccessCallback != null)

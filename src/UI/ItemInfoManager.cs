@@ -20,7 +20,25 @@ namespace Garvibex.UI
             m_Icon.sprite = SpriteUtility.GetSprite(data.ItemData.ItemIcon);
             m_NameText.text = data.ItemData.ItemName;
             m_DesText.text = data.ItemData.ItemDes;
-            m_CountText.text = Singleton<UserDataManager>.Instance.UserPackageData.GetItemCount(data.ItemData.Id).ToString();
+            UserDataManager user = Singleton<UserDataManager>.Instance;
+            int count = user.UserPackageData.GetItemCount(data.ItemData.Id);
+            // Currencies are held in the purse, not the bag.
+            switch (data.ItemData.ItemType)
+            {
+                case ItemType.Coin:
+                    count = user.UserCurrencyData.Coin;
+                    break;
+                case ItemType.Cash:
+                    count = user.UserCurrencyData.Cash;
+                    break;
+                case ItemType.DivinationCash:
+                    count = user.UserCurrencyData.DiCash;
+                    break;
+                case ItemType.Energy:
+                    count = user.UserCurrencyData.Energy;
+                    break;
+            }
+            m_CountText.text = count.ToString();
             ShowPanel();
         }
 

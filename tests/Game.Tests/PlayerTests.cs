@@ -326,24 +326,53 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABoughtWantedRunStartsFromTheWantedPanel()
+        {
+            // Today's three wanted runs spent, ten diamonds to buy one more.
+            Returning(150001, 150002, 150003);
+            Garvibex.UserDataManager user = Saved();
+            user.UserInfoData.WantedStartTime = Garvibex.GameConfigDataManager.Instance.WantedCanPlayTime;
+            user.WriterToFile(Garvibex.UserDataType.InfoData);
+            user.AddCash(10);
+            TestData.Restart();
+
+            List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "click Canvas/MainUI/CharMenuButton", "wait 1",
+                "click Canvas/MainUI/CharMenuButton/WantedButton", "wait 2", "show", "click GameManager/UI/Canvas/WantedPanel/StartButton", "wait 2",
+                "click GameManager/UI/HigherCanvas/BuyTimePanel/BuyButton", "wait 12", "show", "quit");
+
+            Assert.Contains("m_CanStartTimeText \"<color=#FF3030>0</color>/3\"", seen[7]);
+            // The start button offers a run for diamonds; bought, the run starts: the wanted battle.
+            Assert.Equal(string.Empty, seen[10]);
+            Assert.Contains("\nBattle\n", seen[12]);
+            Assert.Contains("BlockWrapper", seen[12]);
+            user = Saved();
+            Assert.Equal(1, user.UserInfoData.WantedBuyTime);
+            Assert.Equal(3, user.UserInfoData.WantedStartTime);
+            Assert.Equal(0, (int)user.UserCurrencyData.Cash);
+        }
+
+        [Fact]
         public void TheWorldMapsMenuOpensTheStoreTheSettingsAndTheFriends()
         {
             Returning(150001);
 
             // Back from the background the game has the server's clock, which the store needs.
             List<string> seen = Play("wait 8", "click " + StartButton, "wait 12", "pause", "resume", "wait 2",
+                "click Canvas/MainUI/CharMenuButton", "wait 1", "click Canvas/MainUI/CharMenuButton/WantedButton", "show", "wait 3",
                 "click Canvas/MainUI/StoreButton", "wait 2", "show",
                 "click GameManager/UI/FrontCanvas/StorePanel/ExitButton", "wait 2",
                 "click Canvas/MainUI/InfoMenuButton", "wait 1", "click Canvas/MainUI/InfoMenuButton/SettingButton", "wait 2", "show",
                 "click Canvas/MainUI/InfoMenuButton/FriendButton", "wait 2", "click GameManager/UI/Canvas/FriendPanel/AddFriendButton", "wait 1",
                 "type GameManager/UI/FrontCanvas/AddFriendPanel/m_UDIDInput 0123abcd", "show", "quit");
 
-            Assert.Contains("      StorePanel\n", seen[8]);
-            Assert.Equal(string.Empty, seen[9] + seen[11] + seen[13]);
-            Assert.Contains("      SettingPanel\n", seen[15]);
+            // The wanted board is locked until level 3, and its message says so.
+            Assert.Contains("m_MessageText \"Locked. Reach level 3 to unlock.\"", seen[9]);
+            Assert.Contains("      StorePanel\n", seen[13]);
+            Assert.Equal(string.Empty, seen[14] + seen[16] + seen[18]);
+            Assert.Contains("      SettingPanel\n", seen[20]);
             // The friend panel's add button asks for a friend's id, typed into its field.
-            Assert.Equal(string.Empty, seen[16] + seen[18] + seen[20]);
-            Assert.Contains("m_UDIDInput [InputField \"0123abcd\"]", seen[21]);
+            Assert.Equal(string.Empty, seen[21] + seen[23] + seen[25]);
+            Assert.Contains("m_UDIDInput [InputField \"0123abcd\"]", seen[26]);
         }
 
         [Fact]

@@ -113,6 +113,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ItemInfoOfACurrencyCountsWhatThePurseHolds()
+        {
+            UserDataManager udm = Boot();
+            udm.AddCoin(110);
+            Singleton<GameUIManager>.Instance.OpenItemInfo(90001);
+            ItemInfoManager info = null;
+            Assert.True(EngineLoop.RunUntil(() => (info = UnityEngine.Object.FindObjectOfType<ItemInfoManager>()) != null, 2f));
+            Assert.Equal(udm.UserCurrencyData.Coin.ToString(), info.m_CountText.text);
+        }
+
+        [Fact]
         public void TeamMemberTakenOffPutBackAndTakenOffForGood()
         {
             UserDataManager udm = Boot();
