@@ -41,12 +41,15 @@ namespace Game.Tests
         /// LevelManager are plain classes made once per process by their type (NetworkManager takes
         /// only its first Init, whose host object the reset destroyed; LevelManager remembers the
         /// current and loading scene), so each is replaced by a new one through its private constructor.
+        /// LevelDataManager keeps the level list it built for an unlock level, whichever unlock table
+        /// was loaded then (a test may load none): the list is dropped.
         /// </summary>
         public static void Restart()
         {
             EngineLoop.Reset();
             Renew(typeof(NetworkManager));
             Renew(typeof(Garvibex.LevelManager));
+            typeof(Garvibex.LevelDataManager).GetField("m_DataIdList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Garvibex.LevelDataManager.Instance, null);
         }
 
         private static void Renew(Type type)
