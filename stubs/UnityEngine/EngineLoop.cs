@@ -241,7 +241,8 @@ namespace UnityEngine
             foreach (var g in all)
             {
                 g.m_Destroyed = true;
-                if (g == go || !all.Contains(g.transform.m_Parent?.gameObject)) g.transform.m_Parent?.m_Children.Remove(g.transform);
+                var parent = g.transform.m_Parent;
+                if (parent != null && !parent.gameObject.m_Destroyed) parent.m_Children.Remove(g.transform);
             }
         }
         #endregion
