@@ -344,6 +344,13 @@ namespace Garvibex
         }
 
         public event EventHandler SharedSuccessHandler;
+        public void FireSharedSuccessEvent(object sender, EventArgs arg)
+        {
+            if (SharedSuccessHandler != null)
+            {
+                SharedSuccessHandler(sender, arg);
+            }
+        }
 
         public event EventHandler<ShowAddMoveArg> ShowAddMoveHandler;
         public void FireShowAddMoveEvent(object sender, ShowAddMoveArg arg)

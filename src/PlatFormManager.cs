@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using PelviRio;
 using UnityEngine;
@@ -6,8 +7,8 @@ namespace Garvibex
 {
     /// <summary>
     /// The bridge to the platform's SDKs (sign-in, payment, sharing, reports). This build runs on
-    /// no platform with an SDK: sign-in never logs anyone in, a purchase is never paid, a share is
-    /// never made, and nothing is sent anywhere.
+    /// no platform with an SDK: sign-in never logs anyone in, a purchase is never paid, a share goes
+    /// to WeChat's stand-in, and nothing is sent anywhere.
     /// </summary>
     public class PlatFormManager : Singleton<PlatFormManager>
     {
@@ -175,13 +176,29 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// Sharing needs WeChat, which is not here: the share fails and gives no reward.
+        /// WeChat answers the share a frame later, after the tap has armed its reward.
         /// </summary>
         public void ShareImgToWeChatMoments(string path)
         {
-            GameDebug.Log("PlatFormManager: share unavailable, " + path);
+            WeChatShare.ShareImageToMoments(path, SharedCallBack);
+        }
+
+        private void SharedCallBack(bool success)
+        {
+            if (success)
+            {
+                Singleton<UI.GameUIManager>.Instance.ShowMessage(StringType.Shared_Success);
+                if (m_TryGetSharedReward)
+                {
+                    Singleton<UserDataManager>.Instance.UserInfoData.GetSharedReward();
+                    EventSystem.Instance.FireSharedSuccessEvent(this, EventArgs.Empty);
+                }
+            }
+            else
+            {
+                Singleton<UI.GameUIManager>.Instance.ShowMessage(StringType.Shared_Fail);
+            }
             m_TryGetSharedReward = false;
-            Singleton<UI.GameUIManager>.Instance.ShowMessage(StringType.Shared_Fail_NoWebChat);
         }
 
         public void MoreGameButtonClick()

@@ -109,9 +109,24 @@ namespace Game.Tests
             return board.ToDictionary(e => e.Key, e => e.Value.Sprite);
         }
 
-        // The first swap of a block with its right or upper neighbour that lines up three (or, asked so, that does not).
-        private static (string Name, int Dx, int Dy) Swap(Dictionary<(int X, int Y), (string Name, string Sprite)> board, bool matching)
+        // The first swap of a block with its right or upper neighbour that lines up three (or, asked so, that does not), of that kind first if one is named.
+        private static (string Name, int Dx, int Dy) Swap(Dictionary<(int X, int Y), (string Name, string Sprite)> board, bool matching, string kind = null)
         {
+            if (kind != null)
+            {
+                var ofKind = board.Where(e => e.Value.Sprite == kind).ToDictionary(e => e.Key, e => e.Value);
+                foreach (var e in board.Where(e => e.Value.Sprite != kind))
+                {
+                    ofKind[e.Key] = (e.Value.Name, e.Value.Sprite + e.Key);
+                }
+                try
+                {
+                    return Swap(ofKind, matching);
+                }
+                catch (InvalidOperationException)
+                {
+                }
+            }
             foreach (var a in board.Keys)
             {
                 foreach (var b in new[] { (a.X + 1, a.Y), (a.X, a.Y + 1) }.Where(board.ContainsKey))
@@ -289,6 +304,47 @@ namespace Game.Tests
             Assert.Equal(81, Board(shown).Count);
             Assert.Contains($"Value \"{int.Parse(moves) - 1}\"", shown);
             player.Quit();
+        }
+
+        [Fact]
+        public void AWonLevelSharedGivesTheDaysShareRewardOnce()
+        {
+            Returning(150001);
+            int cash = Saved().UserCurrencyData.Cash;
+            TestData.Restart();
+
+            // Back from the background the device has its UDID from the server, which a share needs. Level 1 again:
+            // warriors lined up until its goal is met and the end panel stands.
+            Typist player = new Typist();
+            foreach (string command in new[] { "wait 8", "click " + StartButton, "wait 12", "pause", "resume", "wait 2", "click Canvas/LevelButtonPanel/LevelButton0", "wait 2",
+                "click GameManager/UI/Canvas/LevelPanel/StartButton", "wait 12" })
+            {
+                player.Say(command);
+            }
+            string shown = player.Say("show");
+            for (int i = 0; i < 20 && !shown.Contains("GameEndPanel"); i++)
+            {
+                var swap = Swap(Board(shown), true, "Warrior");
+                player.Say($"drag PANRoot/BlockRoot/{swap.Name} {swap.Dx} {swap.Dy}");
+                player.Say("wait 5");
+                shown = player.Say("show");
+            }
+            player.Say("wait 8");
+            shown = player.Say("show");
+            Assert.Contains("ShareButton [Button]\n          SharedRewardObj\n            m_value \"+10\"", shown);
+
+            // Shared, the level's picture gives today's reward and the button shows it no more.
+            player.Say("click GameManager/UI/FrontCanvas/GameEndPanel/ShareButton");
+            player.Say("wait 1");
+            shown = player.Say("show");
+            Assert.Contains("m_MessageText \"Shared! Go tell your friends", shown);
+            Assert.DoesNotContain("SharedRewardObj", shown);
+            // A second share that day gives nothing more.
+            player.Say("click GameManager/UI/FrontCanvas/GameEndPanel/ShareButton");
+            player.Say("wait 1");
+            player.Quit();
+            int pay = Garvibex.ActiveDataManager.Instance.GetActiveDataByType(Garvibex.ActiveType.DoubleDrop) != null ? 10 : 5;
+            Assert.Equal(cash + pay + 10, (int)Saved().UserCurrencyData.Cash);
         }
 
         [Fact]
