@@ -190,7 +190,11 @@ namespace Garvibex
                 Singleton<UI.GameUIManager>.Instance.ShowMessage(StringType.Shared_Success);
                 if (m_TryGetSharedReward)
                 {
-                    Singleton<UserDataManager>.Instance.UserInfoData.GetSharedReward();
+                    UserItemData reward = Singleton<UserDataManager>.Instance.UserInfoData.GetSharedReward();
+                    if (reward != null)
+                    {
+                        Singleton<UI.GameUIManager>.Instance.OpenGetRewardForSharedReward(reward);
+                    }
                     EventSystem.Instance.FireSharedSuccessEvent(this, EventArgs.Empty);
                 }
             }

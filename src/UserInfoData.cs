@@ -614,17 +614,20 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// Gives today's share reward and marks it taken.
+        /// Gives today's share reward and marks it taken; returns what was given, or null.
         /// </summary>
-        public void GetSharedReward()
+        public UserItemData GetSharedReward()
         {
+            UserItemData ret = null;
             int count = CanGetSharedReward();
             if (count > 0)
             {
+                ret = new UserItemData(GameConfigDataManager.Instance.SharedReward[0], count);
                 Singleton<UserDataManager>.Instance.AddItem(GameConfigDataManager.Instance.SharedReward[0], count);
             }
             m_HadGetSharedReward = true;
             Save();
+            return ret;
         }
 
         #endregion

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using PelviRio;
 using UnityEngine.UI;
@@ -14,9 +15,27 @@ namespace Garvibex.UI
         public Text m_CallOneCostText;
         public Text m_CallTenCostText;
 
+        void Start()
+        {
+            Singleton<EventSystem>.Instance.RefreshUserCurrencyHandler += RefreshCurrency;
+        }
+
+        void OnDestroy()
+        {
+            if (Singleton<EventSystem>.Instance != null)
+            {
+                Singleton<EventSystem>.Instance.RefreshUserCurrencyHandler -= RefreshCurrency;
+            }
+        }
+
         public void InitPanel()
         {
             ShowPanelDirect(UIPanelType.CallStorePanel);
+            Refresh();
+        }
+
+        private void RefreshCurrency(object obj, EventArgs arg)
+        {
             Refresh();
         }
 

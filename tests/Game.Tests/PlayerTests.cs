@@ -324,8 +324,12 @@ namespace Game.Tests
             string shown = player.Say("show");
             for (int i = 0; i < 20 && !shown.Contains("GameEndPanel"); i++)
             {
-                var swap = Swap(Board(shown), true, "Warrior");
-                player.Say($"drag PANRoot/BlockRoot/{swap.Name} {swap.Dx} {swap.Dy}");
+                // Once the goal is met the moves left clear the board, and the panel comes after.
+                if (Board(shown).Count == 81)
+                {
+                    var swap = Swap(Board(shown), true, "Warrior");
+                    player.Say($"drag PANRoot/BlockRoot/{swap.Name} {swap.Dx} {swap.Dy}");
+                }
                 player.Say("wait 5");
                 shown = player.Say("show");
             }
@@ -333,15 +337,18 @@ namespace Game.Tests
             shown = player.Say("show");
             Assert.Contains("ShareButton [Button]\n          SharedRewardObj\n            m_value \"+10\"", shown);
 
-            // Shared, the level's picture gives today's reward and the button shows it no more.
+            // Shared, the level's picture gives today's reward, shown in the reward panel, and the button shows it no more.
             player.Say("click GameManager/UI/FrontCanvas/GameEndPanel/ShareButton");
             player.Say("wait 1");
             shown = player.Say("show");
             Assert.Contains("m_MessageText \"Shared! Go tell your friends", shown);
             Assert.DoesNotContain("SharedRewardObj", shown);
-            // A second share that day gives nothing more.
+            Assert.Contains("GetReward\n        OkButton [Button]\n        m_Icon (Item_Cash)\n        m_NameText \"Cash\"\n        m_CountText \"x10\"", shown);
+            // Closed, a second share that day gives nothing more and opens no panel.
+            player.Say("click GameManager/UI/HigherCanvas/GetReward/OkButton");
             player.Say("click GameManager/UI/FrontCanvas/GameEndPanel/ShareButton");
             player.Say("wait 1");
+            Assert.DoesNotContain("GetReward", player.Say("show"));
             player.Quit();
             int pay = Garvibex.ActiveDataManager.Instance.GetActiveDataByType(Garvibex.ActiveType.DoubleDrop) != null ? 10 : 5;
             Assert.Equal(cash + pay + 10, (int)Saved().UserCurrencyData.Cash);
