@@ -325,9 +325,10 @@ namespace Game.Tests
             for (int i = 0; i < 20 && !shown.Contains("GameEndPanel"); i++)
             {
                 // Once the goal is met the moves left clear the board, and the panel comes after.
-                if (Board(shown).Count == 81)
+                var board = Board(shown);
+                if (board.Count == 81)
                 {
-                    var swap = Swap(Board(shown), true, "Warrior");
+                    var swap = Swap(board, true, "Warrior");
                     player.Say($"drag PANRoot/BlockRoot/{swap.Name} {swap.Dx} {swap.Dy}");
                 }
                 player.Say("wait 5");
