@@ -140,6 +140,7 @@ namespace Garvibex
             TimeSpan endtimespan = TimeManager.Instance.GetLeftTime(m_EndTime);
             DateTime now = TimeManager.Instance.GetTimeNow();
 
+            m_IsOpen = false;
             bool isindayofweek = false;
             // An empty weekday list means every day. Values are compared with DayOfWeek, where
             // Sunday is 0.
