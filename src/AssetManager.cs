@@ -761,11 +761,16 @@ namespace Garvibex
 					}
 				}
 			}
-			AssetBundle _assetbunble = LoadsyncAssetBundle(info.SavePath);
-			if(_assetbunble != null)
+			if(m_DependenciesAsset.ContainsKey(info.SavePath))
 			{
-				result = _assetbunble.LoadAsset(info.FileName);
-				_assetbunble.Unload(false);
+				result = m_DependenciesAsset[info.SavePath].LoadAsset(info.FileName);
+			}else{
+				AssetBundle _assetbunble = LoadsyncAssetBundle(info.SavePath);
+				if(_assetbunble != null)
+				{
+					result = _assetbunble.LoadAsset(info.FileName);
+					_assetbunble.Unload(false);
+				}
 			}
 			if(result != null &&cache)
 			{
