@@ -20,6 +20,7 @@ namespace Garvibex
             Version = info.Version;
             Md5 = info.Md5;
             lenght = info.lenght;
+            AssetSize = info.AssetSize;
         }
     }
 }
