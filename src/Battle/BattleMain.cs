@@ -349,6 +349,7 @@ namespace Garvibex.Battle
                m_EnemyActions.Clear();
                m_InActionCharacters.Clear();
                m_MatesMap.Clear();
+               m_MateLeader = null;
                m_Enemy = null;
                m_LastBonusEnd = false;
                m_HadFireLastBonus = false;
@@ -737,6 +738,10 @@ namespace Garvibex.Battle
                                    if(IsEnemySkillTrigger(m_BattleTurn,false,false))
                                    {
                                         ChangeToEnemyMove();
+                                   }
+                                   else
+                                   {
+                                        SendPanTurnEndEvent();
                                    }
                               }
                          }
