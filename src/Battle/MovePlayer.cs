@@ -215,9 +215,8 @@ namespace Garvibex.Battle
             }
             else
             {
-                // One alive and one at zero: the result is positive for either caller while the
-                // two values add up to less than 100000. For example, 40 and 30 give 99930.
-                result = 100000 - (player.EffectiveValue + EffectiveValue);
+                // One alive and one at zero: the alive one sorts first.
+                result = m_Hp != 0 ? -1 : 1;
             }
             return result;
         }
