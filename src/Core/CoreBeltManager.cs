@@ -110,7 +110,7 @@ namespace Garvibex.Core
 
         /// <summary>
         /// Follows NextCoord links from coord until it revisits a cell; a cell already in a loop is
-        /// skipped so each loop is built once.
+        /// skipped, and a walk that reaches a loop built earlier takes it over, so each cell is in one loop.
         /// </summary>
         private void SortSingle(Coordinate coord)
         {
@@ -133,6 +133,10 @@ namespace Garvibex.Core
                 // together with the loop.
                 while (!newCircle.ContainsKey(tempCoord))
                 {
+                    // A loop built earlier from a later cell of this chain is walked again from here.
+                    int joined = FindCircle(tempCoord);
+                    if (joined >= 0)
+                        m_circles.RemoveAt(joined);
                     if (m_blockExtraDic.ContainsKey(tempCoord))
                     {
                         CoreBlockExtra beltBlock = m_blockExtraDic[tempCoord];
@@ -150,6 +154,16 @@ namespace Garvibex.Core
                 else
                     Debug.LogError("Belt Setting Error !");
             }
+        }
+
+        private int FindCircle(Coordinate coord)
+        {
+            for (int i = 0; i < m_circles.Count; i++)
+            {
+                if (m_circles[i].ContainsKey(coord))
+                    return i;
+            }
+            return -1;
         }
     }
 }
