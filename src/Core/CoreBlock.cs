@@ -414,7 +414,7 @@ namespace Garvibex.Core
         public virtual bool Eliminate(bool useFan)
         {
             bool needMoreEliminate=false;
-            CoreEliminateData data = Data.EliminateData;
+            CoreEliminateData data = IsBuffEffected ? m_buffData.EliminateData : Data.EliminateData;
             if (data.Id != 0)
             {
                 if (CoreDefine.IsEnergy(ID))
