@@ -35,6 +35,7 @@ namespace Garvibex.Core
         private System.Collections.Generic.List<CoreSpecialBlock> m_specialBlocks = new System.Collections.Generic.List<CoreSpecialBlock>();
         private System.Collections.Generic.Dictionary<Coordinate, CoreBlock> m_generatedBlocks = new System.Collections.Generic.Dictionary<Coordinate, CoreBlock>();
         private System.Collections.Generic.Dictionary<CoreBlock, FallPath> m_falledBlocks = new System.Collections.Generic.Dictionary<CoreBlock, FallPath>();
+        private bool m_searchOnly;
         private CoreInjectionManager m_injectionManager;
         private CoreBeltManager m_beltManager;
         private CorePanRollManager m_panRollManager;
@@ -711,6 +712,10 @@ namespace Garvibex.Core
                 if (result != 0)
                 {
                     List.Remove((BlockType)result);
+                    if (List.Count == 0)
+                    {
+                        break;
+                    }
                 }
                 index = UnityEngine.Random.Range(0, List.Count);
                 result = (int)List[index];
@@ -1882,9 +1887,9 @@ namespace Garvibex.Core
                         if ((CoreDefine.IsFive(from.ID) && CoreDefine.IsMatchable(to.MatchType) && to.Data.MatchData.Match) ||
                             (CoreDefine.IsFive(to.ID) && CoreDefine.IsMatchable(from.MatchType) && from.Data.MatchData.Match))
                         {
-                            // The match id passed is the colour of TriggerBlock[1], so the colour
-                            // taken is that of the second swapped block.
-                            TriggerInput input = new TriggerInput(unit.TriggerBlock[0], 0, (int)unit.TriggerBlock[1].MatchType);
+                            // The match id passed is the colour of the swapped block that is not
+                            // the five.
+                            TriggerInput input = new TriggerInput(unit.TriggerBlock[0], 0, (int)(CoreDefine.IsFive(from.ID) ? to : from).MatchType);
                             System.Collections.Generic.List<Coordinate> coords = GetTriggerExplodeBlocks(input, FindBlockMethods.SameColor);
 
                             CoreBlock targetBlock = CoreDefine.IsFive(from.ID) ? from : to;
@@ -2534,6 +2539,7 @@ namespace Garvibex.Core
         public bool CheckGenerate()
         {
             bool result = false;
+            m_searchOnly = true;
             System.Collections.Generic.Dictionary<Coordinate, CoreBlock> caculatedCoords = new System.Collections.Generic.Dictionary<Coordinate, CoreBlock>();
 
             for (int i = 0; i < m_panConfig.CollectSpots.Count; i++)
@@ -2614,6 +2620,7 @@ namespace Garvibex.Core
                 }
             }
 
+            m_searchOnly = false;
             return result;
         }
 
@@ -2630,6 +2637,7 @@ namespace Garvibex.Core
             System.Collections.Generic.List<Coordinate> roots = new System.Collections.Generic.List<Coordinate>();
 
             //collect blocks fall out first
+            m_searchOnly = true;
             for (int i = 0; i < m_panConfig.CollectSpots.Count; i++)
             {
                 Coordinate spot = m_panConfig.CollectSpots[i];
@@ -2653,6 +2661,8 @@ namespace Garvibex.Core
                     }
                 }
             }
+
+            m_searchOnly = false;
 
             for (int i = 0; i < m_validCoords.Count; i++)
             {
@@ -3019,6 +3029,12 @@ namespace Garvibex.Core
                             // cell's supplier.
                             caculatedCoords.Remove(current);
                         }
+                        else if (m_searchOnly && !this.InEnvelop(current))
+                        {
+                            // A search-only pass stops at the spawn cell without spawning there.
+                            result = true;
+                            break;
+                        }
                         else
                         {
                             // The path ends at a real block inside the envelope, or at a freshly
@@ -3077,7 +3093,7 @@ namespace Garvibex.Core
                 }
             } while (path.FromBlock == null);
 
-            result = path.FromBlock != null;
+            result = result || path.FromBlock != null;
 
             if (visitedCoords != null)
             {
@@ -3521,12 +3537,13 @@ namespace Garvibex.Core
         {
             System.Collections.Generic.Dictionary<TriggerInfo, System.Collections.Generic.List<Coordinate>> result = new System.Collections.Generic.Dictionary<TriggerInfo, System.Collections.Generic.List<Coordinate>>();
             System.Collections.Generic.List<Coordinate> testList = new System.Collections.Generic.List<Coordinate>();
+            CoreBlock tBlock = CoreDefine.IsT(block2.Type) ? block2 : block1;
 
             foreach (CoreBlock temp in m_blockArray)
             {
-                if (temp != null && temp.MatchType == block2.MatchType && !(testList.Contains(temp.Coord)))
+                if (temp != null && temp.MatchType == tBlock.MatchType && !(testList.Contains(temp.Coord)))
                 {
-                    temp.ChangeToType(block2.Data.Id, temp.BuffData.Id);
+                    temp.ChangeToType(tBlock.Data.Id, temp.BuffData.Id);
                     testList.Add(temp.Coord);
                 }
             }
@@ -3744,7 +3761,7 @@ namespace Garvibex.Core
             }
 
             //add tempList4
-            for (int i = 0; i < tempList4.Count; i++)
+            for (int i = 0; i < tempList4.Count;)
             {
                 Coordinate coord = tempList4[i];
                 if (!tempList1.Contains(coord))
