@@ -176,6 +176,7 @@ namespace Garvibex.Core
                         Coordinate canTurnCoord = canTurnCoords[canCoordIndex];
                         CoreBlock canTurnBlock = m_pan[canTurnCoord];
                         if (canTurnBlock != null
+                            && !turnedBlocks.Contains(canTurnBlock)
                             && ((CoreDefine.IsNormal(canTurnBlock.ID)
                                 && (!canTurnBlock.IsSkillEffected))
                                 || CoreDefine.IsSkillAndNotFive(canTurnBlock.ID)
