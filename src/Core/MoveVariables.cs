@@ -53,11 +53,8 @@ namespace Garvibex.Core
             //创建临时的面板来动
             ExtraBlockImgArray = new Image[panSize[0], panSize[1]];
             ExtraBlockBGArray = new Image[panSize[0], panSize[1]];
-            // An existing tile array is kept, so a second Init reuses the previous images array.
-            if (ExtraPanBlockArray == null)
-            {
-                ExtraPanBlockArray = new Image[panSize[0], panSize[1]];
-            }
+            // Each Init creates a new tile images array sized for the current board.
+            ExtraPanBlockArray = new Image[panSize[0], panSize[1]];
             InitPanBorder();
             InitPanBG();
             InitPanBlock();
@@ -66,6 +63,8 @@ namespace Garvibex.Core
 
         private void InitPanBorder()
         {
+            startW = 0;
+            startH = 0;
             maxW = panSize[0];//这个应该是最大的有效值，包括了-1
             maxH = panSize[1];//这个应该是最大的有效值，包括了-1
 
