@@ -3517,9 +3517,9 @@ namespace Garvibex.Core
                 // 说明是正常的滑落
                 if (list2.Count == 0)
                 {
-                    // With SetSpeedBased, DOTween reads the value passed as duration as a speed,
-                    // so long paths take longer rather than being squeezed into the same time.
-                    var tween201 = wrapper.transform.DOLocalPath(arg, time, PathType.Linear, PathMode.Full3D, 10, null).SetSpeedBased(true).SetEase(Ease.InSine).SetDelay(delay);
+                    // The duration grows with the number of cells, so long paths take longer
+                    // rather than being squeezed into the same time.
+                    var tween201 = wrapper.transform.DOLocalPath(arg, time, PathType.Linear, PathMode.Full3D, 10, null).SetEase(Ease.InSine).SetDelay(delay);
 
                     // 当最后的Coordinate列有爆炸行为时，才会有反弹
                     Coordinate begin = pair.Coords[0];
@@ -4924,13 +4924,11 @@ namespace Garvibex.Core
             {
                 if (wrapper != null)
                 {
-                    wrapper.PlayEmotion(EmotionType.Emotion_Sad);
+                    wrapper.PlayEmotion(EmotionType.Emotion_Happy);
                 }
             }
 
             m_currentStage = PanStage.End;
-
-            CheckRecordFailCount();
         }
 
         private void HandleBattleFailed(object obj, EventArgs arg)
