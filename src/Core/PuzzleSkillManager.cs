@@ -130,8 +130,8 @@ namespace Garvibex.Core{
                         }
 
                     }else{
-                        // Reached when ToType is null or empty, so indexing it here will throw.
-                        toType = data.ToType[0];
+                        // Reached when ToType is null or empty, so no block type is set here.
+                        toType = 0;
 
                     }
                     // A buff type, when set, picks the layer. Otherwise the target type does.
@@ -185,16 +185,14 @@ namespace Garvibex.Core{
                                     allBlockCoord.SubstractList(avoidCoords);
                                 }
                                 
-                                // One candidate list per distinct prefer key, taken from the
-                                // filtered candidates. RowOneRandom never fills priorDict, so the
-                                // keyed lookup below needs PreferList to be empty or ToTargetArg0
-                                // to be no larger than the row's candidate count.
-                                for(int j = 0;j<data.PreferList.Count;j++){
-                                    int key = data.PreferList[j];
-                                    if(!priorDict.ContainsKey(key)){
-                                        var list = pan.GetPriorCoords(allBlockCoord,key);
-                                        priorDict.Add(key,list);
-                                    }
+                            }
+                            // One candidate list per distinct prefer key, taken from the
+                            // filtered candidates of either method.
+                            for(int j = 0;j<data.PreferList.Count;j++){
+                                int key = data.PreferList[j];
+                                if(!priorDict.ContainsKey(key)){
+                                    var list = pan.GetPriorCoords(allBlockCoord,key);
+                                    priorDict.Add(key,list);
                                 }
                             }
                             // When there are no more candidates than needed, all of them are used
@@ -205,7 +203,7 @@ namespace Garvibex.Core{
                                 // Pick j uses PreferList[j]. Once j passes the end of the list,
                                 // later picks fall back to the first key. For example, with keys
                                 // {3,5} and ToTargetArg0 4, the keys used are 3,5,3,3.
-                                for(int j = 0;j<data.ToTargetArg0;j++){
+                                for(int j = 0;j<data.ToTargetArg0 && data.PreferList.Count > 0;j++){
                                     int index = j;
                                     if(j >= data.PreferList.Count){
                                         index = 0;
@@ -283,11 +281,19 @@ namespace Garvibex.Core{
                                     // The preferred coordinates are taken out of the located
                                     // shape, so a placement that reaches only those cells leaves
                                     // newCoords empty and drops to the general attempt. Cells
-                                    // collected from the first attempt are never added to blocks.
+                                    // that remain from the first attempt are added here.
                                     for(int j2 = 0; j2 <toCoords.Count;j2++){
                                         newCoords.Remove(toCoords[j2]);
                                     }
                                     toCoords.Clear();
+                                    for(int j2 = 0;j2 <newCoords.Count ;j2++){
+                                        var coord = newCoords[j2];
+                                        if(layer == 0){
+                                            panBlocks.Add(pan.PanBlockArray[coord.x,coord.y]);
+                                        }else{
+                                            blocks.Add(pan.BlockArray[coord.x,coord.y]);
+                                        }
+                                    }
                                 }
                                 if(newCoords.Count == 0){
                                     if(pan.TryLocateSize(data.ToTargetArg2,coords,layer,newCoords)){
