@@ -26,9 +26,8 @@ namespace Garvibex
         {
             float x = (pos.x - rockLen * 0.5f - position.x) / rockLen;
             float y = (pos.y - rockLen * 0.5f - position.y) / rockLen;
-            // Casting to int truncates toward zero, so a negative x rounds toward zero rather than
-            // to the nearest cell; only the y axis gets symmetric rounding.
-            int pos_x = (int)(x + 0.5f);
+            // Negative x is rounded away from zero as well, so both axes get symmetric rounding.
+            int pos_x = x >= 0 ? (int)(x + 0.5f) : (int)(x - 0.5f);
             // Negative y is rounded away from zero so that positions below the origin land on the
             // nearest negative row; -1.6 becomes -2 rather than -1.
             int pos_y = y >= 0 ? (int)(y + 0.5f) : (int)(y - 0.5f);
