@@ -97,7 +97,7 @@ namespace Garvibex
 
 		string GetBattleCharacterNames()
 		{
-			List<GameCharacterData> characters = Singleton<UserDataManager>.Instance.UserCharacterData.GetAllOnBattleCharacter(true);
+			List<GameCharacterData> characters = new List<GameCharacterData>(Singleton<UserDataManager>.Instance.UserCharacterData.GetAllOnBattleCharacter(true));
 			string retName = string.Empty;
 			int id = 0;
 			int minIndex = 0;
@@ -121,6 +121,9 @@ namespace Garvibex
 				{
 					retName += ("+" + characters[minIndex].Data.Name);
 				}
+				GameCharacterData tmp = characters[i];
+				characters[i] = characters[minIndex];
+				characters[minIndex] = tmp;
 			}
 			return retName;
 		}
@@ -953,7 +956,7 @@ namespace Garvibex
 			        }
 					JsonObject obj = new JsonObject();
 					obj.Add("id", data.DataId);
-					if (data.Data.IsHero)
+					if (data.Data.IsHero && data is HeroData)
 					{
 						HeroData hdata = (HeroData)data;
 						int level = hdata.AddBlockType.Count * 10 + (int)hdata.LearnProgress;
