@@ -35,6 +35,14 @@ namespace Garvibex
             // with the source.
             m_AddBlockType.AddRange(data.AddBlockType);
             m_AllBlockType.AddRange(data.AllBlockType);
+            m_LearnProgress = data.m_LearnProgress;
+            m_InProgressLearnBlock = data.m_InProgressLearnBlock;
+            m_StartLearnTimeStamp = data.m_StartLearnTimeStamp;
+            m_StartLearnMin = data.m_StartLearnMin;
+            m_NowMin = data.m_NowMin;
+            m_LvUpRewardCanGetId = data.m_LvUpRewardCanGetId;
+            m_LearnRewardCanGet = data.m_LearnRewardCanGet;
+            m_LearnRewardId = data.m_LearnRewardId;
         }
 
         private static readonly ObscuredString LEARNPROGRESSKEY = "learnprogress";
