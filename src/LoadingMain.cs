@@ -247,7 +247,7 @@ namespace Garvibex
             // before a pending callback adds one more.
             if (m_LoadingIndex >= m_CacheList.Count)
             {
-                if (LevelManager.Instance.LoadingLevel == Level.Battle)
+                if (LevelManager.Instance.LoadingLevel == Level.Battle && m_Pancache.Count > 0)
                 {
                     // In Battle, the board pieces in m_Pancache are cached only after every item
                     // in m_CacheList is done. Each entry is cached with its summed count, and the
@@ -273,9 +273,8 @@ namespace Garvibex
         {
             m_LoadingPanIndex++;
             // This fires only once the number of completed callbacks reaches the number of
-            // dictionary entries. If m_Pancache were empty, no callback would run and
-            // EndLoadingCache would never start. Battle loads always add the BG and FX_Score
-            // entries, so it is non-empty there.
+            // dictionary entries. If m_Pancache is empty, no callback runs, so LoadAsset starts
+            // EndLoadingCache directly instead.
             if (m_LoadingPanIndex >= m_Pancache.Count)
             {
                 StartCoroutine(EndLoadingCache());
@@ -379,8 +378,8 @@ namespace Garvibex
                 }
             }
 
-            // levelData is dereferenced here even when the null check above was false.
-            var data = LevelPanDataManager.Instance.GetData(levelData.LevelPanID);
+            // Without level data there is no board to read, so data stays null.
+            var data = levelData != null ? LevelPanDataManager.Instance.GetData(levelData.LevelPanID) : null;
             if (data != null)
             {
 
