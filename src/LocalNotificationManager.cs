@@ -49,6 +49,7 @@ namespace Garvibex
 
         void Awake()
         {
+            m_AndroidNotifiId = PlayerPrefs.GetInt("LocalNotificationNextId", 1);
             CleanNotification();
         }
 
@@ -91,6 +92,8 @@ namespace Garvibex
                     NotificationMessageRepeat(GameUtility.GetString(StringType.CanSignNotication), 0);
                     NotificationMessageRepeat(GameUtility.GetString(StringType.CanSignNotication), 12);
                     NotificationMessageRepeat(GameUtility.GetString(StringType.CanSignNotication), 18);
+                    PlayerPrefs.SetInt("LocalNotificationNextId", m_AndroidNotifiId);
+                    PlayerPrefs.Save();
                 }
             }
             else

@@ -104,6 +104,8 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
+        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
+        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
         public static void Save() { var values = Values; File.WriteAllText(s_File, JsonSerializer.Serialize(values)); }
     }
 
