@@ -37,6 +37,11 @@ namespace PelviRio
             get { return m_Timer; }
         }
 
+        public HttpWebRequest Request
+        {
+            get { return m_Request; }
+        }
+
         public bool IsDispose
         {
             get { return m_IsDispose; }

@@ -32,6 +32,7 @@ namespace PelviRio
 
         private Dictionary<string, Callback<byte[], string>> m_NormalHttpObj = new Dictionary<string, Callback<byte[], string>>();
         private Queue<UrlImageObject> m_UrlImageObjReceive = new Queue<UrlImageObject>();
+        private Dictionary<HttpWebRequest, string> m_UrlImageReq = new Dictionary<HttpWebRequest, string>();
 
         /// <summary>
         /// Created eagerly on first access to the type; the private constructor keeps this the only
@@ -355,7 +356,18 @@ namespace PelviRio
                 bo.Add("Code", (int)CmdCode.ResolveFailed);
                 lock (m_lock)
                 {
-                    m_ReceiveCmd.Enqueue(bo);
+                    for (int j = 0; j < m_InProgramHttp.Count; j++)
+                    {
+                        // A request that already timed out (its Request is null once disposed)
+                        // was answered by its TimeOut.
+                        if (m_InProgramHttp[j].Request == req)
+                        {
+                            m_InProgramHttp[j].Dispose();
+                            m_DisposeHttpObj.Add(m_InProgramHttp[j].UUID);
+                            m_ReceiveCmd.Enqueue(bo);
+                            break;
+                        }
+                    }
                 }
             }
         }
@@ -368,11 +380,15 @@ namespace PelviRio
                 {
                     // The URL is the key of m_NormalHttpObj, so a second request for a URL already
                     // downloading is ignored and its callback is never stored.
-                    if (!string.IsNullOrEmpty(url) && !m_NormalHttpObj.ContainsKey(url))
+                    lock (m_lock)
                     {
-                        HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-                        m_NormalHttpObj[url] = callback;
-                        m_HostMono.StartCoroutineAsync(GetUrlImageAsync(req));
+                        if (!string.IsNullOrEmpty(url) && !m_NormalHttpObj.ContainsKey(url))
+                        {
+                            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+                            m_NormalHttpObj[url] = callback;
+                            m_UrlImageReq[req] = url;
+                            m_HostMono.StartCoroutineAsync(GetUrlImageAsync(req));
+                        }
                     }
                 }
                 else
@@ -400,7 +416,12 @@ namespace PelviRio
         private void GetUrlImageReceive(System.IAsyncResult asynchronousResult)
         {
             HttpWebRequest req = (HttpWebRequest)asynchronousResult.AsyncState;
-            string url = req.Address.AbsoluteUri;
+            string url;
+            lock (m_lock)
+            {
+                url = m_UrlImageReq[req];
+                m_UrlImageReq.Remove(req);
+            }
             try
             {
                 // End the operation
@@ -411,9 +432,9 @@ namespace PelviRio
                     {
                         // Caps the image read at 10 MB; any bytes beyond that are not read.
                         byte[] data = binaryReader.ReadBytes(10485760);//1024*1024*10;
-                        if (m_NormalHttpObj.ContainsKey(url))
+                        lock (m_lock)
                         {
-                            lock (m_lock)
+                            if (m_NormalHttpObj.ContainsKey(url))
                             {
                                 UrlImageObject obj = new UrlImageObject();
                                 obj.Url = url;
