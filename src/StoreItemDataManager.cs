@@ -32,6 +32,7 @@ namespace Garvibex
                 StoreItemData TempData = (StoreItemData)Item.Value;
                 
                 //活动
+                TempData.IsInDisCount = false;
                 ActiveData ActiveData = ActiveDataManager.Instance.GetActiveDataByType(ActiveType.DisCount);
                 // A running discount event overrides the per-row sale window for every item.
                 if (ActiveData != null)
@@ -59,8 +60,8 @@ namespace Garvibex
                         }
                     }
                 }
-                // Rows outside any discount keep whatever discount state an earlier call left on
-                // them, as nothing resets it here.
+                // Rows outside any discount have IsInDisCount cleared at the top of the loop; the
+                // price and label fields keep their last values but are not used without the flag.
                 ResultList.Add(TempData);
             }
 
@@ -81,6 +82,7 @@ namespace Garvibex
                 StoreItemData TempData = (StoreItemData)Item.Value;
                 if (TempData.ItemId == itemid)
                 {
+                    TempData.IsInDisCount = false;
                     //活动
                     ActiveData ActiveData = ActiveDataManager.Instance.GetActiveDataByType(ActiveType.DisCount);
                     if (ActiveData != null)
