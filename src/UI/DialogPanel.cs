@@ -50,11 +50,11 @@ namespace Garvibex.UI
             m_DiglogImg.rectTransform.DOScale(Vector3.one, m_ShowDiglogTime).SetEase(Ease.OutBack);
             // Restarts the countdown even when auto-hide is off, so a later show starts from zero.
             m_DiglogTimer = 0f;
+            m_StartDiglogTimer = false;
 
             if (needAutohide)
             {
-                // A false value does not clear an earlier running timer, so a previous auto-hide
-                // can still hide this bubble.
+                // Only an auto-hide request starts the timer; a false value leaves it stopped.
                 m_StartDiglogTimer = true;
             }
         }
