@@ -2480,8 +2480,8 @@ namespace Garvibex.UI
         }
 
         /// <summary>
-        /// Called by the plot when it finishes. The id is read for analytics, the special case and
-        /// the event before it is reset at the end. Moving the reset earlier would send an id of 0.
+        /// Called by the plot when it finishes. The id is read for analytics and the special case,
+        /// and kept for the event, before it is reset ahead of the callback.
         /// The end event is fired only when a callback was stored. If this is called a second time,
         /// m_TutorialCallBack is already null and the id is 0, so nothing fires.
         /// </summary>
@@ -2497,16 +2497,21 @@ namespace Garvibex.UI
                 {
                     Singleton<UserDataManager>.Instance.UserCharacterData.ForStartGame();
                 }
-                // The stored callback is cleared after it runs. If the callback starts a new
-                // tutorial, its callback is overwritten by this null. The last line also resets
-                // the new id to 0.
-                m_TutorialCallBack();
+                // The stored callback and id are cleared before the callback runs, so a tutorial
+                // started by the callback keeps its own callback and id.
+                Callback endCallback = m_TutorialCallBack;
+                int endId = m_InTutorialId;
                 m_TutorialCallBack = null;
+                m_InTutorialId = 0;
+                endCallback();
                 TutorialEndArg arg = new TutorialEndArg();
-                arg.ID = m_InTutorialId;
+                arg.ID = endId;
                 EventSystem.Instance.FireTutorialEndEvent(this, arg);
             }
-            m_InTutorialId = 0;
+            else
+            {
+                m_InTutorialId = 0;
+            }
         }
         /// <summary>
         /// With SafeUnlock true (the default), every lock restarts the 10 second countdown. Pass
