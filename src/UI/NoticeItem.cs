@@ -24,6 +24,7 @@ namespace Garvibex.UI
         public GameObject m_RequestEnergy;
 
         private NoticeItemData m_Data;
+        private bool m_IsRead;
 
         public List<RewardItemSprite> m_NeedChangeSprite = new List<RewardItemSprite>();
         public List<RewardItemText> m_NeedChangeText = new List<RewardItemText>();
@@ -39,9 +40,10 @@ namespace Garvibex.UI
 
             // Also redraws when the read state of the same notice changes, so the new-mark and
             // styling update after it is opened.
-            if (itemdata!=m_Data || (m_Data != null && itemdata.Data.IsRead != m_Data.Data.IsRead))
+            if (itemdata!=m_Data || (m_Data != null && itemdata.Data.IsRead != m_IsRead))
             {
                 m_Data = itemdata;
+                m_IsRead = itemdata != null && itemdata.Data.IsRead;
                 Refresh();
             }
         }
