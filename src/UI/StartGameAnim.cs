@@ -19,20 +19,23 @@ namespace Garvibex.UI
             m_Text.rectTransform.DOKill();
             ResetText("3");
             Sequence seq = DOTween.Sequence();
-            // The label changes when each scale tween ends, so ResetText undoes that step's scale
-            // and fade before the next one begins.
-            seq.Append(m_Text.rectTransform.DOScale(1.5f, 1).OnComplete(()=> {
+            // The label changes when each step's scale and fade have both ended, so ResetText undoes
+            // that step's scale and fade before the next one begins.
+            seq.Append(m_Text.rectTransform.DOScale(1.5f, 1));
+            seq.Join(m_Text.DOFade(0, 1));
+            seq.AppendCallback(()=> {
                 ResetText("2");
-            }));
+            });
+            seq.Append(m_Text.rectTransform.DOScale(1.5f, 1));
             seq.Join(m_Text.DOFade(0, 1));
-            seq.Append(m_Text.rectTransform.DOScale(1.5f, 1).OnComplete(()=> {
+            seq.AppendCallback(()=> {
                 ResetText("1");
-            }));
+            });
+            seq.Append(m_Text.rectTransform.DOScale(1.5f, 1));
             seq.Join(m_Text.DOFade(0, 1));
-            seq.Append(m_Text.rectTransform.DOScale(1.5f, 1).OnComplete(()=> {
+            seq.AppendCallback(()=> {
                 ResetText("Start");
-            }));
-            seq.Join(m_Text.DOFade(0, 1));
+            });
             // OnComplete here is attached to the whole sequence, so the object is destroyed after
             // all four steps, about four seconds.
             seq.Append(m_Text.rectTransform.DOScale(1.5f, 1)).OnComplete(()=> {
