@@ -58,7 +58,7 @@ namespace Garvibex.UI
             }
             // The first-pass reward for level 1 is given only while the flag is unset. The flag is
             // set and saved before the items are added, so a later call cannot pay it twice.
-            if ((GameUtility.GetLevelByLevelId(this.m_CurrentArg.data.Id) == 1) && !Singleton<UserDataManager>.Instance.UserInfoData.HadGetPassLevel1Reward)
+            if ((this.m_CurrentArg.type == GameEndType.Success) && (GameUtility.GetLevelByLevelId(this.m_CurrentArg.data.Id) == 1) && !Singleton<UserDataManager>.Instance.UserInfoData.HadGetPassLevel1Reward)
             {
                 List<UserItemData> passLevelReward = GameConfigDataManager.Instance.GetPassLevelReward();
                 if (passLevelReward != null)
