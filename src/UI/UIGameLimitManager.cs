@@ -66,9 +66,9 @@ namespace Garvibex.UI
             {
                 this.m_GameLimitValue.text = ((int) this.m_count).ToString();
             }
-            // Each move change pulses once, but only while the pan is running. Any running tween
-            // is killed first so scales do not compound.
-            if ((this.m_limitType == LimitType.move) && (this.m_panScene.CurrentStage == PanStage.Running))
+            // Each move change pulses once, but only while the pan is running and the low-count
+            // pulse is not looping. Any running tween is killed first so scales do not compound.
+            if ((this.m_limitType == LimitType.move) && !this.m_isPlaying && (this.m_panScene.CurrentStage == PanStage.Running))
             {
                 this.m_GameLimitValue.transform.DOKill(true);
                 this.m_GameLimitValue.transform.localScale = Vector3.one;
