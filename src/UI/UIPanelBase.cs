@@ -209,6 +209,11 @@ namespace Garvibex.UI
 			else {
 				DoSomethingAfterCloseAnim();
 
+				if (openFunc != null) {
+					Singleton<GameUIManager>.Instance.LastChangePanelType = m_ThisPanel;
+					openFunc();
+				}
+
 				m_IsPanelShow = false;
 				DestroyMask();
 				ClosePanelCallBack();
