@@ -90,6 +90,7 @@ namespace Garvibex.UI
 
         public void Show(BlockLimitData data)
         {
+            bool wasHidden = this.m_IsHide;
             this.m_IsHide = false;
             this.m_Bg.enabled = true;
             this.m_Count.text = data.Count.ToString();
@@ -97,7 +98,7 @@ namespace Garvibex.UI
             this.SetComplete(data.Count <= 0);
             // Comparing against the cached type skips sprite lookups when the same target is shown
             // again. ShowBoss and ShowWantedBoss change the sprite without updating that cache.
-            if (this.m_ShowType != data.Type)
+            if (wasHidden || this.m_ShowType != data.Type)
             {
                 this.m_ShowType = data.Type;
                 string spriteName = string.Empty;
