@@ -48,10 +48,13 @@ namespace Garvibex.UI
                 m_AvatarImage.Init(new GameCharacterData(m_Data.Data.CharacterId));
                 m_RewardTitle.text = m_Data.FirstBeat ? GameUtility.GetString(StringType.Wanted_FirstReward) : GameUtility.GetString(StringType.Wanted_NormalReward); 
                 UserItemData item = m_Data.FirstBeat ? m_Data.Data.FirstDrop : m_Data.Data.NormalDrop;
-				// A drop can be null; the icon and count then keep their previous values.
+				// A drop can be null; the icon is then hidden and the count cleared.
+				m_RewardIcon.enabled = item != null;
 				if (item != null) {
 					m_RewardIcon.sprite = SpriteUtility.GetSprite (item.Data.ItemIcon);
 					m_RewardCount.text = item.Count.ToString ();
+				} else {
+					m_RewardCount.text = string.Empty;
 				}
             }
         }
