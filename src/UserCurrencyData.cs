@@ -232,6 +232,7 @@ namespace Garvibex
             m_HadGetSevenDayReward.Clear();
             m_HadGetFirstCharge.Clear();
             m_ReChargeActiveDic.Clear();
+            m_HadGetChargeActiveReward.Clear();
             m_HadGetCodeReward.Clear();
             m_HadGetCodeGroup.Clear();
             m_FreeCallTime = string.Empty;
