@@ -79,9 +79,9 @@ namespace Garvibex
             get
             {
                 // The table row is fetched again when nothing is cached, when the item id is 0, or
-                // when the cached row has id 0. A row cached for a real id is otherwise kept, even
-                // if ItemId is changed later through the setter.
-                if (null == m_Data || m_ItemId == 0 || m_Data != null && m_Data.Id == 0)
+                // when the cached row has id 0. A row cached for a real id is otherwise kept until
+                // ItemId no longer matches it.
+                if (null == m_Data || m_ItemId == 0 || m_Data != null && m_Data.Id == 0 || m_Data.Id != (int)m_ItemId)
                 {
                     m_Data = ItemDataManager.Instance.GetSafeData(m_ItemId);
                 }
