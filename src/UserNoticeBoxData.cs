@@ -420,7 +420,8 @@ namespace Garvibex
             {
                 bool _isSystemRead = false;
                 List<UserNoticeData> _currentList = new List<UserNoticeData>();
-                if (data.NoticeType == NoticeType.SystemNotice || data.NoticeType == NoticeType.BonusNotice)
+                if (data.NoticeType == NoticeType.SystemNotice || data.NoticeType == NoticeType.BonusNotice
+                    || data.NoticeType == NoticeType.ResetLevelNotice)
                 {
                     _isSystemRead = true;
                     _currentList = m_SystemBox;
