@@ -140,8 +140,8 @@ namespace Garvibex.UI
 
                 List<StoreItemData> ItemList = StoreItemDataManager.Instance.GetAllStoreItemData();
 
-                // Item and coin grids fill only once; later visits reuse the rows, and
-                // StoreItemItem redraws itself when a discount changes.
+                // Item and coin grids fill only once; later visits reuse the rows and redraw
+                // them, so a discount that started or ended shows.
                 if(m_ItemGird.Items.Count == 0)
                 {
                     m_ItemGird.ClearData(true);
@@ -150,6 +150,13 @@ namespace Garvibex.UI
                         m_ItemGird.AddData(new StoreItemItemData(ItemList[i], OnItemClick));
                     }
                     m_ItemGird.Validate();
+                }
+                else
+                {
+                    for (int i = 0; i < m_ItemGird.Items.Count; i++)
+                    {
+                        m_ItemGird.Items[i].Refresh();
+                    }
                 }
             }
             else if (m_SelectStoreType == StoreType.Coin)
