@@ -359,6 +359,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RetriedBattleLeadsWithItsNewHero()
+        {
+            BattleMain main = StartBattle(150001);
+            MateController old = main.MateLeader;
+            // The retry resets the battle: the old team is destroyed and the level built again.
+            EventSystem.Instance.FireResetGameBattleEvent(main, null);
+            Assert.True(EngineLoop.RunUntil(() => main.InitBattleOk, 10f));
+            Assert.NotSame(old, main.MateLeader);
+            Assert.Contains(main.MateLeader, main.MatesMap.Values);
+        }
+
+        [Fact]
+        public void ClearWithoutASwapAndNoEnemyStillEndsTheTurn()
+        {
+            // No enemy stands (as between bounty enemies): a cascade the swap did not start
+            // (IsSwtich false) hits no one, yet the board must get its turn's end to unlock.
+            BattleMain main = StartBattle(150001);
+            main.Enemy = null;
+            BattleTurnEndArg turnEnd = null;
+            EventSystem.Instance.BattleTurnEndHandler += (s, a) => turnEnd = a;
+            var info = new Garvibex.Core.CoreEliminateInfoCommand();
+            var cleared = new Garvibex.Core.BlockEliminateInfo();
+            cleared.type = main.MateLeader.Info.blockType;
+            cleared.attackType = Garvibex.Core.CoreAttackType.Normal;
+            cleared.count = 3;
+            info.info.Add(cleared);
+            var end = new EliminateEndArg();
+            end.Command = info;
+            end.IsSwtich = false;
+            EventSystem.Instance.FireEliminateEndEvent(main.m_PanManager, end);
+            Assert.True(EngineLoop.RunUntil(() => turnEnd != null, 5f));
+            Assert.False(turnEnd.IsThisTurnSwitch);
+            Assert.Equal(20, main.BattleTurn);
+        }
+
+        [Fact]
         public void WonBattlePaysItsCashAndOpensTheEndPanel()
         {
             BattleMain main = StartBattle(150001);

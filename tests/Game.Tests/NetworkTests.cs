@@ -242,6 +242,14 @@ namespace Game.Tests
         {
             Start("http://127.0.0.1:" + FreePort() + "/");
             Assert.Equal(new[] { (int)CheckCDKEYCode.LinkServerError }, CheckCDKEY());
+
+            // The failed request is over: the same command is taken again at once, its failure is
+            // handled, and no time-out (30 s on the game's clock) answers either request again.
+            CheckCDKEYCmd again = new CheckCDKEYCmd();
+            again.CDKEY = "ABC123";
+            Assert.True(NetworkManager.Instance.Send(again), "the failed checkcdkey still blocks it\n" + m_Log);
+            Assert.Equal(CmdCode.ResolveFailed, Reply<CheckCDKEYCmd>("checkcdkey").code);
+            Assert.False(RunUntil(() => m_Replies.Count > 0, 35f), "a failed checkcdkey was handled twice");
         }
 
         // The start screen's activation panel sends the code; the verdicts its handler passed on.

@@ -282,6 +282,34 @@ namespace Game.Tests
             Assert.Empty(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice));
             Assert.Null(Udm.UserInfoData.GetFriendInfoByUDID(declined));
             Assert.NotNull(Udm.UserInfoData.GetFriendInfoByUDID(left.FromUDID));
+
+            // The new friend asks for energy: accepted, it is sent on leaving the mailbox, and not
+            // again when the mailbox is opened and left once more.
+            Tap(Base + "SystemNoticePanel/ExitButton");
+            int sent = 0;
+            Singleton<EventSystem>.Instance.HttpCBHandler += (s, e) => sent += e.message.GetId() == "sendfriendsmessage" ? 1 : 0;
+            UserNoticeData ask = new UserNoticeData(0, NoticeType.RequestEnergyNotice);
+            ask.FromUDID = left.FromUDID;
+            Udm.UserNoticeBoxData.AddNotice(ask);
+            Gui.OpenNoticePanel();
+            EngineLoop.Run(1f);
+            Tap(Base + "SystemNoticePanel/Tabs/FriendsTab");
+            Tap(Base + "SystemNoticePanel/Gird/m_Scroll/content/NoticeItem0/AcceptButton");
+            Tap(Base + "SystemNoticePanel/ExitButton");
+            Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return sent == 1; }, 60f));
+            Gui.OpenNoticePanel();
+            EngineLoop.Run(1f);
+            Tap(Base + "SystemNoticePanel/ExitButton");
+            EngineLoop.RunUntil(() => { Thread.Sleep(5); return sent > 1; }, 3f);
+            Assert.Equal(1, sent);
+            // The friend's mail on the server holds the one gift.
+            string me = Udm.UserInfoData.UDID;
+            Udm.UserInfoData.UDID = left.FromUDID;
+            Udm.UserCurrencyData.LastNoticeId = "0";
+            Udm.UserNoticeBoxData.FetSystemNotice();
+            Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return (string)Udm.UserCurrencyData.LastNoticeId != "0"; }, 60f));
+            UserNoticeData gift = Assert.Single(Udm.UserNoticeBoxData.GetDataByType(NoticeType.FriendsNotice), n => n.NoticeType == NoticeType.SendEnergyNotice);
+            Assert.Equal(me, gift.FromUDID);
             NoException();
         }
 
