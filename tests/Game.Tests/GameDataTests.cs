@@ -129,5 +129,34 @@ namespace Game.Tests
             Assert.Equal(new List<int> { 7, 8 }, pan.PanSize);
             Assert.Equal(15, pan.BerryPercentage);
         }
+
+        [Fact]
+        public void EventsAndStoreDiscountEndWithTheGameClock()
+        {
+            // A double-drop event of this hour only: open now, shut once the clock is an hour on.
+            TimeManager time = Singleton<TimeManager>.Instance;
+            time.InitLocalTime();
+            int hour = time.GetTimeNow().Hour;
+            ActiveDataManager.Instance.ResetData();
+            Assert.True(ActiveDataManager.Instance.LoadDataFromAsset(new TextAsset(Header("ActiveData") + "\n9,2,2026-01-01 00,2030-01-01 00,"
+                + hour + "," + (hour + 1) + ",,Double Drop,Active_DoubleDrop,2,,Active_Icon_DoubleDrop,1\n")));
+            ActiveData drop = ActiveDataManager.Instance.GetActiveDataByType(ActiveType.DoubleDrop);
+            Assert.True(drop != null && drop.IsOpen);
+            time.DebugTime = 60;
+            Assert.Null(ActiveDataManager.Instance.GetActiveDataByType(ActiveType.DoubleDrop));
+            Assert.False(drop.IsOpen);
+
+            // The table's sale (8 tenths of the price, until 2030-01-01): 90004 at 40 of its 50, and
+            // the full price once the sale is over.
+            time.DebugTime = 0;
+            ActiveDataManager.Instance.ResetData();
+            Assert.True(ActiveDataManager.Instance.LoadDataFromAsset(Resources.Load<TextAsset>("Data/ActiveData")));
+            StoreItemDataManager.Instance.ResetData();
+            Assert.True(StoreItemDataManager.Instance.LoadDataFromAsset(Resources.Load<TextAsset>("Data/StoreItemData")));
+            Assert.Equal(40, StoreItemDataManager.Instance.GetPriceByItem(90004));
+            time.DebugTime = (int)(new DateTime(2030, 1, 2) - time.GetTimeNow()).TotalMinutes;
+            Assert.Equal(50, StoreItemDataManager.Instance.GetPriceByItem(90004));
+            time.DebugTime = 0;
+        }
     }
 }

@@ -185,6 +185,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "AB12", "CD34" }, codes.ConvertAll(s => (string)s).ToArray());
             Assert.Equal(60, (int)recharge[7]);
 
+            // The currency block reads the same keys over what it held: a claimed recharge reward
+            // the save does not list is gone.
+            var currency = new UserCurrencyData();
+            currency.AddChargeActiveGet(7);
+            Assert.True(currency.ReadFromFile(data));
+            Assert.Equal(250, (int)currency.Coin);
+            Assert.False(currency.IsChargeActiveGet(7));
+
             // Written back, parsed again, the same.
             var written = new JsonObject();
             written.Add("starreward", JsonUtility.AddListToJsonArray(stars));
