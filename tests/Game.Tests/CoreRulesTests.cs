@@ -428,6 +428,90 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RefillCheckSpawnsNothingAndTheRefillFallsIntoTheHole()
+        {
+            CoreBlockPan pan = NewBoard();
+            Paint(pan, new Dictionary<Coordinate, int>());
+            Coordinate top = new Coordinate(4, CoreDefine.PANHEIGHT - 1);
+            pan.RemoveBlock(pan[top]);
+
+            // The check only looks: no block is spawned above the board yet.
+            Assert.True(pan.CheckGenerate());
+            Assert.Empty(pan.GeneratedBlocks);
+            pan.Generate();
+            Assert.NotEmpty(pan.GeneratedBlocks);
+            Assert.All(pan.GeneratedBlocks.Values, b => Assert.True(pan.FalledBlocks.ContainsKey(b)));
+            pan.EndFalling();
+            pan.FalledBlocks.Clear();
+            AssertFull(pan);
+        }
+
+        [Fact]
+        public void BeltLoopWithALeadInGroupsEachBeltOnceAndMoves()
+        {
+            NewBoard();
+            // Level 100001 with belts (230001 left, 230002 right, 230003 up, 230004 down; rows top
+            // first): a loop (0,0) -> (1,0) -> (1,1) -> (0,1) -> (0,0), and (2,0) leading into it.
+            string[] lines = Resources.Load<TextAsset>("Data/LevelPanData").text.Split('\n');
+            string[] row = Array.Find(lines, l => l.StartsWith(LevelPanId + ",")).Split(',');
+            List<string> grid = new List<string>();
+            for (int y = CoreDefine.PANHEIGHT - 1; y >= 0; y--)
+            {
+                string[] cells = { "0", "0", "0", "0", "0", "0", "0", "0", "0" };
+                if (y == 1) { cells[0] = "230004"; cells[1] = "230001"; }
+                if (y == 0) { cells[0] = "230002"; cells[1] = "230003"; cells[2] = "230001"; }
+                grid.Add(string.Join("\"", cells));
+            }
+            row[0] = "900001";
+            row[7] = string.Join("|", grid);
+            Assert.True(LevelPanDataManager.Instance.LoadDataFromAsset(new TextAsset(lines[0] + "\n" + string.Join(",", row))));
+            CoreBlockPan pan = new CoreBlockPan(LevelPanDataManager.Instance.GetData(900001));
+            pan.Init();
+
+            List<Coordinate> grouped = new List<Coordinate>();
+            foreach (Dictionary<Coordinate, CoreBlockExtra> circle in pan.BeltManager.Circle)
+            {
+                grouped.AddRange(circle.Keys);
+            }
+            Assert.Equal(5, grouped.Count);
+            Assert.Equal(5, new HashSet<Coordinate>(grouped).Count);
+            pan.BeltManager.PerformBeltMove();
+            Assert.NotEmpty(pan.BeltMovedBlocks);
+        }
+
+        [Fact]
+        public void MatchHitsTheBuffOfABuffedBlockAndNotItsLife()
+        {
+            CoreBlockPan pan = NewBoard();
+            // A buff of two hits (EliminateData 12) that still matches: the shipped table has none.
+            Assert.True(BlockBuffDataManager.Instance.LoadDataFromAsset(new TextAsset(
+                Resources.Load<TextAsset>("Data/BlockBuffData").text.Trim() + "\n700101,chain,Pre_Chain,Chain,Chain,2,1,12,1,0,1,0,0,0,0,1")));
+            Paint(pan, new Dictionary<Coordinate, int>
+            {
+                { new Coordinate(0, 0), Normal(5) },
+                { new Coordinate(1, 0), Normal(5) },
+            });
+            CoreBlock chained = pan[new Coordinate(0, 0)];
+            pan.BlockChangeToType(chained, Normal(5), 700101, BlockGenerateFromType.Init);
+
+            Assert.True(Swap(pan, new Coordinate(2, 1), new Coordinate(2, 0)));
+            CoreBlock afterEliminate = null;
+            int[] lives = null;
+            Resolve(pan, s =>
+            {
+                if (s == 0)
+                {
+                    afterEliminate = pan[new Coordinate(0, 0)];
+                    lives = new[] { chained.IsBuffEffected ? chained.BuffData.EliminateData.EliminateArg1 : 0, chained.Life };
+                }
+            });
+
+            // The match took one of the buff's two hits; the block under it stayed, life intact.
+            Assert.Same(chained, afterEliminate);
+            Assert.Equal(new[] { 1, 1 }, lives);
+        }
+
+        [Fact]
         public void BoardWithoutMoveIsReshuffledToOneWithAMove()
         {
             CoreBlockPan pan = NewBoard();
