@@ -2396,16 +2396,16 @@ namespace Garvibex.Core
                     }
                     else
                     {
-                        Vector3 vector3 = (Vector3)CoreUtility.CoordinateToPosition(block.Coord);
+                        Vector3 targetPos = CoreUtility.CoordinateToPosition(block.Coord);
 
-                        vector3 = BlockPosToFXPos(vector3);
-                        vector3.z = -1;
+                        targetPos = BlockPosToFXPos(targetPos);
+                        targetPos.z = -1;
                         GameObject fx = Singleton<AssetManager>.Instance.LoadInstance("FX_FlyToPan", FXManager.FrontRoot.transform, tempVec, Vector3.zero, Vector3.one);
                         // Only the first effect is visible at the start. Each callback shows the
                         // next one, so they fly one after another.
                         fx.gameObject.SetActive(i == 0);
                         fxList.Add(fx);
-                        var lastSeq = mSeq.Append(fx.transform.DOLocalMove(vector3, 0.2f));
+                        var lastSeq = mSeq.Append(fx.transform.DOLocalMove(targetPos, 0.2f));
                         // The number of rewards still to fly after this one. With 3 cells the
                         // values are 2, 1, 0, and coords.Count - limitValue is the index of the
                         // next effect to show.
@@ -3974,11 +3974,11 @@ namespace Garvibex.Core
 
         public Vector3 CoordinateToWorldPosition(Coordinate coord, Vector2 offset)
         {
-            Vector2 vector2 = CoreUtility.CoordinateToPosition(coord);
+            Vector2 position = CoreUtility.CoordinateToPosition(coord);
 
-            vector2 += offset;
+            position += offset;
 
-            return PanMaskRoot.transform.TransformPoint((Vector3)vector2);
+            return PanMaskRoot.transform.TransformPoint(position);
         }
 
         public Vector3 CoordinateToFXPostion(Coordinate coord)
@@ -4968,9 +4968,9 @@ namespace Garvibex.Core
         public Vector3 BlockPosToFXPos(Vector3 pos)
         {
             // Block特效层的位置
-            Vector3 vector3 = BlockRoot.transform.TransformPoint(pos);
+            Vector3 worldPos = BlockRoot.transform.TransformPoint(pos);
 
-            return FXManager.FrontRoot.transform.InverseTransformPoint(vector3);
+            return FXManager.FrontRoot.transform.InverseTransformPoint(worldPos);
         }
         #endregion
 
