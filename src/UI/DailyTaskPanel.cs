@@ -63,11 +63,11 @@ namespace Garvibex.UI
 		/// </summary>
 		public int CompareTo(object obj)
 		{
-			int num = 0;
+			int result = 0;
 			var data = obj as DailyTaskItemData;
-			num = ((int) m_RewardType * 1000000 + m_Data.Id) -
-			      ((int) data.m_RewardType * 1000000 + data.Data.Id);
-			return num;
+			result = ((int) m_RewardType * 1000000 + m_Data.Id) -
+			         ((int) data.m_RewardType * 1000000 + data.Data.Id);
+			return result;
 		}
 	}
 

@@ -2493,7 +2493,7 @@ namespace Garvibex.UI
             }
             if (m_TutorialCallBack != null)
             {
-                if (m_InTutorialId == 170001)//如果是初始教程
+                if (m_InTutorialId == (int)TutorialType.StartGame)//如果是初始教程
                 {
                     Singleton<UserDataManager>.Instance.UserCharacterData.ForStartGame();
                 }

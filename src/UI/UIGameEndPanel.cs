@@ -116,7 +116,7 @@ namespace Garvibex.UI
         /// </summary>
         public int GetStar(ShowGameEndArg arg)
         {
-            int num = 0;
+            int stars = 0;
             for (int i = 0; i < this.m_stars.Count; i++)
             {
                 this.m_stars[i].enabled = false;
@@ -125,19 +125,19 @@ namespace Garvibex.UI
             // gives 3.
             if (arg.totalScore >= arg.data.Star3Score)
             {
-                num = 3;
-                return num;
+                stars = 3;
+                return stars;
             }
             if (arg.totalScore >= arg.data.Star2Score)
             {
-                num = 2;
-                return num;
+                stars = 2;
+                return stars;
             }
             if (arg.totalScore >= arg.data.Star1Score)
             {
-                num = 1;
+                stars = 1;
             }
-            return num;
+            return stars;
         }
 
         public void InitPanel(ShowGameEndArg arg, Texture2D bgtex)
@@ -183,8 +183,8 @@ namespace Garvibex.UI
             // rather than clamped.
             if (this.m_CanDarg)
             {
-                float num = this.m_DragGroup.localPosition.y + delta.y;
-                if ((num < 324f) && (num > 0f))
+                float newY = this.m_DragGroup.localPosition.y + delta.y;
+                if ((newY < 324f) && (newY > 0f))
                 {
                     this.m_DragGroup.localPosition += new Vector3(0f, delta.y, 0f);
                 }
@@ -234,8 +234,8 @@ namespace Garvibex.UI
             // HighLevelCanPlayTime minus the recorded count for that pool is 0 or less.
             if (this.m_CurrentArg.data.LevelType == LevelType.High)
             {
-                int num = GameConfigDataManager.Instance.HighLevelCanPlayTime - Singleton<UserDataManager>.Instance.UserInfoData.GetHighLevelStartTime(this.m_CurrentArg.data.LevelPool);
-                if (num <= 0)
+                int timesLeft = GameConfigDataManager.Instance.HighLevelCanPlayTime - Singleton<UserDataManager>.Instance.UserInfoData.GetHighLevelStartTime(this.m_CurrentArg.data.LevelPool);
+                if (timesLeft <= 0)
                 {
                     Singleton<GameUIManager>.Instance.ShowMessage(StringType.HighLevelTimeNotEnough);
                     return;

@@ -30,9 +30,9 @@ namespace Garvibex.UI
 
         private void BattleInit(object obj, BattleInitArg arg)
         {
-            bool flag = arg.LevelData.LimitType == LimitType.move;
-            this.m_GameLimitMove.enabled = flag;
-            this.m_GameLimitTime.enabled = !flag;
+            bool isMoveLimit = arg.LevelData.LimitType == LimitType.move;
+            this.m_GameLimitMove.enabled = isMoveLimit;
+            this.m_GameLimitTime.enabled = !isMoveLimit;
             // Reset on each battle init so a pulse left over from the last battle is killed and
             // the scale restored.
             this.m_count = arg.LevelData.LimitValue;
