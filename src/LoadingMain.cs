@@ -394,7 +394,7 @@ namespace Garvibex
                 {
                     for (int j = 0; j < panBlocks[i].Count; j++)
                     {
-                        if (panBlocks[i][j] == 160004 || panBlocks[i][j] == 160010)
+                        if (panBlocks[i][j] == (int)PanBlockType.Empty || panBlocks[i][j] == (int)PanBlockType.Wall)
                         {
                             blockCount--;
                         }
@@ -596,7 +596,7 @@ namespace Garvibex
             if (data != null)
             {
                 // Pan block 160001 gets no BlockBG or sprite; only its effects are cached.
-                if (data.Id != 160001)
+                if (data.Id != (int)PanBlockType.Normal)
                 {
                     AddPanCacheToDic("BlockBG");
                     AddSpriteCache(data.Name);

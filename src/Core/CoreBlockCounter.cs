@@ -103,7 +103,7 @@ namespace Garvibex.Core
                         canCount = data.CanCollect;
                         if (canCount)
                         {
-                            if (id == 700001)
+                            if (id == (int)BlockBuffType.Ice)
                             {
                                 id = 140054;
                             }
@@ -176,7 +176,7 @@ namespace Garvibex.Core
                     canCount = data.CanCollect;
                     if (canCount)
                     {
-                        if (id == 700001)
+                        if (id == (int)BlockBuffType.Ice)
                         {
                             id = 140054;
                         }

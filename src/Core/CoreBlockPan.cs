@@ -357,7 +357,7 @@ namespace Garvibex.Core
                     System.Collections.Generic.List<System.Collections.Generic.List<int>> transporterConfig = m_panConfig.TransporterConfig;
                     // Value used when the level has no transporter layer. It stands for no
                     // transporter for every cell.
-                    int transporterMix = 240000;
+                    int transporterMix = (int)TransporterType.None;
                     if (transporterConfig != null && transporterConfig.Count > 0)
                     {
                         transporterMix = transporterConfig[CoreDefine.PANHEIGHT - 1 - j][i];
@@ -2339,7 +2339,7 @@ namespace Garvibex.Core
                     //juice
                     if (destroy)
                     {
-                        this.PanBlockChangeToType(panBlock, 160001);
+                        this.PanBlockChangeToType(panBlock, (int)PanBlockType.Normal);
                         this.CheckAfterRemove(panBlock, eliminatedElements);
                     }
                 }

@@ -4261,7 +4261,7 @@ namespace Garvibex.Core
             {
                 atype = AudioType.Audio_JAMEliminate;
             }
-            else if (block.ID == 700001)
+            else if (block.ID == (int)BlockBuffType.Ice)
             {
                 atype = AudioType.Audio_IceEliminate;
             }

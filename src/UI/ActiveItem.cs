@@ -38,7 +38,7 @@ namespace Garvibex.UI
                 m_UnOpenText.enabled = m_Data.Data.IsOpen ? false : true;
                 // The message is picked by whether the event is closed; it shows only when the
                 // event is not open.
-                StringType st = (StringType)(m_Data.Data.IsClose ? 181010 : 181011);
+                StringType st = m_Data.Data.IsClose ? StringType.HadEnd : StringType.UnOpen;
                 m_UnOpenText.text = GameUtility.GetString(st);
                 m_ActiveName.text = m_Data.Data.ActiveName;
                 if (string.IsNullOrEmpty(m_Data.Data.ActiveIcon))

@@ -160,7 +160,7 @@ namespace Garvibex.UI
         {
             ShowMainUI();
             // The More Games button shows only for the one channel type compared here.
-            bool ismingame = (Singleton<PlatFormManager>.Instance.GetChannelType() == 320238);
+            bool ismingame = (Singleton<PlatFormManager>.Instance.GetChannelType() == (int)SocialType.YISDK_OFFLINE_AIYOUXI);
             m_MoreGameButton.SetActive(ismingame);
         }
 
