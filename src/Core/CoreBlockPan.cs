@@ -4813,7 +4813,7 @@ namespace Garvibex.Core
 
                     if (state)
                     {
-                        bool result1 = true;
+                        bool allCoverFree = true;
                         System.Collections.Generic.List<Coordinate> coverCoords = new System.Collections.Generic.List<Coordinate>();
 
                         BlockSize size = CoreDefine.SpecialBlockSizes[type];
@@ -4831,32 +4831,32 @@ namespace Garvibex.Core
                                     {
                                         if (!coordStateMap[test])
                                         {
-                                            result1 = false;
+                                            allCoverFree = false;
                                         }
                                     }
                                     else
                                     {
-                                        result1 = false;
+                                        allCoverFree = false;
                                     }
                                 }
                                 else
                                 {
-                                    result1 = false;
+                                    allCoverFree = false;
                                 }
                             }
                         }
 
-                        if (result1)
+                        if (allCoverFree)
                         {
-                            bool break1 = false;
+                            bool isDisabled = false;
                             for (int k = 0; k < disableArray.Count; k++)
                             {
                                 if (type == disableArray[k].Type && coord == disableArray[k].Coord)
                                 {
-                                    break1 = true;
+                                    isDisabled = true;
                                 }
                             }
-                            if (!break1)
+                            if (!isDisabled)
                             {
                                 CoreSpecialBlock sp = new CoreSpecialBlock(this, type);
                                 sp.Coord = coord;
@@ -4940,7 +4940,7 @@ namespace Garvibex.Core
             {
                 int index = UnityEngine.Random.Range(0, clone.Count);
                 Coordinate targetCoord = clone[index];
-                bool temp = true;
+                bool fits = true;
 
                 for (int i = targetCoord.x; i < targetCoord.x + size.width; i++)
                 {
@@ -4954,29 +4954,29 @@ namespace Garvibex.Core
 
                             if (layer == PanLayer.PanBlock && this.CanPlacePanBlock(test) == false)
                             {
-                                temp = false;
+                                fits = false;
                                 break;
                             }
                             else if (layer == PanLayer.Block && this.CanPlaceBlock(test) == false)
                             {
-                                temp = false;
+                                fits = false;
                                 break;
                             }
                             else if (layer == PanLayer.Buff && this.CanPlaceBuff(test) == false)
                             {
-                                temp = false;
+                                fits = false;
                                 break;
                             }
                         }
                         else
                         {
-                            temp = false;
+                            fits = false;
                             break;
                         }
                     }
                 }
 
-                if (!temp)
+                if (!fits)
                 {
                     placeCoords.Clear();
                     clone.Remove(targetCoord);

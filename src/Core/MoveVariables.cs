@@ -164,8 +164,8 @@ namespace Garvibex.Core
                             Vector3.zero, Vector3.one);
                         img = go.GetComponent<Image>();
                         ExtraBlockImgArray[x, y] = img;
-                        int value2 = panData.BlockConfig[i][j];
-                        string sp = BlockInstanceDataManager.Instance.GetData(value2).Name;
+                        int blockId = panData.BlockConfig[i][j];
+                        string sp = BlockInstanceDataManager.Instance.GetData(blockId).Name;
                         img.sprite = SpriteUtility.GetSprite(sp);
                     }
                 }

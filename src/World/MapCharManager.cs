@@ -121,8 +121,8 @@ namespace Garvibex.World
                 m_FSM.transform.localEulerAngles = cureuler;
                 // The move time is the distance times the move time setting, so the time setting
                 // acts as seconds per unit of distance.
-                float time = Vector3.Distance(m_FSM.transform.localPosition, obj.transform.localPosition);
-                m_FSM.transform.DOLocalMove(obj.transform.localPosition, m_MoveTime * time).SetEase(Ease.Linear).OnComplete(InitWaitTime);
+                float distance = Vector3.Distance(m_FSM.transform.localPosition, obj.transform.localPosition);
+                m_FSM.transform.DOLocalMove(obj.transform.localPosition, m_MoveTime * distance).SetEase(Ease.Linear).OnComplete(InitWaitTime);
             }
         }
 
