@@ -1147,7 +1147,7 @@ namespace Garvibex.Core
                     {
                         panBlock = m_pan.PanBlockArray[i, j];
 
-                        Vector3 pos = (Vector3)CoreUtility.CoordinateToPosition(tempCoord);
+                        Vector3 pos = CoreUtility.CoordinateToPosition(tempCoord);
 
                         if (panBlock.Type != PanBlockType.Empty && panBlock.Type != PanBlockType.Normal && panBlock.Type != PanBlockType.Wall)
                         {
@@ -1249,7 +1249,7 @@ namespace Garvibex.Core
             {
                 if (!string.IsNullOrEmpty(spriteNames[k]))
                 {
-                    Vector3 pos = (Vector3)CoreUtility.CoordinateToPosition(coord);
+                    Vector3 pos = CoreUtility.CoordinateToPosition(coord);
 
                     GameObject temp = Singleton<AssetManager>.Instance.LoadInstance("Image_" + spriteNames[k], EnvelopRoot.transform, pos, Vector3.zero, Vector3.one);
                     Image img = temp.GetComponent<Image>();
@@ -1345,7 +1345,7 @@ namespace Garvibex.Core
             {
                 // A collect spot is drawn one row below its listed cell and raised by 0.3 of a
                 // block.
-                Vector3 itemPos = (Vector3)CoreUtility.CoordinateToPosition(m_pan.PanConfig.CollectSpots[i] + new Coordinate(0, -1));
+                Vector3 itemPos = CoreUtility.CoordinateToPosition(m_pan.PanConfig.CollectSpots[i] + new Coordinate(0, -1));
 
                 itemPos += new Vector3(0, 0.3f * CoreDefine.BLOCKLENTH, 0);
 
@@ -1613,21 +1613,21 @@ namespace Garvibex.Core
             else if (switchSpecial)
             {
                 PlaceTwoWrapper(m_switchingPair[0], m_switchingPair[1]);
-                CoreBlock b5 = null; CoreBlock b6 = null;
+                CoreBlock colorClearBlock = null; CoreBlock otherBlock = null;
                 // The colour-clearing piece always goes first in the unit, whichever side it was
                 // swapped from.
                 if (data0.ExplodeType == FindBlockMethods.SameColor)
                 {
-                    b5 = m_switchingPair[0].Block;
-                    b6 = m_switchingPair[1].Block;
+                    colorClearBlock = m_switchingPair[0].Block;
+                    otherBlock = m_switchingPair[1].Block;
                 }
                 else
                 {
-                    b5 = m_switchingPair[1].Block;
-                    b6 = m_switchingPair[0].Block;
+                    colorClearBlock = m_switchingPair[1].Block;
+                    otherBlock = m_switchingPair[0].Block;
                 }
 
-                CoreMatchListUnit unit = new CoreMatchListUnit(b5, b6, TriggerType.SwitchMatch);
+                CoreMatchListUnit unit = new CoreMatchListUnit(colorClearBlock, otherBlock, TriggerType.SwitchMatch);
 
                 m_pan.AddMatchedUnit(unit);
             }
@@ -2042,7 +2042,7 @@ namespace Garvibex.Core
 
                     PuzzleBlockWrapper wrapper = this[coord];
 
-                    Vector3 pos = (Vector3)CoreUtility.CoordinateToPosition(nextCoord);
+                    Vector3 pos = CoreUtility.CoordinateToPosition(nextCoord);
 
                     // 表现层刷新
                     if (wrapper != null)
@@ -2202,14 +2202,14 @@ namespace Garvibex.Core
             }
             else
             {
-                Sequence str = DOTween.Sequence();
+                Sequence showHoleDelay = DOTween.Sequence();
 
-                str.AppendInterval(0.1f).OnComplete(delegate ()
+                showHoleDelay.AppendInterval(0.1f).OnComplete(delegate ()
                 {
                     BlackHole.SetActive(true);
                 });
 
-                seq.Append(str);
+                seq.Append(showHoleDelay);
             }
 
             for (int i = 0; i < m_pan.ValidCoords.Count; ++i)
@@ -2293,7 +2293,7 @@ namespace Garvibex.Core
 
                         Tweener t0 = wrapper.transform.DOScale(Vector3.one, 0.1f);
 
-                        var tween = wrapper.transform.DOLocalMove((Vector3)CoreUtility.CoordinateToPosition(coord), 1f);
+                        var tween = wrapper.transform.DOLocalMove(CoreUtility.CoordinateToPosition(coord), 1f);
 
                         mSeq.Append(t0).Join(tween);
 
@@ -3462,11 +3462,11 @@ namespace Garvibex.Core
                 // 只有下落需要的才防止掉
                 PuzzleBlockWrapper wrapper = FetchWrapper(block);
 
-                Vector3[] arg = pair.Vector3s.ToArray();
+                Vector3[] path = pair.Vector3s.ToArray();
 
                 // Snaps to the path's first point so the tween starts from the logical start, not
                 // from wherever a previous animation left the wrapper.
-                wrapper.transform.localPosition = arg[0];
+                wrapper.transform.localPosition = path[0];
 
                 // Deeper blocks start later, by FallDelayDump per level up to FallMaxDelay. With
                 // the defaults, depth 3 waits 0.12 s and depth 7 or more waits the 0.25 s cap.
@@ -3474,7 +3474,7 @@ namespace Garvibex.Core
 
                 // A path needs at least two points, so Length - 2 is the number of extra cells. A
                 // two-point path gives GetDuration(0) = FallMaxSpeed.
-                float time = GetDuration(arg.Length - 2);
+                float time = GetDuration(path.Length - 2);
 
                 // Guards a zero or negative duration, for example from a path shorter than two
                 // points, so the tween still has a length.
@@ -3511,15 +3511,15 @@ namespace Garvibex.Core
                 };
 
 
-                List<int[]> list2 = pair.TransPair;
+                List<int[]> transPairs = pair.TransPair;
 
 
                 // 说明是正常的滑落
-                if (list2.Count == 0)
+                if (transPairs.Count == 0)
                 {
                     // The duration grows with the number of cells, so long paths take longer
                     // rather than being squeezed into the same time.
-                    var tween201 = wrapper.transform.DOLocalPath(arg, time, PathType.Linear, PathMode.Full3D, 10, null).SetEase(Ease.InSine).SetDelay(delay);
+                    var tween201 = wrapper.transform.DOLocalPath(path, time, PathType.Linear, PathMode.Full3D, 10, null).SetEase(Ease.InSine).SetDelay(delay);
 
                     // 当最后的Coordinate列有爆炸行为时，才会有反弹
                     Coordinate begin = pair.Coords[0];
@@ -3538,7 +3538,7 @@ namespace Garvibex.Core
                         {
                             // 如果不加挖掘的方块，则会跳，看起来就不对了
                             float value = Mathf.Lerp(ExplodeMaxOffsetY, 0, (begin.y - usePart - 1) / upBoard);
-                            var tween0210 = wrapper.transform.DOLocalMoveY(arg[0].y + value, ExplodeOffsetYDuration);
+                            var tween0210 = wrapper.transform.DOLocalMoveY(path[0].y + value, ExplodeOffsetYDuration);
                             var tween021102 = wrapper.transform.DOScale(ExplodeScale, ExplodeOffsetYDuration / 2f);
                             blockSeq.Append(tween0210);
 
@@ -3562,8 +3562,8 @@ namespace Garvibex.Core
                     #region FallComplex
 
                     // 有挖掘或传送带逻辑
-                    List<Coordinate> list3 = new List<Coordinate>();
-                    List<Coordinate> list4 = new List<Coordinate>();
+                    List<Coordinate> transInCoords = new List<Coordinate>();
+                    List<Coordinate> downTransInCoords = new List<Coordinate>();
 
 
                     // 示意
@@ -3595,11 +3595,11 @@ namespace Garvibex.Core
                         // 检查有传送带Transporter是否是传送带有的外面而不是内部
                         if (pair.IsDownTransIn(coord))
                         {
-                            list4.Add(caculatedCoord);
+                            downTransInCoords.Add(caculatedCoord);
                         }
                         else if (pair.IsTransIn(coord))
                         {
-                            list3.Add(caculatedCoord);
+                            transInCoords.Add(caculatedCoord);
 
                             transT = m_pan.PanBlockArray[coord.x, coord.y].TransporterType;
                         }
@@ -3679,7 +3679,7 @@ namespace Garvibex.Core
 
                     // Each transporter pair removes two path points that are not walked, so they
                     // are left out of the duration.
-                    float temtime = GetDuration(arg.Length - 2 - list2.Count * 2);
+                    float temtime = GetDuration(path.Length - 2 - transPairs.Count * 2);
 
                     var pathTween = wrapper.transform.DOLocalPath(caculateMovePath.ToArray(), temtime, PathType.Linear, PathMode.Full3D, 10, null).OnWaypointChange(delegate (int waypoint)
                     {
@@ -3743,7 +3743,7 @@ namespace Garvibex.Core
 
                     // The squash moves around the final resting y, so it must be read from the
                     // last path point.
-                    float boundY = arg[arg.Length - 1].y;
+                    float boundY = path[path.Length - 1].y;
 
                     // 下落时变长
                     var tween012 = wrapper.transform.DOLocalMoveY(boundY + FallEndPosY, FallEndScaleDuration);
@@ -3940,7 +3940,7 @@ namespace Garvibex.Core
 
                 if (img == null)
                 {
-                    Vector3 pos = (Vector3)CoreUtility.CoordinateToPosition(coord);
+                    Vector3 pos = CoreUtility.CoordinateToPosition(coord);
 
                     GameObject go = Singleton<AssetManager>.Instance.LoadInstance(BlockBGName, PanBlockRoot.transform, pos, Vector3.zero, Vector3.one);
 
@@ -3969,7 +3969,7 @@ namespace Garvibex.Core
 
         public Vector3 CoordinateToWorldPosition(Coordinate coord)
         {
-            return PanMaskRoot.transform.TransformPoint((Vector3)CoreUtility.CoordinateToPosition(coord));
+            return PanMaskRoot.transform.TransformPoint(CoreUtility.CoordinateToPosition(coord));
         }
 
         public Vector3 CoordinateToWorldPosition(Coordinate coord, Vector2 offset)

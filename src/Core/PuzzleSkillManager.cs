@@ -82,7 +82,7 @@ namespace Garvibex.Core{
             if(info.Type == BSType.DeScore){
                 for(int i=0;i < info.AffectTypes.Count;i++){
                     BlockType type = info.AffectTypes[i];
-                    BlockInstanceData data = (BlockInstanceData)BlockInstanceDataManager.Instance.GetData((int)type);
+                    BlockInstanceData data = BlockInstanceDataManager.Instance.GetData((int)type);
                     m_panScene.PuzzleCounter.CoreCounter.ChangeScoreState(data.MatchData.MatchType,ScoreChangeType.Add);
                 }
             }else if(info.Type == BSType.SkillCost){
@@ -105,8 +105,8 @@ namespace Garvibex.Core{
             bool hasTriggerDone = true;
             for(int i=0;i<m_skillList.Count;i++){
                 SkillToPanEventArg arg = m_skillList[i];
-                SkillData skillData = (SkillData)SkillDataManager.Instance.GetData(arg.Info.SkillID);
-                BlockSkillData data = (BlockSkillData)BlockSkillDataManager.Instance.GetData(skillData.TypeArg1);
+                SkillData skillData = SkillDataManager.Instance.GetData(arg.Info.SkillID);
+                BlockSkillData data = BlockSkillDataManager.Instance.GetData(skillData.TypeArg1);
                 if(data == null){
                     Debug.LogError("Error to spawn skill : " + skillData.TypeArg1);
                     continue;
@@ -434,17 +434,17 @@ namespace Garvibex.Core{
                                         // ToArg0 for timed levels and ToArg1 otherwise.
                                         if(CoreDefine.IsAdd(toType)){
                                             var type = (BlockType)toType;
-                                            int arg0 = 0;
+                                            int addAmount = 0;
                                             if(m_panScene.CurrentLevelData.LimitType == LimitType.time){
                                                 type = CoreDefine.MatchTypeToAddTime(block.MatchType);
-                                                arg0 = data.ToArg0;
+                                                addAmount = data.ToArg0;
                                             }else{
                                                 type = CoreDefine.MatchTypeToAddMove(block.MatchType);
-                                                arg0 = data.ToArg1;
+                                                addAmount = data.ToArg1;
                                             }
                                             var blockData = new BlockInstanceData();
                                             blockData.CopyDataFrom(BlockInstanceDataManager.Instance.GetData((int)type));
-                                            blockData.AddArg = arg0;
+                                            blockData.AddArg = addAmount;
                                             pan.BlockChangeToType(block,blockData,BlockGenerateFromType.CharacterThrow);
                                         }else{
                                             pan.BlockChangeToType(block,toType,data.ToBuffType,BlockGenerateFromType.CharacterThrow);
