@@ -748,7 +748,7 @@ namespace Garvibex
 
                 if (data.Type == SkillType.Block)
                 {
-                    BlockSkillData blockSkillData = BlockSkillDataManager.Instance.GetData((int)data.TypeArg1);
+                    BlockSkillData blockSkillData = BlockSkillDataManager.Instance.GetData(data.TypeArg1);
                     if (blockSkillData != null)
                     {
                         AddCacheByBlockData(blockSkillData.ToType, 1);

@@ -12,7 +12,7 @@ namespace PelviRio
         {
             // Only accounts whose file exists under persistentDataPath are kept. The prefs are
             // rewritten only when at least one stale entry was dropped.
-            string strAccount = (string)PlayerPrefs.GetString("savedAccount");
+            string strAccount = PlayerPrefs.GetString("savedAccount");
             if (!string.IsNullOrEmpty(strAccount))
             {
                 string[] strAccountArray = strAccount.Split('|');

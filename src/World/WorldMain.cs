@@ -345,7 +345,7 @@ namespace Garvibex.World
             // (70-60)/(90-60+20) = 0.2.
             if (offangle > curObj.StartChangeAngle && nextObj != null)
             {
-                float rate = (float)(offangle - curObj.StartChangeAngle) / (90 - curObj.StartChangeAngle + nextObj.EndChangeAngle);
+                float rate = (offangle - curObj.StartChangeAngle) / (90 - curObj.StartChangeAngle + nextObj.EndChangeAngle);
                 if (curObj.FogColor != nextObj.FogColor)
                 {
                     RenderSettings.fogColor = MathUtility.LerpColor(curObj.FogColor, nextObj.FogColor, rate);
@@ -384,7 +384,7 @@ namespace Garvibex.World
             }
             else if (lastobj != null && offangle < curObj.EndChangeAngle)
             {
-                float rate = (float)(offangle - lastobj.StartChangeAngle + 90) / (90 - lastobj.StartChangeAngle + curObj.EndChangeAngle);
+                float rate = (offangle - lastobj.StartChangeAngle + 90) / (90 - lastobj.StartChangeAngle + curObj.EndChangeAngle);
                 if (lastobj.FogColor != curObj.FogColor)
                 {
                     RenderSettings.fogColor = MathUtility.LerpColor(lastobj.FogColor, curObj.FogColor, rate);
