@@ -655,8 +655,7 @@ namespace Garvibex
         {
             SimpleJson.JsonObject jsonObj = new SimpleJson.JsonObject();
             m_datas[type].WriteToFile(jsonObj);
-            string ret = jsonObj.ToString();
-            return ret;
+            return jsonObj.ToString();
         }
 
         /// <summary>

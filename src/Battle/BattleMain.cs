@@ -1920,9 +1920,7 @@ namespace Garvibex.Battle
 
           public BattleMovePlayer FindEnemy()
           {
-               BattleMovePlayer enemyPlayer = null;
-               enemyPlayer = new BattleMovePlayer(m_Enemy,true);
-               return enemyPlayer;
+               return new BattleMovePlayer(m_Enemy,true);
           }
 
           private bool IsNeedAttack()

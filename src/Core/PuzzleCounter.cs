@@ -101,8 +101,7 @@ namespace Garvibex.Core
 
         public int GetExpScore(int id)
         {
-            int score = m_counter.FetchTriggerScore(id);
-            return score;
+            return m_counter.FetchTriggerScore(id);
         }
 
         public int GetPanBlockScore(int id)

@@ -507,14 +507,12 @@ namespace PelviRio
 
         public byte[] encode(string key, JsonObject json)
         {
-            byte[] _encode = m_Protobuf.encode(key, json);
-            return _encode;
+            return m_Protobuf.encode(key, json);
         }
 
         public JsonObject decode(string key, byte[] msg)
         {
-            JsonObject data = m_Protobuf.decode(key, msg);
-            return data;
+            return m_Protobuf.decode(key, msg);
         }
 
         private bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)

@@ -151,8 +151,7 @@ namespace Garvibex.UI
                 }
                 else
                 {
-                    string temp = GameUtility.GetString(StringType.Wanted_ResetTip);
-                    Singleton<GameUIManager>.Instance.OpenConBox(temp, ResetOkCallBack);
+                    Singleton<GameUIManager>.Instance.OpenConBox(GameUtility.GetString(StringType.Wanted_ResetTip), ResetOkCallBack);
                 }
             }
         }
