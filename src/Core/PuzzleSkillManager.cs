@@ -281,34 +281,24 @@ namespace Garvibex.Core{
                                     // The preferred coordinates are taken out of the located
                                     // shape, so a placement that reaches only those cells leaves
                                     // newCoords empty and drops to the general attempt. Cells
-                                    // that remain from the first attempt are added here.
+                                    // that remain from the first attempt are added below.
                                     for(int j2 = 0; j2 <toCoords.Count;j2++){
                                         newCoords.Remove(toCoords[j2]);
                                     }
                                     toCoords.Clear();
-                                    for(int j2 = 0;j2 <newCoords.Count ;j2++){
-                                        var coord = newCoords[j2];
-                                        if(layer == 0){
-                                            panBlocks.Add(pan.PanBlockArray[coord.x,coord.y]);
-                                        }else{
-                                            blocks.Add(pan.BlockArray[coord.x,coord.y]);
-                                        }
-                                    }
                                 }
-                                if(newCoords.Count == 0){
-                                    if(pan.TryLocateSize(data.ToTargetArg2,coords,layer,newCoords)){
-                                        for(int j2 = 0;j2 <newCoords.Count ;j2++){
-                                            var coord = newCoords[j2];
-                                            // Layer 0 is the pan-block layer, and every other
-                                            // layer writes into BlockArray.
-                                            if(layer == 0){
-                                                panBlocks.Add(pan.PanBlockArray[coord.x,coord.y]);
-                                            }else{
-                                                blocks.Add(pan.BlockArray[coord.x,coord.y]);
-                                            }
-                                        }
+                                // A failed TryLocateSize leaves newCoords empty.
+                                if(newCoords.Count == 0 && !pan.TryLocateSize(data.ToTargetArg2,coords,layer,newCoords)){
+                                    Debug.LogError("Cant Place Square  " + data.ToTargetArg2);
+                                }
+                                for(int j2 = 0;j2 <newCoords.Count ;j2++){
+                                    var coord = newCoords[j2];
+                                    // Layer 0 is the pan-block layer, and every other
+                                    // layer writes into BlockArray.
+                                    if(layer == 0){
+                                        panBlocks.Add(pan.PanBlockArray[coord.x,coord.y]);
                                     }else{
-                                        Debug.LogError("Cant Place Square  " + data.ToTargetArg2);
+                                        blocks.Add(pan.BlockArray[coord.x,coord.y]);
                                     }
                                 }
                             }else{
